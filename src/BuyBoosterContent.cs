@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BuyBoosterContent :MonoBehaviour
+{
+    public void Init(IBooster booster)
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no data or behaviour of its own.
+/// </summary>
+public class FurnitureConnectedObject : MonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Base for snapshots that put captured state back when Restore is called.
+/// </summary>
+public abstract class Memento
+{
+	public abstract void Restore();
+}

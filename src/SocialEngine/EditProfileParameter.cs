@@ -1,0 +1,20 @@
+using Common.Managers;
+using System;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SocialEngine
+{
+    /// <summary>
+    /// names holds the name choices from GetNames, and the save callback receives the name and
+    /// avatar index.
+    /// </summary>
+    public class EditProfileParameter : SocialPopupParameter
+    {
+        public PlayerData playerData;
+        public Sprite[] accountSprites;
+        public Action<string, int> onSaveButtonClicked;
+        public string[] names;
+    }
+}
