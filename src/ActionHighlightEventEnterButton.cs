@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Xml.Linq;
 using Common.Managers;
-using DesignPatterns;
-using Tooling;
 using UnityEngine;
 
 public class ActionHighlightEventEnterButton : ActionInfo

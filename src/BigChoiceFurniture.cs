@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Managers;
 using DialogueEngine;
-using Save;
 using UnityEngine;
-using Logging;
 
 public class BigChoiceFurniture : BigChoiceAction
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using Common.Managers;
 using DialogueEngine;
-using Logging;
-using Analytics;
 
 public class BigChoiceFurnitureCirc : BigChoiceCircle
 {

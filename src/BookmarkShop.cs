@@ -1,5 +1,4 @@
 using UnityEngine.UI;
-using Abu.Tweener;
 using UnityEngine;
 using Common.Managers;
 using Common.Managers.States;

@@ -1,4 +1,3 @@
-using Abu.Tweener;
 using Common.Managers;
 using Common.Managers.States.UI;
 using Common.Utils;

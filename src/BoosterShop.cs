@@ -1,6 +1,5 @@
 using Common.Managers;
 using Common.Managers.Analytics;
-using Games.OffertViaGoogleSheet.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using Common.Managers;
-using Scripts.UnityScene.ManagerScripts;
 using Yurowm.GameCore;
 using UnityEngine;
 using TMPro;

@@ -1,5 +1,4 @@
 using Common.Managers;
-using Com.LuisPedroFonseca.ProCamera2D;
 using UnityEngine;
 using UnityEngine.UI;
 

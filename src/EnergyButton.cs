@@ -1,4 +1,3 @@
-using Assets.SDK.Common.Managers.States;
 
 using Common.Managers;
 using Common.Managers.States;

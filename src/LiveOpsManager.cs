@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Managers;
 using Common.Utils;
-using MiniJSON;
 using Newtonsoft.Json;
 using UnityEngine;
 

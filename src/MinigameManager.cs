@@ -6,7 +6,6 @@ using UniRx;
 using System;
 using System.IO;
 using System.Text;
-using ThirdParty.Le.Unzipper;
 using UnityEngine.Networking;
 using Yurowm.Extensions;
 using Yurowm.GameCore;

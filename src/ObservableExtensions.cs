@@ -11,7 +11,7 @@ public static class ObservableExtensions
 	/// Does nothing without obj or an Animator. Each call adds one more subscription per trigger,
 	/// and AddTo disposes them with obj.
 	/// </summary>
-	public static void AddStateMachineObserableEnter(GameObject obj, Action<ObservableStateMachineTrigger.OnStateInfo> onInfoAction)
+	public static void AddStateMachineObserableEnter(this GameObject obj, Action<ObservableStateMachineTrigger.OnStateInfo> onInfoAction)
 	{
 		if (obj == null)
 		{

@@ -54,7 +54,7 @@ public class OverlayManager : Manager
         }
     }
 
-    public void ShowTextOverlayContent(string text, Action onOverlayEndedShowing)
+    public void ShowTextOverlayContent(string text, Action onOverlayEndedShowing = null)
     {
         var go = CreateOverlayContent(textOverlayContent);
         InitDefaultAnimator(go);

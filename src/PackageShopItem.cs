@@ -1,7 +1,6 @@
 using Common;
 using Common.Managers;
 using Common.Managers.IAP;
-using I2.Loc;
 using System.Collections.Generic;
 using TMPro;
 using UniRx;

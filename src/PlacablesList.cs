@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RSG;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityToolbag;

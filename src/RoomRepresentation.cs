@@ -5,8 +5,6 @@ using UnityEngine.EventSystems;
 using TMPro;
 using Common;
 using Common.Managers;
-using MergeDragon;
-using MergeDragon.BubbleGame;
     
 public class RoomRepresentation : MonoBehaviour 
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Common.Base.UI;
 using Common.Managers;
 using Common.Managers.States;
 using Common.Utils;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Common.Managers;
 using DialogueEngine;
-using JetBrains.Annotations;
 using UniRx;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using Common.Managers;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace SocialEngine

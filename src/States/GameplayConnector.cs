@@ -8,9 +8,7 @@ using Common.Managers;
 using UniRx;
 using System;
 using UniRx.Triggers;
-using Boosters;
 using Common.Animations;
-using DG.Tweening;
 
 /// <summary>
 /// Root overlay of the gameplay screen; forwards its buttons and background touches to actions

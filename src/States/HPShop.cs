@@ -2,7 +2,6 @@ using Common.Managers;
 using Common.Managers.States;
 using UniRx;
 using UnityEngine;
-using Configs;
 
 namespace States
 {

@@ -2,7 +2,6 @@ using Common;
 using Common.Managers;
 using Common.Managers.States;
 using Common.Utility;
-using Db;
 using GameCore;
 
 using System;

@@ -1,7 +1,6 @@
 using Common;
 using Common.Managers;
 using Common.Managers.States.UI;
-using Db;
 
 using UnityEngine;
 namespace States

@@ -1,7 +1,6 @@
 using Common.Managers;
 using Common.Managers.States.UI;
 using GameCore.ObjectSerialization;
-using Module.FiniteProgression;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,18 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GameCore;
-using JsonConfigs;
-using Store;
 using UniRx;
 using UnityEngine;
 using Yurowm.GameCore;
 using Utils = GameCore.Utils;
-using Windows;
-using Suitcase;
 using Common.Managers;
 using Common.Managers.States;
 using Common.Utils;
-using GlobalBundles;
 
 namespace States
 {

@@ -1,7 +1,6 @@
 using System;
 using Common.Managers;
 using Common.Managers.Configs;
-using Events;
 using Newtonsoft.Json.Linq;
 using UniRx;
 using UnityEngine;

@@ -1,0 +1,16 @@
+namespace Common.Model
+{
+    /// <summary>
+    /// A studio settings module this game builds but reads nothing from.
+    /// </summary>
+    public class SeeOtherGamesModule : ModelModule
+    {
+        public override void FillModelDescription(ModelDescription descriptions)
+        {
+        }
+
+        public override void OnModelDownloaded()
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for UniRx's Subject<T> (library not available): pushes each OnNext to its observers,
+// handed on to System.Reactive's Subject.
+using System;
+
+namespace UniRx
+{
+	public sealed class Subject<T> : IObserver<T>, IObservable<T>
+	{
+		readonly System.Reactive.Subjects.Subject<T> inner = new System.Reactive.Subjects.Subject<T>();
+
+		public void OnNext(T value) => inner.OnNext(value);
+
+		public void OnError(Exception error) => inner.OnError(error);
+
+		public void OnCompleted() => inner.OnCompleted();
+
+		public IDisposable Subscribe(IObserver<T> observer) => inner.Subscribe(observer);
+	}
+}

@@ -1,0 +1,97 @@
+// Stand-in for Unity's UnityEngine.Resources (engine not available): files under the build output's
+// Resources/ folder (text/xml/json/bytes as TextAsset); anything missing is a blank placeholder named after
+// its path (a GameObject prefab, or `new T()` for art such as Sprite).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+		static readonly string[] textExtensions = { ".txt", ".xml", ".json", ".bytes" };
+		internal static void DropCache() { loaded.Clear(); }
+
+		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+
+		static string FindFile(string path)
+		{
+			string full = Path.Combine(Root, path);
+			string dir = Path.GetDirectoryName(full);
+			if (!Directory.Exists(dir)) return null;
+			string file = Path.GetFileName(full);
+			return Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == file && textExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()));
+		}
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static Object Load(string path, Type type)
+		{
+			bool component = typeof(Component).IsAssignableFrom(type);
+			Type kind = type == typeof(Object) || component ? typeof(GameObject) : type;
+			string file = FindFile(path);
+			if (file != null && (type == typeof(Object) || type == typeof(TextAsset))) kind = typeof(TextAsset);
+			string key = kind.FullName + ":" + path;
+			if (!loaded.TryGetValue(key, out Object obj) || obj == null)
+			{
+				obj = Create(path, kind, file);
+				if (obj != null) loaded[key] = obj;
+			}
+			if (component) return obj is GameObject go ? go.GetComponent(type) : null;
+			return type.IsInstanceOfType(obj) ? obj : null;
+		}
+
+		static Object Create(string path, Type kind, string file)
+		{
+			string name = path.Split('/').Last();
+			if (kind == typeof(TextAsset))
+				return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = name };
+			if (kind == typeof(GameObject)) return Placeholder.Prefab(name);
+			if (typeof(ScriptableObject).IsAssignableFrom(kind))
+			{
+				ScriptableObject so = ScriptableObject.CreateInstance(kind);
+				so.name = name;
+				return so;
+			}
+			if (kind.IsAbstract) return null;
+			var o = (Object)Activator.CreateInstance(kind, true);
+			o.name = name;
+			return o;
+		}
+
+		public static Object[] LoadAll(string path)
+		{
+			string dir = Path.Combine(Root, path);
+			if (!Directory.Exists(dir)) return new Object[0];
+			return Directory.GetFiles(dir)
+				.Where(f => textExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
+				.OrderBy(f => f, StringComparer.Ordinal)
+				.Select(f => Load(path.TrimEnd('/') + "/" + Path.GetFileNameWithoutExtension(f)))
+				.ToArray();
+		}
+
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			var request = new ResourceRequest { asset = Load(path, type) };
+			request.Finish();
+			return request;
+		}
+
+		public static void UnloadAsset(Object assetToUnload) { }
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			var op = new AsyncOperation();
+			op.Finish();
+			return op;
+		}
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		public Object asset { get; internal set; }
+	}
+}
