@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Xml.Linq;
-using Common.Enums;
 using Common.Managers;
 using TMPro;
 using UnityEngine;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Common.Managers;
 using DialogueEngine;
+using Action = System.Action;
 using TMPro;
 using UniRx;
 using UnityEngine;

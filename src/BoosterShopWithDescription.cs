@@ -1,4 +1,3 @@
-using Common.Behaviours.Animations;
 using Common.Managers;
 using System.Linq;
 using UnityEngine;

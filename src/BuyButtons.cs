@@ -216,7 +216,7 @@ public class BuyButtons : MonoBehaviour
     /// <summary>
     /// A button that is still playing Hide stays active so the animation can finish.
     /// </summary>
-    public void HideButtons(BuyItemButton exception)
+    public void HideButtons(BuyItemButton exception = null)
     {
         buyButtons.ForEach((button) => 
             {

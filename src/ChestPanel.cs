@@ -1,6 +1,5 @@
 using TMPro;
 using Common.Managers;
-using Common.UI.Popups;
 using UnityEngine;
 using UnityEngine.UI;
 

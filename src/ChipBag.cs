@@ -2,7 +2,6 @@ using Common.Managers;
 using Yurowm.GameCore;
 using UnityEngine;
 using TMPro;
-using Common.UI.Notification;
 using Common.Utils;
 using System.Collections.Generic;
 

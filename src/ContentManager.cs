@@ -113,14 +113,14 @@ public class ContentManager : Manager
         return go;
     }
 
-    public GameObject GetGoalsContent(LevelDesign design, int timesBought)
+    public GameObject GetGoalsContent(LevelDesign design, int timesBought = 0)
     {
         var go = UnityEngine.Object.Instantiate(LoadContent(ContentType.Goal));
         go.GetComponent<GoalContent>().Init(true, true, design, timesBought);
         return go;
     }
 
-    public GameObject GetFailContent(LevelDesign design, int timesBought) {
+    public GameObject GetFailContent(LevelDesign design, int timesBought = 0) {
         var go = UnityEngine.Object.Instantiate(LoadContent(ContentType.Goal));
         go.GetComponent<GoalContent>().Init(false, false, design, timesBought);
         return go;
@@ -430,7 +430,7 @@ public class ContentManager : Manager
             });
     }
 
-    public void ShowNoDiamonds(Action<bool> onFinish, States.ShopStartParam shopParam, bool goToShop = true, Action onStart = null)
+    public void ShowNoDiamonds(Action<bool> onFinish, States.ShopStartParam shopParam = null, bool goToShop = true, Action onStart = null)
     {
         GenericPopup.GenericPopupParam param = new GenericPopup.GenericPopupParam(
            Manager.Get<TranslationsManager>().GetText("no.diamonds.header", "NO DIAMONDS"),

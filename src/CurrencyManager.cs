@@ -1,9 +1,6 @@
 using Common.Managers;
-using Common.UI.Popups;
-using Common.UI.Views;
 using UnityEngine;
 using UniRx;
-using UnityEngine.Serialization;
 
 public class CurrencyManager : Manager
 {
@@ -140,7 +137,7 @@ public class CurrencyManager : Manager
     /// <summary>
     /// All or nothing: when the balance is short, nothing is deducted and false is returned.
     /// </summary>
-    public bool TryToBuyCurrency(int value, bool showText)
+    public bool TryToBuyCurrency(int value, bool showText = true)
     {
         if (value > currency.Value)
         {
@@ -170,7 +167,7 @@ public class CurrencyManager : Manager
         return value <= hardCurrency.Value;
     }
 
-    public bool TryToBuyHardCurrency(int value, bool showText)
+    public bool TryToBuyHardCurrency(int value, bool showText = false)
     {
         if (value > hardCurrency.Value)
         {
@@ -187,7 +184,7 @@ public class CurrencyManager : Manager
         return true;
     }
 
-    public void AddClapper(int value)
+    public void AddClapper(int value = 1)
     {
         clapperLastGain = value;
         clapperCurrency.Value += value;

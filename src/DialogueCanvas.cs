@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DialogueEngine;
+using Action = System.Action;
 using UnityEngine;
 using UnityEngine.UI;
 

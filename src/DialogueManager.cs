@@ -1,5 +1,6 @@
 using Common.Managers;
 using UnityEngine;
+using DialogueEngine;
 
 /// <summary>
 /// Holds inspector references for dialogue, the speech bubble and characters. Init does no setup.

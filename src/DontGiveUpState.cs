@@ -1,4 +1,3 @@
-using ActivityCore;
 using Common.Managers;
 using Common.Managers.Analytics;
 using Common.Managers.States;

@@ -1,6 +1,4 @@
 using System;
-using ActivityCore;
-using ActivityCore.ShopActivity;
 using Common.Managers;
 using Common.Managers.States;
 using Common.Utils;
@@ -8,7 +6,6 @@ using Newtonsoft.Json;
 using UniRx;
 using UnityEngine;
 using System.Linq;
-using Common.Repo;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,4 @@
 using Common.Managers;
-using Common.UI.Popups;
-using Common.UI.Views;
 using UnityEngine;
 using Common.Utils;
 using UniRx;

@@ -1,5 +1,4 @@
 using Common.Managers;
-using Common.UI.Views;
 using Common.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;

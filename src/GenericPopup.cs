@@ -108,7 +108,7 @@ public class GenericPopup : HomeDesignState<GenericPopupConnector>
         public Color? overiddeColor;
         public GameObject popupHeader;
         public GenericPopupParam(string headerText, string buttonText, GameObject content,
-                                 Action action, Action<bool> onAnimationFinish, Action onCancel, int popupType, RibbonColor color, Color? overiddeColor = null, GameObject popupHeader = null)
+                                 Action action = null, Action<bool> onAnimationFinish = null, Action onCancel = null, int popupType = 0, RibbonColor color = RibbonColor.Pink, Color? overiddeColor = null, GameObject popupHeader = null)
         {
             this.headerText = headerText;
             this.buttonText = buttonText;

@@ -35,7 +35,7 @@ internal class GloveBooster : IMultipleUseBooster
                 {
                     clickParticleInstance = UnityEngine.Object.Instantiate(clickParticle);
                     clickParticleInstance.transform.position = cfw.transform.position;
-                    clickParticleInstance.EndEmitAndDestroy(0.1f, 1.5f);
+                    UtilScript.EndEmitAndDestroy(clickParticleInstance, 0.1f, 1.5f);
 
                     MonoBehaviourSingleton<PerlinShake>.get.ActivateShake(0.25f, 16f, 0.45f, 0f);
                     

@@ -30,7 +30,7 @@ public class ItemChooserPanel : MonoBehaviour
 	/// Each call adds more click listeners, so calling Init twice on one panel fires every callback
 	/// twice.
 	/// </summary>
-	public void Init(Action onCancel, Action<int> onOk, Action<PlacablesList, int> onChoose, PlacablesList furniture, int itemCost, string levelName, bool isChange, bool showCancel)
+	public void Init(Action onCancel, Action<int> onOk, Action<PlacablesList, int> onChoose, PlacablesList furniture, int itemCost, string levelName, bool isChange, bool showCancel = true)
 	{
 	    cancelButton.AddClickListener(() => onCancel());
 	    okButton.AddClickListener(() => onOk(currentItem));

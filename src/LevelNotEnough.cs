@@ -1,4 +1,3 @@
-using Common.Boosters;
 using Common.Managers;
 using System;
 using UnityEngine;

@@ -6,7 +6,6 @@ using com.ootii.Cameras;
 using Common.Managers;
 using Common.Managers.States;
 using Common.Utils;
-using Common.Widget;
 using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,4 +1,3 @@
-using ActivityCore.ShopActivity;
 using Common.Managers;
 using Common.Managers.States;
 using UniRx;

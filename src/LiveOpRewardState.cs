@@ -1,5 +1,4 @@
 using System;
-using ActivityCore.ShopActivity;
 using Common.Managers;
 using Common.Managers.States;
 using System.Linq;

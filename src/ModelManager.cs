@@ -110,26 +110,26 @@ public class ModelManager : AbstractModelManager
     {
         return new List<ModelModule>()
         {
-            timeBasedRateUs = new TimeBasedRateUsReminderModule(),
-            sog = new SeeOtherGamesModule(),
-            adsFree = new AdsFreeModule(),
-            iOSAppURL = new IOSAppURLModule(),
-            currency = new CurrencyModel(),
-            energy = new EnergyModel(),
-            items = new ItemModel(),
-            minigame = new MinigameModel(),
-            iap = new IAPModel(),
-            levels = new LevelsModel(),
-            chest = new ChestModel(),
-            skill = new PlayerSkillModel(),
-            passiveBoosters = new PassiveBoostersModel(),
-            rateUs = new RateUsModel(),
-            dioramas = new DioramasModel(),
-            offerpacks = new OfferpackModel(),
-            events = new EventModel(),
-            download = new DownloadModel(),
-            social = new SocialModel(),
-            globalBanner = new GlobalBannerModule()
+            (timeBasedRateUs = new TimeBasedRateUsReminderModule()),
+            (sog = new SeeOtherGamesModule()),
+            (adsFree = new AdsFreeModule()),
+            (iOSAppURL = new IOSAppURLModule()),
+            (currency = new CurrencyModel()),
+            (energy = new EnergyModel()),
+            (items = new ItemModel()),
+            (minigame = new MinigameModel()),
+            (iap = new IAPModel()),
+            (levels = new LevelsModel()),
+            (chest = new ChestModel()),
+            (skill = new PlayerSkillModel()),
+            (passiveBoosters = new PassiveBoostersModel()),
+            (rateUs = new RateUsModel()),
+            (dioramas = new DioramasModel()),
+            (offerpacks = new OfferpackModel()),
+            (events = new EventModel()),
+            (download = new DownloadModel()),
+            (social = new SocialModel()),
+            (globalBanner = new GlobalBannerModule())
         };
     }
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Common.Managers.Rules;
 using UnityEngine;
 using Yurowm.GameCore;
 

@@ -144,7 +144,7 @@ public class MatchStatSender : Singleton<MatchStatSender> {
         statsManager.EnqueueStat(stat);
     }
     
-    public void OnPackageBought(string packageId, int hc_delta, int energyDelta) {
+    public void OnPackageBought(string packageId, int hc_delta, int energyDelta = 0) {
         // The parameter order here is hard currency first, then energy. GetBaseMatchStat takes
         // energy first, so the two are swapped when passed on.
         var stat = new PackageGranted(GetBaseMatchStat(energyDelta, 0, hc_delta), packageId);

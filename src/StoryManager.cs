@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Common.Managers;
 using DialogueEngine;
+using Action = System.Action;
 using UniRx;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
 using Common.Managers;
-using Common.Managers.FX;
 using Common.Managers.States;
 using Common.Managers.Analytic;
 using Common.Behaviours;
@@ -453,34 +452,34 @@ namespace States
         }
         
         
-        public void HighlightDayRepresentation(bool enabled)
+        public void HighlightDayRepresentation(bool highlighted)
         {
-            connector.days.ForEach(day => day.Highlight(enabled));
+            connector.days.ForEach(day => day.Highlight(highlighted));
         }
         
-        public void HighlightDayRepresentationBuy(bool enabled)
+        public void HighlightDayRepresentationBuy(bool highlighted)
         {
-            connector.days.ForEach(day => day.HighlightBuy(enabled));   
+            connector.days.ForEach(day => day.HighlightBuy(highlighted));   
         }
         
-        public void HighlightProgressBar(bool enabled)
+        public void HighlightProgressBar(bool highlighted)
         {
-            connector.progressSlider.Highlight(enabled);
+            connector.progressSlider.Highlight(highlighted);
         }
         
-        public void HighlightEventChest(bool enabled)
+        public void HighlightEventChest(bool highlighted)
         {
-            connector.eventChestPanel.Highlight(enabled);
+            connector.eventChestPanel.Highlight(highlighted);
         }
         
-        public void HighlightEventDiorama(bool enabled)
+        public void HighlightEventDiorama(bool highlighted)
         {
-            connector.dioramaRepresentation.Highlight(enabled);
+            connector.dioramaRepresentation.Highlight(highlighted);
         }
         
-        public void HighlightEventDayTimer(bool enabled)
+        public void HighlightEventDayTimer(bool highlighted)
         {
-            connector.days.ForEach(day => day.HighlightTimer(enabled));
+            connector.days.ForEach(day => day.HighlightTimer(highlighted));
         }
     }
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using Common.Managers;
-using Common.Managers.FX;
 using Common.Managers.States.UI;
 using System;
 

@@ -283,7 +283,7 @@ namespace States
 				}
 				HomeDesignFunnel.Instance.RaiseFunnelEvent(HomeDesignFunnelType.TUTORIAL_DIALOG_STARTED.ToString());
 				activeLevel.DisableOutlines();
-				MatchStatSender.Instance.OnEnterNewWorld(Manager.Get<LevelManager>().GetLevelName(0));
+				MatchStatSender.get.OnEnterNewWorld(Manager.Get<LevelManager>().GetLevelName(0));
 			}
 			else
 			{
@@ -949,7 +949,7 @@ namespace States
 			activeLevel.levelData.data.PlaceObject(GetActiveCategory(), i);
 			HidePanelActions();
 			itemPanelState = null;
-			MatchStatSender.Instance.OnFurniturePlaced(levelName, unique, 0);
+			MatchStatSender.get.OnFurniturePlaced(levelName, unique, 0);
 		}
 		
 		private bool TryToBuyItem(int i)
@@ -968,7 +968,7 @@ namespace States
 				connector.coinTextHolder.GetComponent<CurrencyShower>().SetCurrentValue();
 				HidePanelActions();
 				itemPanelState = null;
-				MatchStatSender.Instance.OnFurniturePlaced(levelName, unique, cost);
+				MatchStatSender.get.OnFurniturePlaced(levelName, unique, cost);
 				return true;
 			}
 			return false;

@@ -8,7 +8,6 @@ using Common.Managers;
 using UniRx;
 using System;
 using UniRx.Triggers;
-using Common.Animations;
 
 /// <summary>
 /// Root overlay of the gameplay screen; forwards its buttons and background touches to actions

@@ -279,7 +279,7 @@ namespace States
                                                            Manager.Get<TranslationsManager>().GetText("minigame.level.failexit",
                                                                                                       "EXIT"),
                                                            Manager.Get<ContentManager>().GetFailContent(design),
-                                                           callback: b => {
+                                                           onAnimationFinish: b => {
                                                                          // The fail stat goes out before QuitFail tears down
                                                                          // the session, so the burned-move count is still
                                                                          // read from the current session.
@@ -287,7 +287,7 @@ namespace States
                                                                          SendUnfinishedGoalsStat();
                                                                          QuitFail();
                                                                      },
-                                                           backClick: PopWindow);
+                                                           onCancel: PopWindow);
 
             Manager.
                    Get<StateMachineManager>().

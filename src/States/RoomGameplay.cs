@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using StateMachineManager = Common.Managers.StateMachineManager;
+using Action = System.Action;
 
 namespace States
 {
@@ -126,8 +127,8 @@ namespace States
         Manager.Get<TranslationsManager>().GetText("minigame.level.play", "PLAY"),
         Manager.Get<ContentManager>().GetGoalsContent(design),
         onPlay, OnInitialWindowHide,
-        backgroundColor: GetMinigameWindowColor(),
-        header: GetMinigameWindowHeader()
+        overiddeColor: GetMinigameWindowColor(),
+        popupHeader: GetMinigameWindowHeader()
       );
 
       Manager.Get<StateMachineManager>().PushState<GenericPopup>(parameters);

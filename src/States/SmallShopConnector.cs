@@ -5,7 +5,6 @@ using Common.Managers.States;
 using Newtonsoft.Json.Linq;
 using UniRx;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 

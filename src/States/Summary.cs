@@ -1,7 +1,6 @@
 using System;
 using Common.Managers;
 using Common.Managers.States;
-using Common.Managers.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Yurowm.GameCore;

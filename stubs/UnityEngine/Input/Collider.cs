@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Collider and BoxCollider (engine not available): no physics is simulated;
+// Stand-in for Unity's UnityEngine.Collider, BoxCollider and CharacterController (engine not available): no physics is simulated;
 // a collider only answers raycasts with its world axis-aligned bounds.
 namespace UnityEngine
 {
@@ -37,5 +37,10 @@ namespace UnityEngine
 		public Vector3 size { get; set; } = Vector3.one;
 
 		internal override Bounds LocalShape => new Bounds(center, size);
+	}
+
+	/// <summary>A character's capsule collider; no movement is simulated, so it only answers raycasts as a unit box.</summary>
+	public class CharacterController : Collider
+	{
 	}
 }

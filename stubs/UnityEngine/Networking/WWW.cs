@@ -60,6 +60,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return isDone ? request.downloadHandler.data ?? new byte[0] : new byte[0]; } }
 
 		public string text { get { return isDone ? request.downloadHandler.text : ""; } }
+		public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
 
 		public Dictionary<string, string> responseHeaders
 		{
