@@ -1,9 +1,21 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Common.Managers;
+using Common.Managers.States;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
+using Yurowm.GameCore;
 
 /// <summary>
-/// The start: plays Unity's part. It runs frames of the engine stand-in and takes commands from
-/// standard input, one a line: wait SECONDS, quit.
+/// The start: builds the first scene (GameScene), runs frames of 1/30 s and takes commands from
+/// standard input, one a line: click NAME, swap X Y DIR, tap X Y, wait SECONDS, screen, state, quit.
+/// The engine's log is echoed when UNITY_LOG_CONSOLE=1; errors and exceptions are always printed.
 /// </summary>
 public static class Program
 {
@@ -11,29 +23,242 @@ public static class Program
 
 	public static void Main(string[] args)
 	{
-		EngineHost.Log += Console.WriteLine;
-		EngineHost.Frame(FrameStep);
-		string line;
-		while ((line = Console.ReadLine()) != null)
+		bool echo = Environment.GetEnvironmentVariable("UNITY_LOG_CONSOLE") == "1";
+		if (!echo)
 		{
-			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0)
+			EngineHost.Log += line =>
 			{
-				continue;
-			}
-			switch (words[0])
+				if (line.StartsWith("[Error]") || line.StartsWith("[Exception]"))
+				{
+					Console.WriteLine(line);
+				}
+			};
+		}
+
+		using (var scene = new GameScene())
+		{
+			// Boot: frames until the first screen settles (real requests take real time).
+			Run(1f);
+			string line;
+			while ((line = Console.ReadLine()) != null)
 			{
-				case "wait":
-					EngineHost.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), FrameStep);
-					break;
-				case "quit":
+				string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				if (words.Length == 0)
+				{
+					continue;
+				}
+				if (words[0] == "quit")
+				{
 					EngineHost.Quit();
 					return;
-				default:
-					Console.WriteLine("unknown command: " + words[0]);
-					break;
+				}
+				Console.WriteLine("> " + line.Trim());
+				string stateBefore = StateLine(scene);
+				string screenBefore = Screen(scene.canvas.transform);
+				try
+				{
+					Command(scene, words);
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("error: " + e.Message);
+				}
+				if (words[0] != "screen" && words[0] != "state")
+				{
+					PrintChanges(stateBefore, StateLine(scene), screenBefore, Screen(scene.canvas.transform));
+				}
 			}
-			EngineHost.Frame(FrameStep);
 		}
+	}
+
+	static void Command(GameScene scene, string[] words)
+	{
+		switch (words[0])
+		{
+			case "wait":
+				Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+				break;
+			case "click":
+				Click(scene, words[1]);
+				break;
+			case "swap":
+				Swap(int.Parse(words[1]), int.Parse(words[2]), words[3]);
+				break;
+			case "tap":
+				Tap(int.Parse(words[1]), int.Parse(words[2]));
+				break;
+			case "screen":
+				Console.Write(Screen(scene.canvas.transform));
+				break;
+			case "state":
+				foreach (State state in Stack(scene.stateMachine))
+				{
+					Console.WriteLine(state.GetType().Name);
+				}
+				break;
+			default:
+				Console.WriteLine("unknown command: " + words[0]);
+				break;
+		}
+	}
+
+	/// <summary>Runs frames of game time; a little real time passes too, so answers from the server arrive.</summary>
+	public static void Run(float seconds)
+	{
+		int frames = Math.Max(1, (int)Math.Round(seconds / FrameStep));
+		for (int i = 0; i < frames; i++)
+		{
+			EngineHost.Frame(FrameStep);
+			if (i % 10 == 0)
+			{
+				Thread.Sleep(1);
+			}
+		}
+	}
+
+	/// <summary>A click on the active, interactable button of that name.</summary>
+	static void Click(GameScene scene, string name)
+	{
+		Button button = UnityEngine.Object.FindObjectsOfType<Button>()
+			.FirstOrDefault(b => b.gameObject.name == name && b.isActiveAndEnabled && b.interactable);
+		if (button == null)
+		{
+			Console.WriteLine("no active, interactable button " + name);
+			return;
+		}
+		button.OnPointerClick(null);
+		Run(1f);
+	}
+
+	/// <summary>A swipe on the board from slot x,y towards dir, through the engine's pointer input.</summary>
+	static void Swap(int x, int y, string dir)
+	{
+		Side side;
+		switch (dir)
+		{
+			case "up": side = Side.Up; break;
+			case "down": side = Side.Down; break;
+			case "left": side = Side.Left; break;
+			case "right": side = Side.Right; break;
+			default: Console.WriteLine("direction is up, down, left or right"); return;
+		}
+		Int2 step = side.ToInt2();
+		Vector3 from = SlotOnScreen(x, y);
+		Vector3 to = SlotOnScreen(x + step.x, y + step.y);
+		Input.HostSetMouse(from, true);
+		EngineHost.Frame(FrameStep);
+		Input.HostSetMouse(to, true);
+		EngineHost.Frame(FrameStep);
+		Input.HostSetMouse(to, false);
+		Run(2f);
+	}
+
+	/// <summary>A tap on slot x,y (e.g. a booster's target).</summary>
+	static void Tap(int x, int y)
+	{
+		Vector3 at = SlotOnScreen(x, y);
+		Input.HostSetMouse(at, true);
+		EngineHost.Frame(FrameStep);
+		Input.HostSetMouse(at, false);
+		Run(2f);
+	}
+
+	static Vector3 SlotOnScreen(int x, int y)
+	{
+		Slot slot;
+		if (!Slot.all.TryGetValue(new Int2(x, y), out slot))
+		{
+			throw new ArgumentException("no slot " + x + "," + y);
+		}
+		return GameCamera.camera.WorldToScreenPoint(slot.transform.position);
+	}
+
+	static string StateLine(GameScene scene)
+	{
+		return string.Join(" < ", Stack(scene.stateMachine).Select(state => state.GetType().Name));
+	}
+
+	/// <summary>What a command changed: the state stack, and the screen's lines that went (-) or came (+).</summary>
+	static void PrintChanges(string stateBefore, string stateAfter, string screenBefore, string screenAfter)
+	{
+		if (stateBefore != stateAfter)
+		{
+			Console.WriteLine("state: " + stateAfter);
+		}
+		List<string> before = screenBefore.Split('\n', StringSplitOptions.RemoveEmptyEntries).ToList();
+		List<string> after = screenAfter.Split('\n', StringSplitOptions.RemoveEmptyEntries).ToList();
+		foreach (string gone in Except(before, after))
+		{
+			Console.WriteLine("- " + gone);
+		}
+		foreach (string came in Except(after, before))
+		{
+			Console.WriteLine("+ " + came);
+		}
+	}
+
+	/// <summary>The lines of a that b does not hold (as many times as a holds them more often).</summary>
+	static IEnumerable<string> Except(List<string> a, List<string> b)
+	{
+		var left = new List<string>(b);
+		foreach (string line in a)
+		{
+			if (!left.Remove(line))
+			{
+				yield return line;
+			}
+		}
+	}
+
+	/// <summary>The state stack, top first.</summary>
+	public static IEnumerable<State> Stack(StateMachineManager machine)
+	{
+		var stack = (List<State>)typeof(StateMachineManager)
+			.GetField("stack", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(machine);
+		return Enumerable.Reverse(stack);
+	}
+
+	/// <summary>
+	/// The renderer's stand-in: the active UI under the canvas, one object a line, indented; an
+	/// object is shown when it or something under it holds a text, a button or a slider.
+	/// </summary>
+	public static string Screen(Transform root)
+	{
+		var text = new StringBuilder();
+		foreach (Transform child in root)
+		{
+			Describe(child, 0, text);
+		}
+		return text.ToString();
+	}
+
+	static bool Describe(Transform node, int depth, StringBuilder text)
+	{
+		if (!node.gameObject.activeInHierarchy)
+		{
+			return false;
+		}
+		var below = new StringBuilder();
+		foreach (Transform child in node)
+		{
+			Describe(child, depth + 1, below);
+		}
+		var what = new List<string>();
+		Text uiText = node.GetComponents<Text>().FirstOrDefault();
+		if (uiText != null && !string.IsNullOrEmpty(uiText.text)) what.Add("\"" + uiText.text + "\"");
+		TMP_Text tmpText = node.GetComponents<TMP_Text>().FirstOrDefault();
+		if (tmpText != null && !string.IsNullOrEmpty(tmpText.text)) what.Add("\"" + tmpText.text + "\"");
+		Button button = node.GetComponents<Button>().FirstOrDefault();
+		if (button != null) what.Add(button.interactable ? "[button]" : "[button, not interactable]");
+		Slider slider = node.GetComponents<Slider>().FirstOrDefault();
+		if (slider != null) what.Add("[slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "]");
+		if (what.Count == 0 && below.Length == 0 && depth > 0)
+		{
+			return false;
+		}
+		text.Append(new string(' ', depth * 2)).Append(node.gameObject.name);
+		if (what.Count > 0) text.Append(' ').Append(string.Join(" ", what));
+		text.Append('\n').Append(below);
+		return true;
 	}
 }

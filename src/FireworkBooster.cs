@@ -12,12 +12,10 @@ class FireworkBooster : IMultipleUseBooster
 	[ContentSelector]
 	public StrikeEffect strikeEffect;
 	
-	Slot slot;
-
 	public override IEnumerator Run()
 	{
 		// The colour and target list are fixed at launch. Pieces that arrive later are not struck.
-		ItemColor color = slot.color;
+		ItemColor color = cfw.color;
 		
 		List<Slot> targets = Slot.GetInteractiveSlots ();
 		targets.RemoveAll (x => x.color != color);

@@ -75,10 +75,12 @@ namespace States
 		{
 			base.UpdateState();
 
-			// wasRodoShown always returns true, so each frame only TryToGoToTitle runs and the
-			// policy branches below are never reached.
+			// wasRodoShown always returns true, so the policy counts as accepted: consent is given
+			// once, then each frame only TryToGoToTitle runs and the policy branches below are
+			// never reached.
 			if (wasRodoShown)
 			{
+				SpecifyConsent(true);
 				TryToGoToTitle();
 			}
 			else if (!Manager.Get<AbstractModelManager>().ModelCheck())

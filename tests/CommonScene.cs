@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Threading;
+using Common.Managers;
+using UnityEngine;
+
+/// <summary>
+/// The pieces of the game's first scene that the shared-code tests need, built by hand: a
+/// ManagersContainer holding a ConnectionInfoManager, a CanvasManager and the given managers,
+/// configured while inactive and then switched on, as a loaded scene is.
+/// </summary>
+static class CommonScene
+{
+	/// <summary>A fresh world; PlayerPrefs in a new folder unless keepPrefs (a restart of the game).</summary>
+	public static void Reset(bool keepPrefs = false)
+	{
+		if (!keepPrefs)
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "t-common-" + Guid.NewGuid().ToString("N")));
+		EngineHost.Reset();
+		SharedState.readyToUpdate = false;
+	}
+
+	/// <summary>A loopback address nothing listens on: the server is unreachable.</summary>
+	public const string Offline = "http://127.0.0.1:9";
+
+	public static GameObject Managers(string homeUrl, params Type[] managers)
+	{
+		new GameObject("CorutineProvider").AddComponent<CorutineProvider>();
+		var go = new GameObject("Managers");
+		go.SetActive(false);
+		var connection = go.AddComponent<ConnectionInfoManager>();
+		connection.gameName = "dollhouse";
+		connection.homeURL = homeUrl;
+		go.AddComponent<CanvasManager>().canvas = new GameObject("Canvas").AddComponent<Canvas>();
+		foreach (Type manager in managers) go.AddComponent(manager);
+		go.AddComponent<ManagersContainer>();
+		go.SetActive(true);
+		return go;
+	}
+
+	/// <summary>Runs frames until done (real requests take real time); false on timeout.</summary>
+	public static bool RunUntil(Func<bool> done, float seconds = 10f)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (!done())
+		{
+			if (DateTime.UtcNow > end) return false;
+			EngineHost.Frame(1f / 30f);
+			Thread.Sleep(5);
+		}
+		return true;
+	}
+}
