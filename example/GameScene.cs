@@ -26,11 +26,8 @@ public class GameScene : IDisposable
 	public Canvas canvas;
 	public StateMachineManager stateMachine;
 
-	/// <summary>The rooms of the home screen, in order, with the translation keys of their texts.</summary>
+	/// <summary>The rooms of the home screen, in order: their LevelData assets are Resources/Rooms/*.asset.</summary>
 	static readonly string[] Rooms = { "room1", "room2", "room3", "christmas" };
-
-	/// <summary>The real time the first scene's load takes.</summary>
-	const int FirstSceneLoadMilliseconds = 300;
 
 	public GameScene()
 	{
@@ -46,7 +43,6 @@ public class GameScene : IDisposable
 		FreshStatics();
 
 		EngineHost.RegisterScene("Match3", BuildMatch3);
-		AddRoomAssets();
 		BuildFirstScene();
 	}
 
@@ -73,6 +69,7 @@ public class GameScene : IDisposable
 		SetStatic(typeof(States.LevelChooser), "visited", false);
 		AppsFlyerManager.wasLaunchSend = false;
 		AppsFlyerManager.endInit = false;
+		SetStatic(typeof(HomeDesignFunnel), "_instance", null);
 	}
 
 	static void SetStatic(Type type, string name, object value)
@@ -123,10 +120,6 @@ public class GameScene : IDisposable
 		{
 			root.SetActive(true);
 		}
-
-		// Unity takes real time to load the first scene and run its first frames; the answers to
-		// the requests sent in Awake (settings, texts, player data) come in meanwhile.
-		System.Threading.Thread.Sleep(FirstSceneLoadMilliseconds);
 	}
 
 	/// <summary>
@@ -139,7 +132,7 @@ public class GameScene : IDisposable
 
 		Manager<ConnectionInfoManager>(root, m =>
 		{
-			m.gameName = "dollhouse";
+			m.gameName = "home-design";
 			m.homeURL = serverUrl;
 		});
 		Manager<StatsManager>(root);
@@ -302,33 +295,6 @@ public class GameScene : IDisposable
 	}
 
 	/// <summary>
-	/// The rooms' LevelData assets, which the game loads by path from Resources (LevelManager's
-	/// ResourcesList), each with a room prefab. The Resources stand-in reads only text files, so the
-	/// assets are put where its Resources.Load finds them.
-	/// </summary>
-	static void AddRoomAssets()
-	{
-		var loaded = (Dictionary<string, UnityEngine.Object>)typeof(Resources)
-			.GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		for (int i = 0; i < Rooms.Length; i++)
-		{
-			var room = ScriptableObject.CreateInstance<LevelData>();
-			room.name = Rooms[i];
-			room.index = i;
-			room.titleKey = Rooms[i] + ".title";
-			room.descriptionKey = Rooms[i] + ".description";
-			room.eventName = Rooms[i] == "christmas" ? "Christmas" : "";
-			room.sky1 = new Color(0.55f, 0.75f, 0.95f);
-			room.sky2 = new Color(0.95f, 0.85f, 0.7f);
-			room.fogColor = new Color(0.8f, 0.85f, 0.9f);
-			GameObject prefab = Placeholder.Prefab(Rooms[i]);
-			Placeholder.Fill(prefab.AddComponent<LevelRepresentation>());
-			room.prefab = prefab;
-			loaded[typeof(GameObject).FullName + ":Rooms/" + Rooms[i]] = room;
-		}
-	}
-
-	/// <summary>
 	/// What the "Match3" scene held: the match-3 engine's assistants.
 	/// </summary>
 	static void BuildMatch3()
@@ -388,18 +354,6 @@ public class GameScene : IDisposable
 			}
 		}
 		Placeholder.Fill(component);
-		// Fields hidden from the Inspector were never set there: they stay empty.
-		for (Type t = component.GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
-		{
-			foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
-			{
-				if (field.IsDefined(typeof(HideInInspector), true) && field.GetValue(component) is UnityEngine.Object filled && filled != null)
-				{
-					UnityEngine.Object.DestroyImmediate(filled is Component c ? c.gameObject : filled);
-					field.SetValue(component, null);
-				}
-			}
-		}
 	}
 
 	static void SetField(object target, string name, object value)

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using Common.Managers;
 using Common.Managers.States;
 using TMPro;
@@ -37,7 +36,7 @@ public static class Program
 
 		using (var scene = new GameScene())
 		{
-			// Boot: frames until the first screen settles (real requests take real time).
+			// Boot: frames until the first screen settles.
 			Run(1f);
 			string line;
 			while ((line = Console.ReadLine()) != null)
@@ -102,17 +101,13 @@ public static class Program
 		}
 	}
 
-	/// <summary>Runs frames of game time; a little real time passes too, so answers from the server arrive.</summary>
+	/// <summary>Runs frames of game time.</summary>
 	public static void Run(float seconds)
 	{
 		int frames = Math.Max(1, (int)Math.Round(seconds / FrameStep));
 		for (int i = 0; i < frames; i++)
 		{
 			EngineHost.Frame(FrameStep);
-			if (i % 10 == 0)
-			{
-				Thread.Sleep(1);
-			}
 		}
 	}
 

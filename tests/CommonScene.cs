@@ -29,7 +29,7 @@ static class CommonScene
 		var go = new GameObject("Managers");
 		go.SetActive(false);
 		var connection = go.AddComponent<ConnectionInfoManager>();
-		connection.gameName = "dollhouse";
+		connection.gameName = "home-design";
 		connection.homeURL = homeUrl;
 		go.AddComponent<CanvasManager>().canvas = new GameObject("Canvas").AddComponent<Canvas>();
 		foreach (Type manager in managers) go.AddComponent(manager);

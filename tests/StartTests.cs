@@ -30,7 +30,12 @@ public class StartTests : IDisposable
 	{
 		scene.Dispose();
 		EngineHost.Reset();
-		Directory.Delete(dataPath, true);
+		// The game unpacks downloaded levels into the folder on a worker thread that may still run.
+		for (int tries = 1; ; tries++)
+		{
+			try { Directory.Delete(dataPath, true); return; }
+			catch (IOException) when (tries < 50) { Thread.Sleep(100); }
+		}
 	}
 
 	[Fact]
@@ -48,16 +53,9 @@ public class StartTests : IDisposable
 	public void AServerVersionAboveTheGamesOpensTheUpdateScreenWhoseButtonOpensTheStore(string serverVersion, bool update)
 	{
 		scene.server.SetVersion("android", serverVersion);
-		Assert.True(RunUntil(() => Top() is LevelChooser && Title() != null));
-		// Both screens so far have asked for the version; the answers come in.
-		Assert.True(RunUntil(() => scene.server.Requests.Count(r => r.Contains("GetCurrentVersion")) == 2));
+		// The home screen asks for the version as the first screen did; boot settles on one screen or the other.
+		Assert.True(RunUntil(() => Top() is UpdateState || (Top() is LevelChooser && Title() != null)));
 		RunUntil(() => false, 0.5f);
-
-		// The next screen change (here: the URL changer opened and closed) checks the flag.
-		Find<Button>("urlChanger").OnPointerClick(null);
-		RunUntil(() => false, 0.2f);
-		Find<Button>("closeBtn").OnPointerClick(null);
-		RunUntil(() => false, 0.2f);
 
 		Assert.Equal(update, Top() is UpdateState);
 		if (update)
@@ -84,15 +82,13 @@ public class StartTests : IDisposable
 		return scene.canvas.GetComponentsInChildren<T>().FirstOrDefault(c => c.gameObject.name == name);
 	}
 
-	/// <summary>Runs frames until done (answers from the server take real time); false on timeout.</summary>
+	/// <summary>Runs frames of 1/30 s until done, for at most that many seconds of game time; false on timeout.</summary>
 	static bool RunUntil(Func<bool> done, float seconds = 10f)
 	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (!done())
+		for (int frames = (int)(seconds * 30); !done(); frames--)
 		{
-			if (DateTime.UtcNow > end) return false;
+			if (frames <= 0) return false;
 			EngineHost.Frame(1f / 30f);
-			Thread.Sleep(5);
 		}
 		return true;
 	}

@@ -26,7 +26,8 @@ namespace UnityEngine
 		/// Gives each unset serialized field of c (public or [SerializeField], inherited too) a value as the
 		/// editor's serializer would: an Object reference a blank placeholder named after the field (a child
 		/// GameObject; for a component type that child with the component, filled in turn to depth-1; an asset
-		/// a new one), an array or list an empty one, a string "", a [Serializable] class a new instance.
+		/// a new one; not for a [HideInInspector] field), an array or list an empty one, a string "", a
+		/// [Serializable] class a new instance.
 		/// </summary>
 		public static void Fill(Component c, int depth = 3)
 		{
@@ -39,7 +40,8 @@ namespace UnityEngine
 					Type ft = f.FieldType;
 					if (typeof(Object).IsAssignableFrom(ft))
 					{
-						if ((Object)value != null) continue;
+						// a field hidden from the Inspector was never set there
+						if ((Object)value != null || f.IsDefined(typeof(HideInInspector), true)) continue;
 						Object made = Make(ft, f.Name, c.transform, depth);
 						if (made != null) f.SetValue(c, made);
 					}

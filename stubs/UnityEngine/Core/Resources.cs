@@ -1,17 +1,21 @@
 // Stand-in for Unity's UnityEngine.Resources (engine not available): files under the build output's
-// Resources/ folder (text/xml/json/bytes as TextAsset); anything missing is a blank placeholder named after
-// its path (a GameObject prefab, or `new T()` for art such as Sprite).
+// Resources/ folder (text/xml/json/bytes as TextAsset; a ScriptableObject asset as a .asset file holding
+// JSON of its fields, "m_Script" naming its class, an Object reference given as a Resources path);
+// anything missing is a blank placeholder named after its path (a GameObject prefab, or `new T()` for art
+// such as Sprite).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
-		static readonly string[] textExtensions = { ".txt", ".xml", ".json", ".bytes" };
+		static readonly string[] textExtensions = { ".txt", ".xml", ".json", ".bytes", ".asset" };
 		internal static void DropCache() { loaded.Clear(); }
 
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
@@ -32,7 +36,9 @@ namespace UnityEngine
 			bool component = typeof(Component).IsAssignableFrom(type);
 			Type kind = type == typeof(Object) || component ? typeof(GameObject) : type;
 			string file = FindFile(path);
-			if (file != null && (type == typeof(Object) || type == typeof(TextAsset))) kind = typeof(TextAsset);
+			bool asset = file != null && Path.GetExtension(file).ToLowerInvariant() == ".asset";
+			if (asset && type == typeof(Object)) kind = ScriptType(file);
+			else if (file != null && (type == typeof(Object) || type == typeof(TextAsset))) kind = typeof(TextAsset);
 			string key = kind.FullName + ":" + path;
 			if (!loaded.TryGetValue(key, out Object obj) || obj == null)
 			{
@@ -52,6 +58,8 @@ namespace UnityEngine
 			if (typeof(ScriptableObject).IsAssignableFrom(kind))
 			{
 				ScriptableObject so = ScriptableObject.CreateInstance(kind);
+				if (file != null && Path.GetExtension(file).ToLowerInvariant() == ".asset")
+					JsonConvert.PopulateObject(File.ReadAllText(file), so, new JsonSerializerSettings { Converters = { new PathConverter() } });
 				so.name = name;
 				return so;
 			}
@@ -59,6 +67,25 @@ namespace UnityEngine
 			var o = (Object)Activator.CreateInstance(kind, true);
 			o.name = name;
 			return o;
+		}
+
+		/// <summary>The ScriptableObject class that a .asset file's "m_Script" names.</summary>
+		static Type ScriptType(string file)
+		{
+			string script = (string)JObject.Parse(File.ReadAllText(file))["m_Script"];
+			return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(script)).First(t => t != null);
+		}
+
+		/// <summary>An Object reference in a .asset file: the Resources path it loads from.</summary>
+		sealed class PathConverter : JsonConverter
+		{
+			public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType); }
+			public override bool CanWrite { get { return false; } }
+			public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+			{
+				return reader.TokenType == JsonToken.Null ? null : Load((string)reader.Value, objectType);
+			}
+			public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { throw new NotSupportedException(); }
 		}
 
 		public static Object[] LoadAll(string path)

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Networking.UnityWebRequest (engine not available): a real HTTP request
-// (HttpClient on a worker task, see WebTransfer) whose result is applied on the main thread in a later
-// frame of the player loop. Outside hosts go to the server stand-in (OutsideUrl).
+// (HttpClient on a worker task, see WebTransfer) whose result is applied on the main thread in the next
+// frame of the player loop (FrameQueue waits for it). Outside hosts go to the server stand-in (OutsideUrl).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -136,7 +136,7 @@ namespace UnityEngine.Networking
 				if (!task.IsCompleted) return false;
 				Apply(task.IsFaulted ? new WebReply { networkError = task.Exception.GetBaseException().Message } : task.Result);
 				return true;
-			});
+			}, task);
 			return operation;
 		}
 

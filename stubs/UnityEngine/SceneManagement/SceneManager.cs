@@ -22,7 +22,8 @@ namespace UnityEngine.SceneManagement
 		public static int sceneCount { get { return loadedScenes.Count; } }
 		public static Scene GetSceneAt(int index) { return new Scene(loadedScenes[index]); }
 
-		/// <summary>Loads at the start of the next frame: runs the registered build action, then the operation is done.</summary>
+		/// <summary>Loads at the start of the next frame: runs the registered build action; the scene counts as loaded
+		/// and the operation is done a frame later, since loading a scene takes longer than a frame in Unity.</summary>
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
 			var op = new AsyncOperation();
@@ -43,10 +44,9 @@ namespace UnityEngine.SceneManagement
 					if (go.transform.parent == null && !go.dontDestroy) Object.DestroyImmediate(go);
 				loadedScenes.Clear();
 			}
-			loadedScenes.Add(sceneName);
 			try { build(); }
 			catch (Exception e) { Debug.LogException(e); }
-			op.Finish();
+			EngineHost.pendingSceneLoads.Add(() => { loadedScenes.Add(sceneName); op.Finish(); });
 		}
 
 		internal static void ResetScenes()
