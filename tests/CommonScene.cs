@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Threading;
 using Common.Managers;
 using UnityEngine;
 
@@ -38,15 +37,13 @@ static class CommonScene
 		return go;
 	}
 
-	/// <summary>Runs frames until done (real requests take real time); false on timeout.</summary>
+	/// <summary>Runs frames of 1/30 s until done, for at most that many seconds of game time; false on timeout.</summary>
 	public static bool RunUntil(Func<bool> done, float seconds = 10f)
 	{
-		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
-		while (!done())
+		for (int frames = (int)(seconds * 30); !done(); frames--)
 		{
-			if (DateTime.UtcNow > end) return false;
+			if (frames <= 0) return false;
 			EngineHost.Frame(1f / 30f);
-			Thread.Sleep(5);
 		}
 		return true;
 	}

@@ -58,7 +58,7 @@ public class StartJobsTests : IDisposable
 		var currency = Manager.Get<CurrencyManager>();
 		Assert.Equal(1234, currency.currency.Value);
 		Assert.Equal(17, currency.hardCurrency.Value);
-		Assert.True(RunUntil(() => Manager.Get<IAPManager>().IsInitialized()));
+		Assert.True(CommonScene.RunUntil(() => Manager.Get<IAPManager>().IsInitialized()));
 		Assert.Equal("$4.99", Manager.Get<IAPManager>().GetProductPrice("server.pack"));
 	}
 
@@ -69,7 +69,7 @@ public class StartJobsTests : IDisposable
 		Boot();
 
 		var currency = Manager.Get<CurrencyManager>();
-		Assert.True(RunUntil(() => currency.currency.Value == 4321), "currency not restored: " + currency.currency.Value);
+		Assert.True(CommonScene.RunUntil(() => currency.currency.Value == 4321), "currency not restored: " + currency.currency.Value);
 		Assert.Equal(77, currency.hardCurrency.Value);
 		Assert.Equal(12, Manager.Get<MinigameManager>().currentData.currentLevel);
 	}
@@ -82,11 +82,11 @@ public class StartJobsTests : IDisposable
 
 		string saved = (currency.currency.Value + 100).ToString();
 		currency.AddCurrency(100);
-		Assert.True(RunUntil(() => server.GetPlayerData(player)?.sc == saved), "not saved: " + server.GetPlayerData(player)?.sc);
+		Assert.True(CommonScene.RunUntil(() => server.GetPlayerData(player)?.sc == saved), "not saved: " + server.GetPlayerData(player)?.sc);
 
 		server.PushPlayerData(player, new PlayerRecord { sc = "9999", hc = "55" });
 		currency.AddCurrency(1);
-		Assert.True(RunUntil(() => currency.currency.Value == 9999), "server's copy not applied: " + currency.currency.Value);
+		Assert.True(CommonScene.RunUntil(() => currency.currency.Value == 9999), "server's copy not applied: " + currency.currency.Value);
 		Assert.Equal(55, currency.hardCurrency.Value);
 	}
 
@@ -94,14 +94,14 @@ public class StartJobsTests : IDisposable
 	public void TheFunnelEventOfTheFirstHomeScreenReachesTheStatsRouteOncePerInstall()
 	{
 		Boot();
-		Assert.True(RunUntil(() => GameLoadedStats() == 1), "GAME_LOADED not received");
+		Assert.True(CommonScene.RunUntil(() => GameLoadedStats() == 1), "GAME_LOADED not received");
 
 		// A second start of the same install raises it again, but it was sent already: after the
 		// stats' send interval (5 s) nothing more has come.
 		scene.Dispose();
 		EngineHost.Reset();
 		Boot();
-		RunUntil(() => false, 6f);
+		CommonScene.RunUntil(() => false, 6f);
 		Assert.Equal(1, GameLoadedStats());
 	}
 
@@ -109,7 +109,7 @@ public class StartJobsTests : IDisposable
 	void Boot()
 	{
 		scene = new GameScene();
-		Assert.True(RunUntil(() => scene.stateMachine.currentState is LevelChooser && Manager.Get<ModelManager>().modelDownloaded), "no home screen");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser && Manager.Get<ModelManager>().modelDownloaded), "no home screen");
 	}
 
 	int GameLoadedStats()
@@ -120,16 +120,5 @@ public class StartJobsTests : IDisposable
 	static bool IsGameLoaded(JObject stat)
 	{
 		return (string)stat["serversideId"] == "match3StartFunnel" && (string)stat["action_type"] == "GAME_LOADED";
-	}
-
-	/// <summary>Runs frames of 1/30 s until done, for at most that many seconds of game time; false on timeout.</summary>
-	static bool RunUntil(Func<bool> done, float seconds = 10f)
-	{
-		for (int frames = (int)(seconds * 30); !done(); frames--)
-		{
-			if (frames <= 0) return false;
-			EngineHost.Frame(1f / 30f);
-		}
-		return true;
 	}
 }

@@ -41,7 +41,7 @@ public class StartTests : IDisposable
 	[Fact]
 	public void BootReachesTheHomeScreenWithTheRoomTitleFromTheServerAndAPlayButton()
 	{
-		Assert.True(RunUntil(() => Top() is LevelChooser && Title() == "Living Room"), "no home screen with the room's title");
+		Assert.True(CommonScene.RunUntil(() => Top() is LevelChooser && Title() == "Living Room"), "no home screen with the room's title");
 
 		Button play = Find<Button>("enterLevel");
 		Assert.True(play.isActiveAndEnabled && play.interactable);
@@ -54,8 +54,8 @@ public class StartTests : IDisposable
 	{
 		scene.server.SetVersion("android", serverVersion);
 		// The home screen asks for the version as the first screen did; boot settles on one screen or the other.
-		Assert.True(RunUntil(() => Top() is UpdateState || (Top() is LevelChooser && Title() != null)));
-		RunUntil(() => false, 0.5f);
+		Assert.True(CommonScene.RunUntil(() => Top() is UpdateState || (Top() is LevelChooser && Title() != null)));
+		CommonScene.RunUntil(() => false, 0.5f);
 
 		Assert.Equal(update, Top() is UpdateState);
 		if (update)
@@ -80,16 +80,5 @@ public class StartTests : IDisposable
 	T Find<T>(string name) where T : Component
 	{
 		return scene.canvas.GetComponentsInChildren<T>().FirstOrDefault(c => c.gameObject.name == name);
-	}
-
-	/// <summary>Runs frames of 1/30 s until done, for at most that many seconds of game time; false on timeout.</summary>
-	static bool RunUntil(Func<bool> done, float seconds = 10f)
-	{
-		for (int frames = (int)(seconds * 30); !done(); frames--)
-		{
-			if (frames <= 0) return false;
-			EngineHost.Frame(1f / 30f);
-		}
-		return true;
 	}
 }
