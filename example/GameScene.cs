@@ -100,6 +100,7 @@ public class GameScene : IDisposable
 		roots.Add(uiCamera.gameObject);
 
 		canvas = Root<Canvas>("Canvas");
+		((RectTransform)canvas.transform).sizeDelta = new Vector2(1920f, 1080f);
 		roots.Add(canvas.gameObject);
 		GameObject roomCanvas = Inactive("RoomCanvas");
 		roomCanvas.AddComponent<Canvas>();
@@ -109,6 +110,7 @@ public class GameScene : IDisposable
 		roots.Add(Root<AssetBundleManager>("AssetBundleManager").gameObject);
 		roots.Add(Root<DustManager>("DustManager").gameObject);
 		roots.Add(Root<StoryManager>("StoryManager").gameObject);
+		roots.Add(Root<ItemsRender>("ItemsRender").gameObject);
 
 		LevelThingsContainer levelThings = BuildLevelThings();
 		roots.Add(levelThings.gameObject);
@@ -164,6 +166,7 @@ public class GameScene : IDisposable
 		Manager<OverlayManager>(root, m =>
 		{
 			m.overlayCanvas = canvas;
+			m.hintLoadingOverlayContent = Resources.Load<HintLoadingOverlayContent>("Overlays/HintLoadingOverlayContent");
 			m.comboBreakpoint = new[] { 3, 5, 8 };
 			m.comboTrigger = new[] { "Good", "Great", "Amazing" };
 		});
@@ -230,7 +233,7 @@ public class GameScene : IDisposable
 		Manager<FeedbackManager>(root);
 		Manager<RoomsDownloaderManager>(root);
 		Manager<RateUsManager>(root);
-		Manager<DialogueManager>(root);
+		Manager<DialogueManager>(root, m => m.dialogue = Resources.Load<Dialogue>("Prefabs/Dialogue"));
 
 		root.AddComponent<ManagersContainer>();
 		return root;

@@ -112,7 +112,7 @@ public static class Program
 	}
 
 	/// <summary>A click on the active, interactable button of that name.</summary>
-	static void Click(GameScene scene, string name)
+	public static void Click(GameScene scene, string name)
 	{
 		Button button = UnityEngine.Object.FindObjectsOfType<Button>()
 			.FirstOrDefault(b => b.gameObject.name == name && b.isActiveAndEnabled && b.interactable);
@@ -126,7 +126,7 @@ public static class Program
 	}
 
 	/// <summary>A swipe on the board from slot x,y towards dir, through the engine's pointer input.</summary>
-	static void Swap(int x, int y, string dir)
+	public static void Swap(int x, int y, string dir)
 	{
 		Side side;
 		switch (dir)
@@ -223,6 +223,41 @@ public static class Program
 		foreach (Transform child in root)
 		{
 			Describe(child, 0, text);
+		}
+		return text.ToString() + Board();
+	}
+
+	/// <summary>
+	/// The match-3 board while a level is played: a line per row (y from the top), a letter per slot:
+	/// the chip's colour (R G B Y P O K, U uncoloured), a block's layers as a digit (a chip-less block #), an empty slot ".".
+	/// </summary>
+	static string Board()
+	{
+		if (Slot.all.Count == 0 || Slot.all.Values.All(slot => slot == null))
+		{
+			return "";
+		}
+		int width = Slot.all.Keys.Max(p => p.x) + 1, height = Slot.all.Keys.Max(p => p.y) + 1;
+		var text = new StringBuilder("board\n");
+		for (int y = 0; y < height; y++)
+		{
+			text.Append("  ");
+			for (int x = 0; x < width; x++)
+			{
+				Slot slot;
+				char c = ' ';
+				if (Slot.all.TryGetValue(new Int2(x, y), out slot) && slot != null)
+				{
+					if (slot.block != null)
+						c = slot.block is ILayered layered ? (char)('0' + Math.Min(layered.layer, 9)) : '#';
+					else if (slot.chip == null)
+						c = '.';
+					else
+						c = "RGBYPOKU"[Math.Min((int)slot.color, 7)];
+				}
+				text.Append(c);
+			}
+			text.Append('\n');
 		}
 		return text.ToString();
 	}

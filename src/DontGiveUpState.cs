@@ -25,9 +25,10 @@ public class DontGiveUpState : HomeDesignState<DontGiveUpStateConnector>
     
         var liveOpManager = Manager.Get<LiveOpsManager>();
         // Each entry pairs a live-op requirement key with the points at stake; the text fields are
-        // set inside the loop, so with no entries they keep their prefab text.
+        // set inside the loop, so with no entries whose live op is active they keep their prefab text.
         foreach (var liveOp in dontGiveUpStateStartParameter.possiveLiveOps)
         {
+            if (liveOpManager.LiveOpWithRequirement(liveOp.Key) == null) continue;
             var liveOpCount = Object.Instantiate(connector.liveOpCountPrefab.gameObject, connector.liveOps.transform).GetComponent<LiveOpCount>();
             var liveOpForCount = liveOpManager.LiveOpWithRequirement(liveOp.Key);
             liveOpCount.Init(liveOpManager.GetSpriteResource(liveOpForCount.representationPath), liveOp.Value);

@@ -24,8 +24,9 @@ public class ExitContent : MonoBehaviour
 		var manager = Manager.Get<LiveOpsManager>();
 		foreach (var item in possiveLiveOps)
 		{
-			// One row per entry. The key looks up the live op for its icon, and the value is the
-			// count shown.
+			if (manager.LiveOpWithRequirement(item.Key) == null) continue;
+			// One row per entry whose live op is active. The key looks up the live op for its icon,
+			// and the value is the count shown.
 			var view = Instantiate(LiveOpCountPrefab.gameObject, liveOps.transform).GetComponent<LiveOpCount>();
 			var liveOp = manager.LiveOpWithRequirement(item.Key);
 			view.Init(manager.GetSpriteResource(liveOp.representationPath), item.Value);

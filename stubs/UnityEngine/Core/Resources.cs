@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Resources (engine not available): files under the build output's
 // Resources/ folder (text/xml/json/bytes as TextAsset; a ScriptableObject asset as a .asset file holding
-// JSON of its fields, "m_Script" naming its class, an Object reference given as a Resources path);
+// JSON of its fields, "m_Script" naming its class, an Object reference given as a Resources path; a prefab
+// as a .prefab file, see PrefabFile);
 // anything missing is a blank placeholder named after its path (a GameObject prefab, or `new T()` for art
 // such as Sprite).
 using System;
@@ -15,7 +16,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
-		static readonly string[] textExtensions = { ".txt", ".xml", ".json", ".bytes", ".asset" };
+		static readonly string[] textExtensions = { ".txt", ".xml", ".json", ".bytes", ".asset", ".prefab" };
 		internal static void DropCache() { loaded.Clear(); }
 
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
@@ -37,7 +38,9 @@ namespace UnityEngine
 			Type kind = type == typeof(Object) || component ? typeof(GameObject) : type;
 			string file = FindFile(path);
 			bool asset = file != null && Path.GetExtension(file).ToLowerInvariant() == ".asset";
+			bool prefab = file != null && Path.GetExtension(file).ToLowerInvariant() == ".prefab";
 			if (asset && type == typeof(Object)) kind = ScriptType(file);
+			else if (prefab && type == typeof(Object)) kind = typeof(GameObject);
 			else if (file != null && (type == typeof(Object) || type == typeof(TextAsset))) kind = typeof(TextAsset);
 			string key = kind.FullName + ":" + path;
 			if (!loaded.TryGetValue(key, out Object obj) || obj == null)
@@ -54,7 +57,8 @@ namespace UnityEngine
 			string name = path.Split('/').Last();
 			if (kind == typeof(TextAsset))
 				return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = name };
-			if (kind == typeof(GameObject)) return Placeholder.Prefab(name);
+			if (kind == typeof(GameObject))
+				return file != null && Path.GetExtension(file).ToLowerInvariant() == ".prefab" ? PrefabFile.Load(file, name) : Placeholder.Prefab(name);
 			if (typeof(ScriptableObject).IsAssignableFrom(kind))
 			{
 				ScriptableObject so = ScriptableObject.CreateInstance(kind);

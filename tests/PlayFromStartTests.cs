@@ -1,0 +1,63 @@
+using System;
+using Yurowm.GameCore;
+using System.IO;
+using System.Threading;
+using States;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A new player's way from the start (GameScene, its own server stand-in) to a match-3 level, as the
+/// program's commands make it: enter the room, the first-run tutorial up to its minigame button, the
+/// booster popup's play button, then a swipe on the board.
+/// </summary>
+public class PlayFromStartTests : IDisposable
+{
+	readonly string dataPath = Path.Combine(Path.GetTempPath(), "play-tests-" + Guid.NewGuid().ToString("N"));
+	readonly GameScene scene;
+
+	public PlayFromStartTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		EngineHost.Reset();
+		scene = new GameScene();
+	}
+
+	public void Dispose()
+	{
+		scene.Dispose();
+		EngineHost.Reset();
+		for (int tries = 1; ; tries++)
+		{
+			try { Directory.Delete(dataPath, true); return; }
+			catch (IOException) when (tries < 50) { Thread.Sleep(100); }
+		}
+	}
+
+	[Fact]
+	public void ANewPlayerEntersTheRoomStartsTheFirstLevelAndWinsItWithAMatchingSwap()
+	{
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
+		Program.Click(scene, "enterLevel");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "the room did not open");
+		// The tutorial: buy the sofa with the starting coins, try the table (no money), then the minigame button shows.
+		Program.Click(scene, "button");
+		Program.Click(scene, "okButton");
+		Program.Click(scene, "button");
+		Program.Click(scene, "minigameBtn");
+		Program.Click(scene, "mainButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current.rule.GetMode() == PlayingMode.Wait), "the level did not start");
+		Program.Run(1f); // the board's camera flies in
+		SessionInfo session = SessionInfo.current;
+		Assert.Equal(10, session.GetMovesCount());
+
+		// Level 1: the red at (3,3) swapped left makes a row of three reds, the level's goal.
+		Program.Swap(2, 3, "right");
+
+		Assert.Equal(9, session.GetMovesCount());
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is MinigameWin), "the level was not won");
+		// Each screen on the way started whole (a state that throws in StartState still shows its buttons).
+		Assert.DoesNotContain(EngineHost.Logs, line => line.Contains("Exception"));
+	}
+}
