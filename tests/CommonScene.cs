@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using Common.Managers;
 using UnityEngine;
 
@@ -17,6 +18,16 @@ static class CommonScene
 			Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "t-common-" + Guid.NewGuid().ToString("N")));
 		EngineHost.Reset();
 		SharedState.readyToUpdate = false;
+	}
+
+	/// <summary>Deletes a data folder; the game unpacks downloaded levels into it on a worker thread that may still run.</summary>
+	public static void DeleteDataFolder(string path)
+	{
+		for (int tries = 1; ; tries++)
+		{
+			try { Directory.Delete(path, true); return; }
+			catch (IOException) when (tries < 50) { Thread.Sleep(100); }
+		}
 	}
 
 	/// <summary>A loopback address nothing listens on: the server is unreachable.</summary>

@@ -1,7 +1,6 @@
 using System;
 using Yurowm.GameCore;
 using System.IO;
-using System.Threading;
 using States;
 using UnityEngine;
 using Xunit;
@@ -28,11 +27,7 @@ public class PlayFromStartTests : IDisposable
 	{
 		scene.Dispose();
 		EngineHost.Reset();
-		for (int tries = 1; ; tries++)
-		{
-			try { Directory.Delete(dataPath, true); return; }
-			catch (IOException) when (tries < 50) { Thread.Sleep(100); }
-		}
+		CommonScene.DeleteDataFolder(dataPath);
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Common.Managers;
 using Common.Utils;
 using GameServer;
@@ -38,12 +37,7 @@ public class StartJobsTests : IDisposable
 		server.Stop();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 		EngineHost.Reset();
-		// The game unpacks downloaded levels into the folder on a worker thread that may still run.
-		for (int tries = 1; ; tries++)
-		{
-			try { Directory.Delete(dataPath, true); return; }
-			catch (IOException) when (tries < 50) { Thread.Sleep(100); }
-		}
+		CommonScene.DeleteDataFolder(dataPath);
 	}
 
 	[Fact]

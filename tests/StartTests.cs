@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Common.Managers.States;
 using States;
 using TMPro;
@@ -30,12 +29,7 @@ public class StartTests : IDisposable
 	{
 		scene.Dispose();
 		EngineHost.Reset();
-		// The game unpacks downloaded levels into the folder on a worker thread that may still run.
-		for (int tries = 1; ; tries++)
-		{
-			try { Directory.Delete(dataPath, true); return; }
-			catch (IOException) when (tries < 50) { Thread.Sleep(100); }
-		}
+		CommonScene.DeleteDataFolder(dataPath);
 	}
 
 	[Fact]
