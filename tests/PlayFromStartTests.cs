@@ -1,6 +1,5 @@
 using System;
 using Yurowm.GameCore;
-using System.IO;
 using States;
 using UnityEngine;
 using Xunit;
@@ -10,26 +9,8 @@ using Xunit;
 /// program's commands make it: enter the room, the first-run tutorial up to its minigame button, the
 /// booster popup's play button, then a swipe on the board.
 /// </summary>
-public class PlayFromStartTests : IDisposable
+public class PlayFromStartTests : StartedGame
 {
-	readonly string dataPath = Path.Combine(Path.GetTempPath(), "play-tests-" + Guid.NewGuid().ToString("N"));
-	readonly GameScene scene;
-
-	public PlayFromStartTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-		EngineHost.Reset();
-		scene = new GameScene();
-	}
-
-	public void Dispose()
-	{
-		scene.Dispose();
-		EngineHost.Reset();
-		CommonScene.DeleteDataFolder(dataPath);
-	}
-
 	[Fact]
 	public void ANewPlayerEntersTheRoomStartsTheFirstLevelAndWinsItWithAMatchingSwap()
 	{

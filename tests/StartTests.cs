@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Common.Managers.States;
 using States;
@@ -12,26 +11,8 @@ using Xunit;
 /// The start as the program makes it (GameScene, with its own server stand-in): boot to the home
 /// screen, and the version check that opens the update screen.
 /// </summary>
-public class StartTests : IDisposable
+public class StartTests : StartedGame
 {
-	readonly string dataPath = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid().ToString("N"));
-	readonly GameScene scene;
-
-	public StartTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-		EngineHost.Reset();
-		scene = new GameScene();
-	}
-
-	public void Dispose()
-	{
-		scene.Dispose();
-		EngineHost.Reset();
-		CommonScene.DeleteDataFolder(dataPath);
-	}
-
 	[Fact]
 	public void BootReachesTheHomeScreenWithTheRoomTitleFromTheServerAndAPlayButton()
 	{

@@ -8,6 +8,27 @@ public abstract class IBlock : ISlotContent
 {
     /// <summary>False: the slot holds no chip while the block is there (chips do not pass).</summary>
     public virtual bool CanItContainChip() { return false; }
+
+    /// <summary>True for a block that a chip matched next to it hits (Ice, Sandwich).</summary>
+    protected virtual bool hitByNeighbourMatch { get { return false; } }
+
+    public override void Initialize()
+    {
+        base.Initialize();
+        if (hitByNeighbourMatch) Project.onSlotContentPrepareToDestroy.AddListener(OnContentDestroyed);
+    }
+
+    public override void OnKill()
+    {
+        Project.onSlotContentPrepareToDestroy.RemoveListener(OnContentDestroyed);
+    }
+
+    void OnContentDestroyed(ISlotContent content)
+    {
+        if (content.context == null || content.context.reason != HitReason.Matching) return;
+        if (content is IChip && slot != null && content.slot != null && slot.position.FourSideDistanceTo(content.slot.position) == 1)
+            slot.HitAndScore();
+    }
 }
 
 namespace Yurowm.GameCore

@@ -13,24 +13,8 @@ public class Ice : IBlock, IDestroyable
 
     public override bool CanItContainChip() { return true; }
 
-    public override void Initialize()
-    {
-        base.Initialize();
-        Project.onSlotContentPrepareToDestroy.AddListener(OnContentDestroyed);
-    }
-
-    public override void OnKill()
-    {
-        Project.onSlotContentPrepareToDestroy.RemoveListener(OnContentDestroyed);
-    }
-
     /// <summary>A chip matched next to it hits it.</summary>
-    void OnContentDestroyed(ISlotContent content)
-    {
-        if (content.context == null || content.context.reason != HitReason.Matching) return;
-        if (content is IChip && slot != null && content.slot != null && slot.position.FourSideDistanceTo(content.slot.position) == 1)
-            slot.HitAndScore();
-    }
+    protected override bool hitByNeighbourMatch { get { return true; } }
 
     public IEnumerator Destroying(bool isForced)
     {

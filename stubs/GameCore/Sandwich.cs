@@ -17,24 +17,8 @@ public class Sandwich : IBlock, ILayered, IDestroyable, INeedToBeSetup, IGraphic
 
     public override bool CanItContainChip() { return false; }
 
-    public override void Initialize()
-    {
-        base.Initialize();
-        Project.onSlotContentPrepareToDestroy.AddListener(OnContentDestroyed);
-    }
-
-    public override void OnKill()
-    {
-        Project.onSlotContentPrepareToDestroy.RemoveListener(OnContentDestroyed);
-    }
-
     /// <summary>A chip matched next to it hits it.</summary>
-    void OnContentDestroyed(ISlotContent content)
-    {
-        if (content.context == null || content.context.reason != HitReason.Matching) return;
-        if (content is IChip && slot != null && content.slot != null && slot.position.FourSideDistanceTo(content.slot.position) == 1)
-            slot.HitAndScore();
-    }
+    protected override bool hitByNeighbourMatch { get { return true; } }
 
     public virtual int GetLayerCount() { return 3; }
 
