@@ -13,7 +13,7 @@ using Yurowm.GameCore;
 
 /// <summary>
 /// The start: builds the first scene (GameScene), runs frames of 1/30 s and takes commands from
-/// standard input, one a line: click NAME, swap X Y DIR, tap X Y, wait SECONDS, screen, state, quit.
+/// standard input, one a line: click NAME, type NAME TEXT, swap X Y DIR, tap X Y, wait SECONDS, screen, state, quit.
 /// The engine's log is echoed when UNITY_LOG_CONSOLE=1; errors and exceptions are always printed.
 /// </summary>
 public static class Program
@@ -86,6 +86,9 @@ public static class Program
 			case "tap":
 				Tap(int.Parse(words[1]), int.Parse(words[2]));
 				break;
+			case "type":
+				Type(words[1], string.Join(" ", words.Skip(2)));
+				break;
 			case "screen":
 				Console.Write(Screen(scene.canvas.transform));
 				break;
@@ -122,6 +125,28 @@ public static class Program
 			return;
 		}
 		button.OnPointerClick(null);
+		Run(1f);
+	}
+
+	/// <summary>Typing into the active input field of that name: its text becomes the given one, then the edit ends.</summary>
+	public static void Type(string name, string text)
+	{
+		InputField field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.gameObject.name == name && f.isActiveAndEnabled);
+		if (field != null)
+		{
+			field.text = text;
+			field.onEndEdit.Invoke(text);
+		}
+		TMP_InputField tmpField = UnityEngine.Object.FindObjectsOfType<TMP_InputField>().FirstOrDefault(f => f.gameObject.name == name && f.isActiveAndEnabled);
+		if (tmpField != null)
+		{
+			tmpField.text = text;
+		}
+		if (field == null && tmpField == null)
+		{
+			Console.WriteLine("no active input field " + name);
+			return;
+		}
 		Run(1f);
 	}
 
@@ -280,6 +305,10 @@ public static class Program
 		if (tmpText != null && !string.IsNullOrEmpty(tmpText.text)) what.Add("\"" + tmpText.text + "\"");
 		Button button = node.GetComponents<Button>().FirstOrDefault();
 		if (button != null) what.Add(button.interactable ? "[button]" : "[button, not interactable]");
+		InputField input = node.GetComponents<InputField>().FirstOrDefault();
+		if (input != null) what.Add("[input \"" + input.text + "\"]");
+		TMP_InputField tmpInput = node.GetComponents<TMP_InputField>().FirstOrDefault();
+		if (tmpInput != null) what.Add("[input \"" + tmpInput.text + "\"]");
 		Slider slider = node.GetComponents<Slider>().FirstOrDefault();
 		if (slider != null) what.Add("[slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "]");
 		if (what.Count == 0 && below.Length == 0 && depth > 0)
