@@ -186,6 +186,8 @@ public class GameScene : IDisposable
 			m.eventList = ScriptableObject.CreateInstance<EventList>();
 			m.eventList.name = "Christmas";
 			m.eventList.eventName = "Christmas";
+			// The event room's lobby opens from the second match-3 level on (the build ships three levels).
+			m.requiredLevel = 2;
 			int year = DateTime.Now.Year;
 			SetDate(m.eventList, "eventStartDate", new DateTime(year, 12, 1));
 			SetDate(m.eventList, "eventEndDate", new DateTime(year, 12, 31));

@@ -66,6 +66,7 @@ namespace States
 			DoUnfreezeActions = UnfreezeActions();
 			connector.levelCompleted.SetActive(false);
 			gameplayParam = startParameter as GameplayStartParam;
+			isEvent = gameplayParam.isEvent;
 			FindCameraThings();
 			activeLevel = gameplayParam.activeLevel as LevelRepresentation;
 			CreateCameraSlightMove();

@@ -311,6 +311,8 @@ namespace States
         void StartLevel()
         {
             // The startedLevelEnter flag stops a second tap or swipe-click from entering twice.
+            // The event room, until its reward unlocks it, opens the event's lobby instead.
+            if (!IsCurrentLevelUnlocked() && levelThings.GetActiveData().IsEvent()) EnterEventLobby(levelThings.GetActiveData().name);
             if (!IsCurrentLevelUnlocked()) return;
             if (startedLevelEnter) return;
             startedLevelEnter = true;
@@ -349,8 +351,11 @@ namespace States
         void UpdatePlayButton()
         {
             bool unlocked = IsCurrentLevelUnlocked();
+            bool lobby = levelThings.GetActiveData().IsEvent();
             
-            connector.enterLevel.interactable = unlocked;
+            connector.enterLevel.interactable = unlocked || lobby;
+            // The event room's play looks enabled once the player's level is high enough for the event.
+            unlocked = unlocked || lobby && !IsLevelForEvent();
             connector.enterLevel.image.color = GetPlayButtonColor(unlocked);
             
             if (connector.playText != null)
