@@ -167,6 +167,7 @@ public class GameScene : IDisposable
 		{
 			m.overlayCanvas = canvas;
 			m.hintLoadingOverlayContent = Resources.Load<HintLoadingOverlayContent>("Overlays/HintLoadingOverlayContent");
+			m.textOverlayContent = Resources.Load<TextOverlayContent>("Overlays/TextOverlayContent");
 			m.comboBreakpoint = new[] { 3, 5, 8 };
 			m.comboTrigger = new[] { "Good", "Great", "Amazing" };
 		});

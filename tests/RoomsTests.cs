@@ -1,32 +1,201 @@
 using System;
+using System.IO;
 using System.Linq;
 using Common.Managers;
+using Common.Utils;
+using GameServer;
 using States;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The home screen and the rooms from the start (GameScene, its own server stand-in), as the
-/// program's commands make them: browsing, the event room's play button.
+/// The home screen and the rooms from the start (GameScene) against a server stand-in that outlives
+/// a restart, as the program's commands make them: furnishing, finishing a room, the home screen's
+/// and the room screen's buttons, the event room, the end of the levels.
 /// </summary>
-public class RoomsTests : StartedGame
+public class RoomsTests : IDisposable
 {
+	readonly string dataPath = Path.Combine(Path.GetTempPath(), "rooms-" + Guid.NewGuid().ToString("N"));
+	readonly Server server = Server.Start();
+	GameScene scene;
+
+	public RoomsTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+		EngineHost.Reset();
+		Boot();
+	}
+
+	public void Dispose()
+	{
+		scene.Dispose();
+		server.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		EngineHost.Reset();
+		CommonScene.DeleteDataFolder(dataPath);
+	}
+
+	[Fact]
+	public void AVariantIsPreviewedCancelledThenBoughtAndSavedAndTheNextCategoryIsRefusedForWantOfCoins()
+	{
+		EnterFirstRoomAfterTheTutorial();
+		PlacablesList sofa = Furniture("Sofa");
+
+		Click("button");
+		Click("item1");
+		Assert.Equal(1, sofa.activeIndex);
+		Click("cancelButton");
+		Assert.Equal(-1, sofa.activeIndex);
+		Assert.DoesNotContain("itemPanel", Screen());
+
+		Click("button");
+		Click("okButton");
+		Assert.Equal(0, sofa.activeIndex);
+		Assert.Equal(0, Manager.Get<CurrencyManager>().currency.Value);
+		Assert.Contains("coinTextHolder \"0\"", Screen());
+		Assert.Contains("\"Sofa\":0", PlayerPrefs.GetString(LevelManager.LEVELS_SAVE_KEY));
+		Assert.True(CommonScene.RunUntil(() => server.GetPlayerData(PlayerId.GetDataId())?.levels?.Contains("\"Sofa\":0") == true), "the levels did not reach the server");
+
+		// The table's variants change the table alone; it costs 600 too: the no-money message, and
+		// the panel closes with nothing bought.
+		Click("button");
+		Click("item1");
+		Assert.Equal(1, Furniture("Table").activeIndex);
+		Assert.Equal(0, sofa.activeIndex);
+		Click("okButton");
+		Assert.Contains("\"Not enough coins!\"", Screen());
+		Assert.False(Manager.Get<LevelManager>().GetPlayerLevel(0).WasCategoryBought("Table"));
+		Assert.Equal(-1, Furniture("Table").activeIndex);
+	}
+
+	[Fact]
+	public void EveryCategoryBoughtFinishesTheRoomUnlocksTheNextOneAndARestartKeepsIt()
+	{
+		EnterFirstRoomAfterTheTutorial();
+		Click("runDialogButton");
+		Click("button");
+		Click("okButton");
+		Click("button");
+		Click("item1");
+		Click("okButton");
+
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "the finished room did not go back to the home screen");
+		Program.Run(2f);
+		Assert.Contains("levelTitle \"Kitchen\"", Screen());
+		Assert.True(PlayButton().interactable);
+		Click("enterLevel");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "the second room did not open");
+		Assert.Contains("categoryText \"Fridge\"", Screen());
+
+		scene.Dispose();
+		EngineHost.Reset();
+		Boot();
+		LevelRuntimeData first = Manager.Get<LevelManager>().GetPlayerLevel(0);
+		Assert.True(first.isFinished);
+		Click("nextLevel");
+		Assert.True(PlayButton().interactable);
+		Click("previousLevel");
+		Click("enterLevel");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay && Furniture("Table").activeIndex == 1), "the saved furniture is not placed");
+		Assert.Equal(0, Furniture("Sofa").activeIndex);
+	}
+
+	[Fact]
+	public void TheHomeScreensUnlockResetAndRestoreTutorialButtonsChangeTheSavedGame()
+	{
+		Click("unlock");
+		Click("nextLevel");
+		Click("nextLevel");
+		Assert.Contains("levelTitle \"Bedroom\"", Screen());
+		Assert.True(PlayButton().interactable);
+
+		Click("reset");
+		Click("previousLevel");
+		Assert.False(PlayButton().interactable);
+		Assert.False(Manager.Get<LevelManager>().GetPlayerLevel(2).unlocked);
+
+		Click("restoreTut");
+		Assert.True(CommonScene.RunUntil(() => !PlayerPrefs.HasKey(LevelManager.LEVELS_SAVE_KEY)), "the saved game was not wiped");
+		Assert.Contains(server.Requests, r => r.Contains("ClearPlayer"));
+	}
+
+	[Fact]
+	public void TheRoomScreensBackButtonLeavesItAndClearDataEmptiesTheCoinCounter()
+	{
+		EnterFirstRoomAfterTheTutorial();
+		Click("clearDataBtn");
+		Assert.Contains("coinTextHolder \"0\"", Screen());
+
+		Click("toLevelChangeBtn");
+		Assert.IsType<LevelChooser>(scene.stateMachine.currentState);
+		Assert.Contains("levelTitle \"Living Room\"", Screen());
+	}
+
 	[Fact]
 	public void TheEventRoomsPlayShowsTheLevelItNeedsThenOpensTheEventLobby()
 	{
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
 		for (int i = 0; i < 3; i++)
 		{
-			Program.Click(scene, "nextLevel");
+			Click("nextLevel");
 		}
-		Program.Click(scene, "enterLevel");
+		Click("enterLevel");
 		Assert.IsType<GenericPopup>(scene.stateMachine.currentState);
-		Program.Click(scene, "mainButton");
+		Click("mainButton");
 
 		// A player past the event's required level (as after the first level won).
 		Manager.Get<MinigameManager>().currentData.currentLevel = 2;
-		Program.Click(scene, "enterLevel");
+		Click("enterLevel");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is EventLobbyState), "the event lobby did not open");
+	}
+
+	[Fact]
+	public void WithNoLevelLeftTheMinigameButtonShowsTheEndScreenWhoseContinueReturns()
+	{
+		EnterFirstRoomAfterTheTutorial();
+		// Past the last of the three shipped levels (as after winning them all).
+		Manager.Get<MinigameManager>().currentData.currentLevel = 4;
+		Click("minigameBtn");
+		Assert.IsType<EndGame>(scene.stateMachine.currentState);
+		Assert.Contains("You have played every level", Screen());
+
+		Click("continueButton");
+		Assert.IsType<Gameplay>(scene.stateMachine.currentState);
+	}
+
+	/// <summary>The start, until the home screen shows and the model has arrived.</summary>
+	void Boot()
+	{
+		scene = new GameScene();
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser && Manager.Get<ModelManager>().modelDownloaded), "no home screen");
+	}
+
+	/// <summary>A returning player whose tutorial is over (as the server's data restores it) enters the first room.</summary>
+	void EnterFirstRoomAfterTheTutorial()
+	{
+		Manager.Get<TutorialManager>().Skip();
+		Click("enterLevel");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay && Screen().Contains("categoryText")), "the room did not open");
+	}
+
+	void Click(string name)
+	{
+		Program.Click(scene, name);
+	}
+
+	string Screen()
+	{
+		return Program.Screen(scene.canvas.transform);
+	}
+
+	Button PlayButton()
+	{
+		return scene.canvas.GetComponentsInChildren<Button>().First(b => b.gameObject.name == "enterLevel");
+	}
+
+	PlacablesList Furniture(string name)
+	{
+		return Manager.Get<LevelManager>().levelThings.GetActiveLevel().furnitureList.First(f => f.name == name);
 	}
 }

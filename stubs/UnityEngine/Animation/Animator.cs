@@ -10,6 +10,9 @@
 //   host frame (EngineHost.BeforeUpdate) once the Animator is active and enabled. So a script that sets a trigger
 //   and then subscribes (MinigameConnector.Init: "Show", then the ObservableStateMachineTrigger) still sees the
 //   state entered, and a state machine is never popped from inside a SetTrigger call.
+// - A state the controller lists as "inactive" (its clip ends by switching the object off) switches the GameObject
+//   off once the enter events are delivered, if the Animator is still in it.
+// - The controller is a serialized field, so a prefab file can name one (a Resources path under Animators/).
 // - GetBehaviours<T>() gives the controller's behaviours of type T; when there is none it creates one T and keeps
 //   it, so that the ObservableStateMachineTrigger the game subscribes to sees every state entered.
 // - The runtime state is kept per Animator object outside its fields, so an instantiated copy starts afresh.
@@ -40,7 +43,8 @@ namespace UnityEngine
 			EngineHost.OnReset += () => waiting.Clear();
 		}
 
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		[SerializeField] RuntimeAnimatorController controller;
+		public RuntimeAnimatorController runtimeAnimatorController { get { return controller; } set { controller = value; } }
 
 		Runtime Started
 		{
@@ -171,6 +175,7 @@ namespace UnityEngine
 							Debug.LogException(ex);
 						}
 					}
+				if (animator.Controller.inactive.Contains(rt.state)) animator.gameObject.SetActive(false);
 			}
 		}
 	}

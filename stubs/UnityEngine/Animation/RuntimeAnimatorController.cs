@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.RuntimeAnimatorController (engine not available): an animator controller read
 // from a JSON file under Resources/Animators/ named after the controller: its default state and its transitions
-// (from a state or "Any", on a trigger or a bool's value, to a state). A controller without a file, and an
+// (from a state or "Any", on a trigger or a bool's value, to a state) and the states that switch the object off. A controller without a file, and an
 // Animator without a controller, use Resources/Animators/Default.
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -22,6 +22,8 @@ namespace UnityEngine
 		{
 			public string defaultState;
 			public List<Transition> transitions = new List<Transition>();
+			/// <summary>States whose clip ends by switching the GameObject off.</summary>
+			public List<string> inactive = new List<string>();
 		}
 
 		static readonly Dictionary<string, Data> loaded = new Dictionary<string, Data>();
