@@ -219,8 +219,8 @@ public class LevelManager : Manager
     {
         if (string.IsNullOrEmpty(levels))
             return;
-        // Replaces the cache without subscribing the new objects to OnLevelDirty.
         _playerLevels = JsonConvert.DeserializeObject<Dictionary<int, LevelRuntimeData>>(levels);
+        foreach (var level in _playerLevels.Values) level.dirtyData.Subscribe(OnLevelDirty);
     }
 
     public void SaveLevels()

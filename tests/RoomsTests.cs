@@ -103,6 +103,20 @@ public class RoomsTests : IDisposable
 	}
 
 	[Fact]
+	public void FurnitureBoughtAfterTheServersCopyReplacedTheRoomsIsStillSavedOnThisDevice()
+	{
+		EnterFirstRoomAfterTheTutorial();
+		server.PushPlayerData(PlayerId.GetDataId(), new PlayerRecord { levels = "{\"0\":{\"_unlocked\":true,\"boughtItems\":[\"Table\"],\"placedItems\":{\"Table\":1}}}" });
+		// The coins' save gets the server's copy back (205), rooms included.
+		Click("runDialogButton");
+		Assert.True(CommonScene.RunUntil(() => Manager.Get<LevelManager>().GetPlayerLevel(0).WasCategoryBought("Table")), "the server's rooms were not applied");
+
+		Click("button");
+		Click("okButton");
+		Assert.Contains("\"Sofa\":0", PlayerPrefs.GetString(LevelManager.LEVELS_SAVE_KEY));
+	}
+
+	[Fact]
 	public void TheHomeScreensUnlockResetAndRestoreTutorialButtonsChangeTheSavedGame()
 	{
 		Click("unlock");

@@ -106,7 +106,7 @@ namespace States
         {
       
             
-            if (PlayerPrefs.GetInt("game.launched.once", 0) == 1)
+            if (PlayerPrefs.GetInt("game.launched.once", 0) == 0)
             {
                 PlayerPrefs.SetInt("game.launched.once", 1);
             }
