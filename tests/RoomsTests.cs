@@ -165,6 +165,32 @@ public class RoomsTests : IDisposable
 	}
 
 	[Fact]
+	public void TheEventRoomOnceItsRewardIsWonIsFurnishedAndFinishingItKeepsTheHomeScreenOnIt()
+	{
+		// The event's reward won (the server's copy, back on the coins' save, holds it).
+		EnterFirstRoomAfterTheTutorial();
+		server.PushPlayerData(PlayerId.GetDataId(), new PlayerRecord { events = "[{\"eventName\":\"Christmas\",\"days\":3,\"unlocked\":true,\"rewardConsumed\":true,\"daysUnlocked\":[0],\"daysFinished\":[0,1,2]}]" });
+		Click("runDialogButton");
+		Click("toLevelChangeBtn");
+		for (int i = 0; i < 3; i++)
+		{
+			Click("nextLevel");
+		}
+		Click("enterLevel");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay && Screen().Contains("categoryText \"Tree\"")), "the event room did not open");
+		Click("runDialogButton");
+		Click("button");
+		Click("okButton");
+		Click("button");
+		Click("okButton");
+
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "the finished room did not go back to the home screen");
+		Program.Run(2f);
+		Assert.Contains("levelTitle \"Christmas\"", Screen());
+		Assert.DoesNotContain(EngineHost.Logs, line => line.Contains("Exception"));
+	}
+
+	[Fact]
 	public void WithNoLevelLeftTheMinigameButtonShowsTheEndScreenWhoseContinueReturns()
 	{
 		EnterFirstRoomAfterTheTutorial();
