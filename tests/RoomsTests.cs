@@ -117,7 +117,7 @@ public class RoomsTests : IDisposable
 	}
 
 	[Fact]
-	public void TheHomeScreensUnlockResetAndRestoreTutorialButtonsChangeTheSavedGame()
+	public void TheHomeScreensUnlockResetDeleteAndRestoreButtonsChangeTheSavedGame()
 	{
 		Click("unlock");
 		Click("nextLevel");
@@ -130,6 +130,9 @@ public class RoomsTests : IDisposable
 		Assert.False(PlayButton().interactable);
 		Assert.False(Manager.Get<LevelManager>().GetPlayerLevel(2).unlocked);
 
+		Click("deleteAllPrefs");
+		Assert.False(PlayerPrefs.HasKey(LevelManager.LEVELS_SAVE_KEY));
+		Click("unlock");
 		Click("restoreTut");
 		Assert.True(CommonScene.RunUntil(() => !PlayerPrefs.HasKey(LevelManager.LEVELS_SAVE_KEY)), "the saved game was not wiped");
 		Assert.Contains(server.Requests, r => r.Contains("ClearPlayer"));
