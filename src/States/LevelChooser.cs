@@ -310,9 +310,9 @@ namespace States
 
         void StartLevel()
         {
-            // The startedLevelEnter flag stops a second tap or swipe-click from entering twice.
             // The event room, until its reward unlocks it, opens the event's lobby instead.
             if (!IsCurrentLevelUnlocked() && levelThings.GetActiveData().IsEvent()) EnterEventLobby(levelThings.GetActiveData().name);
+            // The startedLevelEnter flag stops a second tap or swipe-click from entering twice.
             if (!IsCurrentLevelUnlocked()) return;
             if (startedLevelEnter) return;
             startedLevelEnter = true;
