@@ -111,6 +111,7 @@ public class GameScene : IDisposable
 		roots.Add(Root<DustManager>("DustManager").gameObject);
 		roots.Add(Root<StoryManager>("StoryManager").gameObject);
 		roots.Add(Root<ItemsRender>("ItemsRender").gameObject);
+		roots.Add(Root<AISupervisor>("AISupervisor").gameObject);
 
 		LevelThingsContainer levelThings = BuildLevelThings();
 		roots.Add(levelThings.gameObject);
@@ -149,11 +150,16 @@ public class GameScene : IDisposable
 		Manager<EnergyManager>(root);
 		Manager<BoosterManager>(root, m =>
 		{
-			m.listOfBoosters = Content.GetPrefabList<IBooster>(b => !(b is ISingleUseBooster));
+			// A level shows the first four unlocked boosters: these two come at level 3, before the four of level 2.
+			m.listOfBoosters = new[] { "TornadoBooster", "TransmogrifyBooster", "CrossBooster", "FireworkBooster", "GloveBooster", "ObjectSwapBooster" }
+				.Select(name => Content.GetPrefab<IBooster>(name)).ToList();
 			m.boosterName = m.listOfBoosters.Select(b => b.name).ToList();
-			m.enabledLevel = m.listOfBoosters.Select((b, i) => 3 + 2 * i).ToList();
-			m.listOfPassiveBoosters = Content.GetPrefabList<IBooster>(b => b is ISingleUseBooster);
-			m.passiveBoostersEnabledLevel = m.listOfPassiveBoosters.Select((b, i) => 4 + 2 * i).ToList();
+			m.enabledLevel = new List<int> { 3, 3, 2, 2, 2, 2 };
+			SetField(m.listOfBoosters[1], "bombWeight", new List<float> { 1, 1 });
+			m.listOfPassiveBoosters = new List<IBooster> { StartBombsBooster(m.listOfBoosters[1]), Content.GetPrefab<IBooster>("PearlBooster") };
+			m.passiveBoostersEnabledLevel = new List<int> { 3, 4 };
+			m.boosterShopPrefab = Resources.Load<GameObject>("UI/BoosterShop");
+			m.passiveBoosterShopPrefab = Resources.Load<GameObject>("UI/PassiveBoosterShop");
 		});
 		Manager<LevelManager>(root, m =>
 		{
@@ -308,6 +314,7 @@ public class GameScene : IDisposable
 			Placeholder.Fill(root.AddComponent(type));
 		}
 		root.SetActive(true);
+		GameCamera.camera.gameObject.AddComponent<PerlinShake>();
 	}
 
 	// ---- helpers ----
@@ -372,6 +379,18 @@ public class GameScene : IDisposable
 		SetField(value, "month", date.Month);
 		SetField(value, "year", date.Year);
 		SetField(eventList, field, value);
+	}
+
+	/// <summary>
+	/// The passive booster "StartBombsBooster": a prefab of the transmogrify booster's class that
+	/// turns three chips into bombs as the level starts.
+	/// </summary>
+	static IBooster StartBombsBooster(IBooster transmogrify)
+	{
+		IBooster booster = UnityEngine.Object.Instantiate(transmogrify, Placeholder.Prefab("PassiveBoosters").transform);
+		booster.name = "StartBombsBooster";
+		booster.count = 3;
+		return booster;
 	}
 
 	static ColorManager.NamedColor Named(string name, Color color)

@@ -13,7 +13,7 @@ using Yurowm.GameCore;
 
 /// <summary>
 /// The start: builds the first scene (GameScene), runs frames of 1/30 s and takes commands from
-/// standard input, one a line: click NAME, type NAME TEXT, swap X Y DIR, tap X Y, wait SECONDS, screen, state, quit.
+/// standard input, one a line: click NAME [N], type NAME TEXT, swap X Y DIR, tap X Y, wait SECONDS, screen, state, quit.
 /// The engine's log is echoed when UNITY_LOG_CONSOLE=1; errors and exceptions are always printed.
 /// </summary>
 public static class Program
@@ -78,7 +78,7 @@ public static class Program
 				Run(float.Parse(words[1], CultureInfo.InvariantCulture));
 				break;
 			case "click":
-				Click(scene, words[1]);
+				Click(scene, words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
 				break;
 			case "swap":
 				Swap(int.Parse(words[1]), int.Parse(words[2]), words[3]);
@@ -114,11 +114,11 @@ public static class Program
 		}
 	}
 
-	/// <summary>A click on the active, interactable button of that name.</summary>
-	public static void Click(GameScene scene, string name)
+	/// <summary>A click on the active, interactable button of that name (the nth of them, from 1).</summary>
+	public static void Click(GameScene scene, string name, int nth = 1)
 	{
 		Button button = UnityEngine.Object.FindObjectsOfType<Button>()
-			.FirstOrDefault(b => b.gameObject.name == name && b.isActiveAndEnabled && b.interactable);
+			.Where(b => b.gameObject.name == name && b.isActiveAndEnabled && b.interactable).Skip(nth - 1).FirstOrDefault();
 		if (button == null)
 		{
 			Console.WriteLine("no active, interactable button " + name);
@@ -174,7 +174,7 @@ public static class Program
 	}
 
 	/// <summary>A tap on slot x,y (e.g. a booster's target).</summary>
-	static void Tap(int x, int y)
+	public static void Tap(int x, int y)
 	{
 		Vector3 at = SlotOnScreen(x, y);
 		Input.HostSetMouse(at, true);
@@ -254,7 +254,7 @@ public static class Program
 
 	/// <summary>
 	/// The match-3 board while a level is played: a line per row (y from the top), a letter per slot:
-	/// the chip's colour (R G B Y P O K, U uncoloured), a block's layers as a digit (a chip-less block #), an empty slot ".".
+	/// the chip's colour (R G B Y P O K, U uncoloured; a bomb in lower case), a block's layers as a digit (a chip-less block #), an empty slot ".".
 	/// </summary>
 	static string Board()
 	{
@@ -278,7 +278,7 @@ public static class Program
 					else if (slot.chip == null)
 						c = '.';
 					else
-						c = "RGBYPOKU"[Math.Min((int)slot.color, 7)];
+						c = slot.chip is IBomb ? "rgbypoku"[Math.Min((int)slot.color, 7)] : "RGBYPOKU"[Math.Min((int)slot.color, 7)];
 				}
 				text.Append(c);
 			}

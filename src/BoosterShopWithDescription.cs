@@ -21,9 +21,9 @@ public class BoosterShopWithDescription : BoosterShop
         goText.transform.localPosition = Vector3.zero;
         goText.GetComponent<BoosterDescriptionItem>().Init(GetBoosterDescription(boosterToSell));
 
-        // The button and price text are shared, so each call adds another listener and replaces
-        // the price.
-        button.AddClickListener(() => { BuyAction(boosterToSell, boosterPackage.count, boosterPackage.cost); });
+        // The button and price text are shared: the last offer's listener replaces the earlier
+        // ones, as its price does.
+        button.AddClickListener(() => { BuyAction(boosterToSell, boosterPackage.count, boosterPackage.cost); }, true);
         priceText.text = boosterPackage.cost.ToString()+diamondRichText;
     }
 

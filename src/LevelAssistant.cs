@@ -155,9 +155,13 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
     }
 
     #region Test
+    static UnityAction aiPlayer;
+
     public static void RunAI() {
-        // Runs on every later level start and logs instead when no AIPlayer fits.
-        Project.onLevelStart.AddListener(() => {
+        // Runs on every later level start and logs instead when no AIPlayer fits; a later call
+        // replaces the listener, so one AI player plays each try.
+        Project.onLevelStart.RemoveListener(aiPlayer);
+        Project.onLevelStart.AddListener(aiPlayer = () => {
             AIPlayer player = AIPlayer.Create(SessionInfo.current);
             if (player is null)
                 Debug.Log("AI player is not implemented for this kind of levels");

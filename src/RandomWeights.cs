@@ -26,7 +26,7 @@ public class RandomWeights
             if (random < aggregated[i]) { return i; }
         }
 
-        return aggregated.Count;
+        return aggregated.Count - 1;
     }
 
     public static void Test()

@@ -102,8 +102,8 @@ namespace States
                            OnSuccess,
                            OnNoMoves, OnHideAnimation);
 
-            // AI runs skip the real session, booster buttons and goal panel. The AI session is
-            // started in StartMinigameAI.
+            // AI runs skip the real session and booster buttons. The AI session and its goal
+            // panel are started in StartMinigameAI.
             if (!IsAI())
             {
                 SessionAssistant.main.StartSession(startParam.design);
@@ -118,8 +118,9 @@ namespace States
                            .AddTo(connector.gameObject);
             }
 
-            // These are set for both real and AI runs. They rely on SessionInfo.current already
-            // existing at this point.
+            // These are set for both real and AI runs; an AI run started before any level was
+            // played has no session yet.
+            if (SessionInfo.current == null) return;
             SessionInfo.current.mingameType = startParam.minigameType;
             SessionInfo.current.rule.passiveBoosters = startParam.passiveBoosters;
         }
@@ -715,6 +716,7 @@ namespace States
             AISupervisor.get.StartTest();
             LevelAssistant.RunAI();
             LevelAssistant.TestLevel(startParam.levelSim);
+            connector.statusPanel.Init(OnGoalComplete);
 
             InitializeBag(playerSkillManager.defaultDifficulty, startParam.design);
             AnimateFieldCamera();
@@ -820,6 +822,7 @@ namespace States
                                                    goalName,
                                                    completion);
             }
+            else AISupervisor.get.OnGoalCompleted(goalName, SessionInfo.current.burnedMoves);
         }
 
         /// <summary>

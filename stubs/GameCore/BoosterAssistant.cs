@@ -1,5 +1,6 @@
 // Stand-in for the match-3 engine library's BoosterAssistant (library not available): runs a booster:
-// an instance of its prefab waits for the player's target slot(s) when it needs them, plays its Run,
+// an instance of its prefab waits for the player's target slot(s) when it needs them (not a passive
+// booster, played at the level's start with no target), plays its Run,
 // and when it is done the use is reported (onBoosterFinish, and the game's BoosterManager.UseBooster
 // takes one from the stock) and the board settles.
 using System;
@@ -30,7 +31,7 @@ public class BoosterAssistant : MonoBehaviourAssistant<BoosterAssistant>
         boosterStartPlaying.OnNext(name);
     }
 
-    public IEnumerator Run(IBooster prefab)
+    public IEnumerator Run(IBooster prefab, bool passive = false)
     {
         var session = SessionInfo.current;
         if (prefab == null || boosterMode != null || session == null) yield break;
@@ -41,7 +42,7 @@ public class BoosterAssistant : MonoBehaviourAssistant<BoosterAssistant>
         boosterMode = booster;
         var single = booster as IMultipleUseBooster;
         var two = booster as ITwoTargetsBooster;
-        if (single != null || two != null)
+        if (!passive && (single != null || two != null))
         {
             ControlAssistant.main.ChangeMode(ControlAssistant.ControlMode.Click);
             while (ReferenceEquals(boosterMode, booster) && (single != null ? single.cfw == null : two.slotTarget == null))

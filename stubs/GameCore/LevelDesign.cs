@@ -46,13 +46,14 @@ public class LevelDesign
         bonusMovesPercentage = percentage;
     }
 
-    /// <summary>What the analytics need of the level being played (null when none is).</summary>
+    /// <summary>What the analytics need of the level being played, else of the selected one (null when neither is).</summary>
     public static StatInformation GetStatInfoStatic()
     {
         var session = SessionInfo.current;
-        if (session == null) return null;
-        return new StatInformation(GameLink.RoomName(), session.design.name, session.design.number, session.design.GetRealNumberOfMoves(),
-            session.GetMovesCount(), 0);
+        LevelDesign design = session != null ? session.design : selected;
+        if (design == null) return null;
+        return new StatInformation(GameLink.RoomName(), design.name, design.number, design.GetRealNumberOfMoves(),
+            session != null ? session.GetMovesCount() : design.GetRealNumberOfMoves(), 0);
     }
 
     public static ItemColor ParseColor(string text)

@@ -1,5 +1,5 @@
 // Stand-in for the match-3 engine library's LevelRule (library not available): plays a session's
-// board. After each move (or booster) the board settles: matches of three or more in a row or column
+// board. At the start the passive boosters chosen for it play, with no target. After each move (or booster) the board settles: matches of three or more in a row or column
 // are destroyed (four make a SimpleBomb, five a GrayBomb; plain chips next to a match are hit), chips
 // fall and generators refill from the top, cascades repeat, then the game's reactions run by priority;
 // then the goals are checked (win), the moves (out of moves: the rule waits while the game offers
@@ -106,7 +106,7 @@ public class LevelRule : MonoBehaviour
         foreach (IBooster booster in (passiveBoosters ?? new List<IBooster>()).ToList())
         {
             mode = PlayingMode.Wait;
-            yield return BoosterAssistant.main.Run(booster);
+            yield return BoosterAssistant.main.Run(booster, true);
         }
         mode = PlayingMode.Gravity;
         while (true)
