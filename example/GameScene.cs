@@ -151,7 +151,7 @@ public class GameScene : IDisposable
 		Manager<BoosterManager>(root, m =>
 		{
 			// A level shows the first four unlocked boosters: these two come at level 3, before the four of level 2.
-			m.listOfBoosters = new[] { "TornadoBooster", "TransmogrifyBooster", "CrossBooster", "FireworkBooster", "GloveBooster", "ObjectSwapBooster" }
+			m.listOfBoosters = new[] { "TornadoBooster", "TransmogrifyBooster", "GloveBooster", "FireworkBooster", "CrossBooster", "ObjectSwapBooster" }
 				.Select(name => Content.GetPrefab<IBooster>(name)).ToList();
 			m.boosterName = m.listOfBoosters.Select(b => b.name).ToList();
 			m.enabledLevel = new List<int> { 3, 3, 2, 2, 2, 2 };

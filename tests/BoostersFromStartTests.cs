@@ -54,10 +54,10 @@ public class BoostersFromStartTests : StartedGame
 		ToTheRoom(2);
 		Program.Click(scene, "minigameBtn");
 		Play();
-		// Level 2's buttons: Cross, Firework, Glove, ObjectSwap; (4,0)'s row and column miss the flower at (1,4).
+		// Level 2's buttons: Glove, Firework, Cross, ObjectSwap; (4,0)'s row and column miss the flower at (1,4).
 		var struck = Slot.all.Values.Where(s => s.position.x == 4 || s.position.y == 0).Select(s => s.chip).ToList();
 
-		Program.Click(scene, "boosterButton(Clone)", 1);
+		Program.Click(scene, "boosterButton(Clone)", 3);
 		Assert.True(boosters.IsBoosterActive("CrossBooster"));
 		Program.Tap(4, 0);
 		Program.Run(2f);
@@ -75,26 +75,26 @@ public class BoostersFromStartTests : StartedGame
 		ToTheRoom(2);
 		Program.Click(scene, "minigameBtn");
 		Play();
-		boosters.AddBooster("FireworkBooster", -boosters.GetBoosterCount("FireworkBooster"));
+		boosters.AddBooster("GloveBooster", -boosters.GetBoosterCount("GloveBooster"));
 		var currency = Manager.Get<CurrencyManager>();
 		Assert.Equal(5, currency.hardCurrency.Value);
 
-		Program.Click(scene, "boosterButton(Clone)", 2);
+		Program.Click(scene, "boosterButton(Clone)", 1);
 		Assert.True(Shown<BoosterShop>());
-		Program.Click(scene, "buyPack");
+		// The server's packs of the glove: three for ninety diamonds, one for five.
+		Program.Click(scene, "buyPack", 2);
 
-		// The server's pack of the firework: one for five diamonds.
 		Assert.Equal(0, currency.hardCurrency.Value);
-		Assert.Equal(1, boosters.GetBoosterCount("FireworkBooster"));
-		Assert.Contains("\"FireworkBooster\":1", PlayerPrefs.GetString("player.boosters"));
+		Assert.Equal(1, boosters.GetBoosterCount("GloveBooster"));
+		Assert.Contains("\"GloveBooster\":1", PlayerPrefs.GetString("player.boosters"));
 		Assert.False(Shown<BoosterShop>());
-		Assert.Equal("1", Button("FireworkBooster").text.text);
+		Assert.Equal("1", Button("GloveBooster").text.text);
 
-		boosters.AddBooster("FireworkBooster", -1);
-		Program.Click(scene, "boosterButton(Clone)", 2);
-		Program.Click(scene, "buyPack");
+		boosters.AddBooster("GloveBooster", -1);
+		Program.Click(scene, "boosterButton(Clone)", 1);
+		Program.Click(scene, "buyPack", 2);
 		Assert.IsType<GenericPopup>(scene.stateMachine.currentState);
-		Assert.Equal(0, boosters.GetBoosterCount("FireworkBooster"));
+		Assert.Equal(0, boosters.GetBoosterCount("GloveBooster"));
 		Assert.True(Shown<BoosterShop>());
 	}
 

@@ -822,7 +822,10 @@ namespace States
                                                    goalName,
                                                    completion);
             }
-            else AISupervisor.get.OnGoalCompleted(goalName, SessionInfo.current.burnedMoves);
+            else
+            {
+                AISupervisor.get.OnGoalCompleted(goalName, SessionInfo.current.burnedMoves);
+            }
         }
 
         /// <summary>
