@@ -109,7 +109,12 @@ public class GameScene : IDisposable
 
 		roots.Add(Root<AssetBundleManager>("AssetBundleManager").gameObject);
 		roots.Add(Root<DustManager>("DustManager").gameObject);
-		roots.Add(Root<StoryManager>("StoryManager").gameObject);
+		StoryManager story = Root<StoryManager>("StoryManager");
+		story.dialogCanvasPrefab = Resources.Load<DialogueCanvas>("Prefabs/DialogueCanvas");
+		story.charactersRepo = Resources.Load<DialogueEngine.CharacterRepository>("Prefabs/Characters");
+		story.probsRepo = Resources.Load<PropsRepository>("Prefabs/Props");
+		story.transitions = Resources.Load<DialogueTransitions>("Prefabs/DialogueTransitions");
+		roots.Add(story.gameObject);
 		roots.Add(Root<ItemsRender>("ItemsRender").gameObject);
 
 		LevelThingsContainer levelThings = BuildLevelThings();
@@ -157,10 +162,12 @@ public class GameScene : IDisposable
 		});
 		Manager<LevelManager>(root, m =>
 		{
+			// GAME_ROOMS names other rooms, e.g. the canvas room "loft".
+			string[] rooms = Environment.GetEnvironmentVariable("GAME_ROOMS")?.Split(',') ?? Rooms;
 			m.levelThings = levelThings;
 			m.levelsToLoad = ScriptableObject.CreateInstance<ResourcesList>();
-			m.levelsToLoad.resources = Rooms.Select(r => "Rooms/" + r).ToList();
-			m.lastLevelPath = "Rooms/" + Rooms.Last();
+			m.levelsToLoad.resources = rooms.Select(r => "Rooms/" + r).ToList();
+			m.lastLevelPath = "Rooms/" + rooms.Last();
 		});
 		Manager<MinigameManager>(root, m => m.loadLevelsAtStart = true);
 		Manager<OverlayManager>(root, m =>

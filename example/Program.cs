@@ -13,7 +13,7 @@ using Yurowm.GameCore;
 
 /// <summary>
 /// The start: builds the first scene (GameScene), runs frames of 1/30 s and takes commands from
-/// standard input, one a line: click NAME, type NAME TEXT, swap X Y DIR, tap X Y, wait SECONDS, screen, state, quit.
+/// standard input, one a line: click NAME [N], type NAME TEXT, swap X Y DIR, tap X Y, wait SECONDS, screen, state, quit.
 /// The engine's log is echoed when UNITY_LOG_CONSOLE=1; errors and exceptions are always printed.
 /// </summary>
 public static class Program
@@ -78,7 +78,7 @@ public static class Program
 				Run(float.Parse(words[1], CultureInfo.InvariantCulture));
 				break;
 			case "click":
-				Click(scene, words[1]);
+				Click(scene, words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
 				break;
 			case "swap":
 				Swap(int.Parse(words[1]), int.Parse(words[2]), words[3]);
@@ -114,11 +114,11 @@ public static class Program
 		}
 	}
 
-	/// <summary>A click on the active, interactable button of that name.</summary>
-	public static void Click(GameScene scene, string name)
+	/// <summary>A click on the active, interactable button of that name (the nth of them, in the order they were made).</summary>
+	public static void Click(GameScene scene, string name, int nth = 1)
 	{
 		Button button = UnityEngine.Object.FindObjectsOfType<Button>()
-			.FirstOrDefault(b => b.gameObject.name == name && b.isActiveAndEnabled && b.interactable);
+			.Where(b => b.gameObject.name == name && b.isActiveAndEnabled && b.interactable).Skip(nth - 1).FirstOrDefault();
 		if (button == null)
 		{
 			Console.WriteLine("no active, interactable button " + name);
@@ -239,8 +239,9 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The renderer's stand-in: the active UI under the canvas, one object a line, indented; an
-	/// object is shown when it or something under it holds a text, a button or a slider.
+	/// The renderer's stand-in: the active UI under the canvas, then under each other canvas at the
+	/// top of the scene (a room, a story dialogue), one object a line, indented; an object is shown
+	/// when it or something under it holds a text, a button or a slider.
 	/// </summary>
 	public static string Screen(Transform root)
 	{
@@ -248,6 +249,18 @@ public static class Program
 		foreach (Transform child in root)
 		{
 			Describe(child, 0, text);
+		}
+		foreach (Canvas other in UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent == null && c.transform != root))
+		{
+			var below = new StringBuilder();
+			foreach (Transform child in other.transform)
+			{
+				Describe(child, 1, below);
+			}
+			if (below.Length > 0)
+			{
+				text.Append(other.name).Append('\n').Append(below);
+			}
 		}
 		return text.ToString() + Board();
 	}

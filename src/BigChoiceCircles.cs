@@ -52,6 +52,7 @@ public class BigChoiceCircles : MonoBehaviour
         {
             c.DestroyAllChildren();
         }
+        createdCircles.Clear();
     }
 
     void CreateChoices()
@@ -60,6 +61,7 @@ public class BigChoiceCircles : MonoBehaviour
         {
             var rc = Instantiate(choicePrefab,choicesParents[i]);
             var circle = rc.GetComponent<BigChoiceCircle>();
+            createdCircles.Add(circle);
 
             // A copy of i, so each click handler keeps its own index.
             var id = i;

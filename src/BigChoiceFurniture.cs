@@ -40,7 +40,8 @@ public class BigChoiceFurniture : BigChoiceAction
             var item = new BigChoiceChoice(ids[i], dialog.initiator, keys[i], prices[i], rewards[i],
                 dialog.initiator, delegate
                 {
-                    GetListFromLevel().SetItem(id, false);
+                    GetListFromLevel().SetItem(ids[id], false);
+                    Manager.Get<LevelManager>().activeLevel.levelData.data.PlaceObject(dialog.initiator, ids[id]);
                     OnChoiceClicked(id);
                 });
 

@@ -102,6 +102,7 @@ public class BigChoiceTelephone : MonoBehaviour
         for (int i = 0; i < choices.Count; i++)
         {
             var rc = Instantiate(numberPrefab,numberParent);
+            createdNumbers.Add(rc);
 
             // A copy of i, so each handler refers to its own contact.
             var id = i;

@@ -27,13 +27,12 @@ public class ItemChooserPanel : MonoBehaviour
 	public Image[] images;
 
 	/// <summary>
-	/// Each call adds more click listeners, so calling Init twice on one panel fires every callback
-	/// twice.
+	/// Each call replaces the buttons' click listeners, so only the latest furniture is previewed.
 	/// </summary>
 	public void Init(Action onCancel, Action<int> onOk, Action<PlacablesList, int> onChoose, PlacablesList furniture, int itemCost, string levelName, bool isChange, bool showCancel = true)
 	{
-	    cancelButton.AddClickListener(() => onCancel());
-	    okButton.AddClickListener(() => onOk(currentItem));
+	    cancelButton.AddClickListener(() => onCancel(), true);
+	    okButton.AddClickListener(() => onOk(currentItem), true);
 
 		this.CreateItems(onChoose, furniture);
 		SetName(itemCost, GetNameOfFurniture(furniture, levelName), isChange);
@@ -91,7 +90,7 @@ public class ItemChooserPanel : MonoBehaviour
 				onChoose(furniture, itemIndex);
 				currentItem = itemIndex;
 				SetColor(itemIndex);
-			});
+			}, true);
 
 			// Buttons beyond the list's item count are hidden but still get listeners.
 			var isEnabled = counter < furniture.GetFurnitureCount();

@@ -103,7 +103,8 @@ public class LevelManager : Manager
 
     public void EnableCurrentLevel(bool enable)
     {
-        levelThings.GetActiveLevel().gameObject.SetActive(enable);
+        // A canvas room (activeLevel, set by the room chooser) stands in for the 3D one.
+        (activeLevel != null ? activeLevel : levelThings.GetActiveLevel()).gameObject.SetActive(enable);
         levelThings.levelCamera.gameObject.SetActive(enable);
     }
 

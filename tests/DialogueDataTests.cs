@@ -35,7 +35,7 @@ public class DialogueDataTests
 			}
 		};
 		// Saved and loaded as the game loads dialogue files (each action keeps its own type).
-		string path = DialogueObject.GetPath("test-dialogue");
+		string path = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Dialogues", "Files", "test-dialogue.json");
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
 		File.WriteAllText(path, JsonConvert.SerializeObject(file, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All }));
 		DialogueKeeper dialogue = DialogueKeeper.LoadDialogFiles("test-dialogue");

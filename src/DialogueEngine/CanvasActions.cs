@@ -31,6 +31,7 @@ namespace DialogueEngine{
 
 		public override void Preform (System.Action<int> onFinish){
 			dialog.GetCanv ().BackgroundAction (background, null);
+			base.Preform (onFinish);
 		}
 	}
 }

@@ -31,7 +31,7 @@ namespace DialogueEngine
 
         public int CurrentNodeIndex()
         {
-            return currentNode.nodeIndex;
+            return dialog.currentNode.nodeIndex;
         }
 
         public string DialogName()
@@ -41,8 +41,8 @@ namespace DialogueEngine
 
         private void InitActions()
         {
-            // This private currentNode is never advanced afterwards; CurrentNodeIndex therefore
-            // always reports the start node, not the keeper's current one.
+            // This private currentNode is never advanced afterwards; CurrentNodeIndex reports the
+            // keeper's current one.
             currentNode = dialogGraph.GetStartAction();
 
             dialogGraph.nodes.ForEach((a) => a.action.Init(this));

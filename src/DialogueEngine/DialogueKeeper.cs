@@ -95,12 +95,13 @@ namespace DialogueEngine
         /// </summary>
         public static DialogueKeeper LoadDialogFiles(string dialogName)
         {
-            if (!File.Exists(DialogueObject.GetPath(dialogName)))
+            TextAsset file = Resources.Load<TextAsset>("Dialogues/Files/" + dialogName);
+            if (file == null)
             {
                 return null;
             }
             Debug.LogError(DialogueObject.GetPath(dialogName));
-            var data = JsonConvert.DeserializeObject<DialogueKeeper>(File.ReadAllText(DialogueObject.GetPath(dialogName)), new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.All });
+            var data = JsonConvert.DeserializeObject<DialogueKeeper>(file.text, new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.All });
             data.dialogName = dialogName;
             return data;
         }

@@ -36,6 +36,13 @@ namespace States
 
 			Input.multiTouchEnabled = false;
 
+			// Canvas rooms are picked on the room chooser.
+			if (Manager.Get<LevelManager>().GetLevel(0).GetPrefab().GetComponent<LevelRepBase>() is LevelRepresentationCanvas)
+			{
+				Manager.Get<StateMachineManager>().SetState<RoomChooser>();
+				return;
+			}
+
 			// -1 for both levels means no level to start and none to go to.
 			Manager.Get<StateMachineManager>().SetState<LevelChooser>(new LevelChooserStart(-1, -1));
 		}

@@ -65,6 +65,7 @@ namespace States
                 return null;
 
             LevelRepresentationCanvas levelRepresentation = room.GetComponent<LevelRepresentationCanvas>();
+            levelRepresentation.levelData = Manager.Get<LevelManager>().GetLevel(i);
             levelRepresentation.AtCreation();
             return levelRepresentation;
         }

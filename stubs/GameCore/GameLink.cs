@@ -1,5 +1,5 @@
 // Part of the match-3 engine stand-in: where the library calls into the game's own classes
-// (BoosterManager, MinigameManager, LevelManager, ChipBag, TargetCounterColor).
+// (BoosterManager, MinigameManager, LevelManager, ChipBag, TargetCounterColor, Dialogue).
 using Common.Managers;
 
 internal static class GameLink
@@ -44,6 +44,13 @@ internal static class GameLink
     {
         var manager = GetManager<LevelManager>();
         return manager == null ? "" : manager.GetUnlockedLevelName() ?? "";
+    }
+
+    /// <summary>Dialogue.StartDialogue: a level's tutorial, Resources/Dialogues/&lt;level name&gt;, runs when its session starts.</summary>
+    public static void StartLevelDialogue(string level)
+    {
+        if (GetManager<DialogueManager>() != null && UnityEngine.Resources.Load<UnityEngine.TextAsset>("Dialogues/" + level) != null)
+            Dialogue.StartDialogue(level);
     }
 
     /// <summary>ChipBag.get.CreateChip when ChipBag.active (and its bags are set up); false otherwise.</summary>

@@ -1,6 +1,6 @@
 // Stand-in for the match-3 engine library's SessionAssistant (library not available): starts a session
-// of a level design (SessionInfo.current, the board, the rule's play) and quits it (the board goes;
-// SessionInfo.current stays readable).
+// of a level design (SessionInfo.current, the board, the rule's play, the level's tutorial dialogue when
+// it has one) and quits it (the board goes; SessionInfo.current stays readable).
 using System.Linq;
 using UnityEngine;
 
@@ -25,6 +25,7 @@ namespace Yurowm.GameCore
             FieldAssistant.main.FillChips(design);
             Project.onLevelStart.Invoke();
             if (SessionInfo.current == session) session.rule.Run();
+            if (SessionInfo.current == session) GameLink.StartLevelDialogue(design.name);
         }
 
         /// <summary>Stops the rule and removes the board.</summary>

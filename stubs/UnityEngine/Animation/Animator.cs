@@ -10,6 +10,7 @@
 //   host frame (EngineHost.BeforeUpdate) once the Animator is active and enabled. So a script that sets a trigger
 //   and then subscribes (MinigameConnector.Init: "Show", then the ObservableStateMachineTrigger) still sees the
 //   state entered, and a state machine is never popped from inside a SetTrigger call.
+// - A state's animation events (see RuntimeAnimatorController) are called when its entry is delivered.
 // - GetBehaviours<T>() gives the controller's behaviours of type T; when there is none it creates one T and keeps
 //   it, so that the ObservableStateMachineTrigger the game subscribes to sees every state entered.
 // - The runtime state is kept per Animator object outside its fields, so an instantiated copy starts afresh.
@@ -159,6 +160,8 @@ namespace UnityEngine
 				var events = rt.pending.ToArray();
 				rt.pending.Clear();
 				foreach (var e in events)
+				{
+					if (e.Key) animator.CallEvents(e.Value);
 					foreach (StateMachineBehaviour behaviour in rt.behaviours.ToArray())
 					{
 						try
@@ -171,7 +174,22 @@ namespace UnityEngine
 							Debug.LogException(ex);
 						}
 					}
+				}
 			}
+		}
+
+		/// <summary>The animation events of the state's clip: each names a method called on the object's components.</summary>
+		void CallEvents(string state)
+		{
+			List<string> names;
+			if (!Controller.events.TryGetValue(state, out names)) return;
+			foreach (string name in names)
+				foreach (MonoBehaviour component in GetComponents<MonoBehaviour>())
+				{
+					var method = component.GetType().GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+					try { method?.Invoke(component, null); }
+					catch (System.Reflection.TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+				}
 		}
 	}
 }

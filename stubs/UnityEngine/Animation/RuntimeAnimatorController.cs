@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.RuntimeAnimatorController (engine not available): an animator controller read
 // from a JSON file under Resources/Animators/ named after the controller: its default state and its transitions
-// (from a state or "Any", on a trigger or a bool's value, to a state). A controller without a file, and an
-// Animator without a controller, use Resources/Animators/Default.
+// (from a state or "Any", on a trigger or a bool's value, to a state), and the animation events of a state's
+// clip (state -> the names of the methods called on the object's components when the state is entered). A
+// controller without a file, and an Animator without a controller, use Resources/Animators/Default.
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
@@ -22,6 +23,7 @@ namespace UnityEngine
 		{
 			public string defaultState;
 			public List<Transition> transitions = new List<Transition>();
+			public Dictionary<string, List<string>> events = new Dictionary<string, List<string>>();
 		}
 
 		static readonly Dictionary<string, Data> loaded = new Dictionary<string, Data>();
