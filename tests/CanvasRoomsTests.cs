@@ -1,0 +1,92 @@
+using System.Linq;
+using Common.Managers;
+using States;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The canvas rooms from the start with GAME_ROOMS=loft: the room chooser (the home screen when the
+/// rooms are canvas rooms) opens the room screen, where a category is bought through its story
+/// dialogue's furniture choice or the item panel, a level is played, and the way back leads to the
+/// chooser; the furniture is there after a restart. The chooser's tutorial buttons.
+/// </summary>
+public class CanvasRoomsTests : RestartableGame
+{
+	public CanvasRoomsTests() : base("loft") { }
+
+	static LevelRuntimeData Loft => Manager.Get<LevelManager>().GetPlayerLevel(0);
+
+	void EnterTheRoom()
+	{
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomChooser), "no room chooser");
+		Program.Click(scene, "enterLevel");
+		Assert.True(scene.stateMachine.currentState is RoomGameplay, "the room did not open");
+	}
+
+	[Fact]
+	public void ACanvasRoomIsFurnishedThroughItsStoryAndItemPanelPlayedAndKeptAfterARestart()
+	{
+		EnterTheRoom();
+		// The sofa: a first tap opens its buy button, a second buys it for the starting coins and
+		// starts its story, whose furniture choice offers variants 1 and 2; the second card is variant 2.
+		Program.Click(scene, "button");
+		Program.Click(scene, "button");
+		Assert.Contains("A new sofa! Which colour?", Screen());
+		Program.Click(scene, "mainButton");
+		Program.Click(scene, "card", 2);
+		Program.Run(4f);
+		Assert.Contains("Green, calm.", Screen());
+		Assert.Equal(2, Loft.GetPlacedObject("Sofa"));
+		Program.Click(scene, "mainButton");
+		Assert.Equal(0, Manager.Get<CurrencyManager>().currency.Value);
+
+		// The lamp, with the developer coins: no story, the item panel's second variant, OK.
+		Program.Click(scene, "runDialogButton");
+		Program.Click(scene, "button");
+		Program.Click(scene, "button");
+		Program.Click(scene, "item1");
+		Program.Click(scene, "okButton");
+		Assert.Equal(1, Loft.GetPlacedObject("Lamp"));
+		// Tapping the placed sofa opens the panel again: a preview, then cancel puts the sofa back.
+		Program.Click(scene, "Green");
+		Program.Click(scene, "item0");
+		Assert.Contains("Blue [button]", Screen());
+		Program.Click(scene, "cancelButton");
+		Assert.Contains("Green [button]", Screen());
+
+		Program.Click(scene, "minigameBtn");
+		Program.Click(scene, "mainButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame), "the level did not start");
+		Program.Click(scene, "winButton");
+		Program.Click(scene, "continueButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomGameplay), "no way back from the level");
+		Program.Click(scene, "toLevelChangeBtn");
+		Assert.True(scene.stateMachine.currentState is RoomChooser);
+
+		Restart();
+		EnterTheRoom();
+		string screen = Screen();
+		Assert.Contains("Green [button]", screen);
+		Assert.Contains("Paper [button]", screen);
+	}
+
+	[Fact]
+	public void ASkippedTutorialStaysSkippedAndRestoreStartsItAgain()
+	{
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomChooser), "no room chooser");
+		Assert.Equal(TutorialEnum.DialogZoom, Manager.Get<TutorialManager>().GetStep());
+		Program.Click(scene, "skipTutorial");
+		Assert.True(Manager.Get<TutorialManager>().IsFinished());
+		Assert.Contains("Who should help us move in?", Screen());
+
+		Restart();
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomChooser), "no room chooser after the restart");
+		Assert.True(Manager.Get<TutorialManager>().IsFinished());
+		Program.Click(scene, "restoreTut");
+		Assert.False(PlayerPrefs.HasKey(TutorialManager.SAVE_KEY));
+
+		Restart();
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomChooser), "no room chooser after restoring");
+		Assert.Equal(TutorialEnum.DialogZoom, Manager.Get<TutorialManager>().GetStep());
+	}
+}

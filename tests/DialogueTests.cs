@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using States;
+using UnityEngine;
+using Yurowm.GameCore;
+using Xunit;
+
+/// <summary>
+/// Scripted dialogues (Dialogue, ActionInfo) read from Resources/Dialogues/&lt;name&gt;: a level's
+/// tutorial runs with its session, step after step, each waiting for what it waits for; every
+/// shipped file is read whole and together they use every step class.
+/// </summary>
+public class DialogueTests : StartedGame
+{
+	[Fact]
+	public void ALevelsTutorialRunsWithItsSessionStepAfterStep()
+	{
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
+		LevelDesign design = LevelDesign.Deserialize(XElement.Parse(Resources.Load<TextAsset>("Levels/Level2").text));
+		design.name = "Level 10";
+		SessionAssistant.main.StartSession(design);
+
+		// Only the swap the hand shows can be made until it is made.
+		Assert.True(CommonScene.RunUntil(() => Slot.interactive != null && Slot.interactive.Count == 2), "the board was not limited");
+		Assert.True(Dialogue.isDialogActive);
+		Assert.Contains(ILiveContent.GetAll<DialogueHelper>(), helper => helper.transform.childCount == 0 || helper.transform.GetChild(0).gameObject.activeSelf);
+		Program.Run(1f);
+		Assert.True(Slot.all[new Int2(2, 2)].chip is not SimpleBomb);
+		Program.Swap(2, 3, "right");
+
+		// Then a bomb is added, and only it and its neighbour take the player's move.
+		Assert.True(CommonScene.RunUntil(() => Slot.all[new Int2(2, 2)].chip is SimpleBomb), "no bomb was added");
+		Assert.True(CommonScene.RunUntil(() => Slot.interactive.Contains(new Int2(2, 3)) && SessionInfo.current.rule.enableTouch), "the bomb's move was not offered");
+		Assert.Equal(new[] { new Int2(2, 2), new Int2(2, 3) }, Slot.interactive);
+	}
+
+	[Fact]
+	public void EveryStepOfTheShippedDialoguesIsReadAndTogetherTheyUseEveryStepClass()
+	{
+		var used = new HashSet<Type>();
+		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources", "Dialogues"), "*.xml"))
+		{
+			List<ActionInfo> actions = Dialogue.GetActionList(Path.GetFileNameWithoutExtension(file));
+			Assert.Equal(XDocument.Load(file).Root.Elements().Count(), actions.Count);
+			used.UnionWith(actions.Select(action => action.GetType()));
+		}
+		Assert.Empty(typeof(ActionInfo).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(ActionInfo)) && !type.IsAbstract).Except(used));
+	}
+}
