@@ -10,8 +10,9 @@ using Xunit;
 
 /// <summary>
 /// Scripted dialogues (Dialogue, ActionInfo) read from Resources/Dialogues/&lt;name&gt;: a level's
-/// tutorial runs with its session, step after step, each waiting for what it waits for; every
-/// shipped file is read whole and together they use every step class.
+/// tutorial runs with its session, step after step, each waiting for what it waits for; a dialogue
+/// runs its steps to the end and calls back; every shipped file is read whole and together they use
+/// every step class.
 /// </summary>
 public class DialogueTests : StartedGame
 {
@@ -35,6 +36,21 @@ public class DialogueTests : StartedGame
 		Assert.True(CommonScene.RunUntil(() => Slot.all[new Int2(2, 2)].chip is SimpleBomb), "no bomb was added");
 		Assert.True(CommonScene.RunUntil(() => Slot.interactive.Contains(new Int2(2, 3)) && SessionInfo.current.rule.enableTouch), "the bomb's move was not offered");
 		Assert.Equal(new[] { new Int2(2, 2), new Int2(2, 3) }, Slot.interactive);
+	}
+
+	[Fact]
+	public void TheHomeScreensEventIntroductionRunsToItsEndAndCallsBack()
+	{
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
+		bool finished = false;
+		Dialogue.onDialogFinish = () => finished = true;
+		Dialogue.StartDialogue("Christmas_introduction");
+		Assert.True(Dialogue.isDialogActive);
+		Program.Run(1f);
+		Assert.False(finished);
+		Assert.True(CommonScene.RunUntil(() => finished), "the dialogue did not end");
+		Assert.False(Dialogue.isDialogActive);
+		Assert.Empty(ILiveContent.GetAll<Dialogue>());
 	}
 
 	[Fact]
