@@ -114,7 +114,7 @@ public static class Program
 		}
 	}
 
-	/// <summary>A click on the active, interactable button of that name (the nth of them, from 1).</summary>
+	/// <summary>A click on the active, interactable button of that name (the nth of them, from 1, in the order they were made).</summary>
 	public static void Click(GameScene scene, string name, int nth = 1)
 	{
 		Button button = UnityEngine.Object.FindObjectsOfType<Button>()
@@ -239,8 +239,9 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The renderer's stand-in: the active UI under the canvas, one object a line, indented; an
-	/// object is shown when it or something under it holds a text, a button or a slider.
+	/// The renderer's stand-in: the active UI under the canvas, then under each other canvas at the
+	/// top of the scene (a room, a story dialogue), one object a line, indented; an object is shown
+	/// when it or something under it holds a text, a button or a slider.
 	/// </summary>
 	public static string Screen(Transform root)
 	{
@@ -248,6 +249,18 @@ public static class Program
 		foreach (Transform child in root)
 		{
 			Describe(child, 0, text);
+		}
+		foreach (Canvas other in UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent == null && c.transform != root))
+		{
+			var below = new StringBuilder();
+			foreach (Transform child in other.transform)
+			{
+				Describe(child, 1, below);
+			}
+			if (below.Length > 0)
+			{
+				text.Append(other.name).Append('\n').Append(below);
+			}
 		}
 		return text.ToString() + Board();
 	}

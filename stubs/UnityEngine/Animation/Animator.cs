@@ -13,6 +13,7 @@
 // - A state the controller lists as "inactive" (its clip ends by switching the object off) switches the GameObject
 //   off once the enter events are delivered, if the Animator is still in it.
 // - The controller is a serialized field, so a prefab file can name one (a Resources path under Animators/).
+// - A state's animation events (see RuntimeAnimatorController) are called when its entry is delivered.
 // - GetBehaviours<T>() gives the controller's behaviours of type T; when there is none it creates one T and keeps
 //   it, so that the ObservableStateMachineTrigger the game subscribes to sees every state entered.
 // - The runtime state is kept per Animator object outside its fields, so an instantiated copy starts afresh.
@@ -163,6 +164,8 @@ namespace UnityEngine
 				var events = rt.pending.ToArray();
 				rt.pending.Clear();
 				foreach (var e in events)
+				{
+					if (e.Key) animator.CallEvents(e.Value);
 					foreach (StateMachineBehaviour behaviour in rt.behaviours.ToArray())
 					{
 						try
@@ -175,8 +178,23 @@ namespace UnityEngine
 							Debug.LogException(ex);
 						}
 					}
+				}
 				if (animator.Controller.inactive.Contains(rt.state)) animator.gameObject.SetActive(false);
 			}
+		}
+
+		/// <summary>The animation events of the state's clip: each names a method called on the object's components.</summary>
+		void CallEvents(string state)
+		{
+			List<string> names;
+			if (!Controller.events.TryGetValue(state, out names)) return;
+			foreach (string name in names)
+				foreach (MonoBehaviour component in GetComponents<MonoBehaviour>())
+				{
+					var method = component.GetType().GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+					try { method?.Invoke(component, null); }
+					catch (System.Reflection.TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+				}
 		}
 	}
 }
