@@ -181,24 +181,7 @@ public class GameScene : IDisposable
 		// The local live-ops file that replaces the server's is left unset.
 		Manager<LiveOpsManager>(root).textLiveOps = null;
 		Manager<SocialEngine.GameSocialManager>(root);
-		Manager<EventManager>(root, m =>
-		{
-			m.eventList = ScriptableObject.CreateInstance<EventList>();
-			m.eventList.name = "Christmas";
-			m.eventList.eventName = "Christmas";
-			int year = DateTime.Now.Year;
-			SetDate(m.eventList, "eventStartDate", new DateTime(year, 12, 1));
-			SetDate(m.eventList, "eventEndDate", new DateTime(year, 12, 31));
-			m.eventList.eventMaps = Enumerable.Range(0, 3).Select(day =>
-			{
-				var map = ScriptableObject.CreateInstance<EventMap>();
-				map.name = "Christmas" + day;
-				map.day = day;
-				map.levelMap = Resources.Load<TextAsset>("levelMap");
-				map.levels = Resources.LoadAll("Levels").Cast<TextAsset>().ToArray();
-				return map;
-			}).ToArray();
-		});
+		Manager<EventManager>(root, m => m.eventList = Resources.Load<EventList>("Events/Christmas"));
 		Manager<ChestManager>(root);
 		Manager<ColorManager>(root, m => m.colors = new List<ColorManager.NamedColor>
 		{
@@ -357,21 +340,6 @@ public class GameScene : IDisposable
 			}
 		}
 		Placeholder.Fill(component);
-	}
-
-	static void SetField(object target, string name, object value)
-	{
-		target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
-	/// <summary>An event's Inspector dates (EventList.Date, a private struct of day, month, year).</summary>
-	static void SetDate(EventList eventList, string field, DateTime date)
-	{
-		object value = Activator.CreateInstance(typeof(EventList).GetNestedType("Date", BindingFlags.NonPublic));
-		SetField(value, "day", date.Day);
-		SetField(value, "month", date.Month);
-		SetField(value, "year", date.Year);
-		SetField(eventList, field, value);
 	}
 
 	static ColorManager.NamedColor Named(string name, Color color)

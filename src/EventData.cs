@@ -142,11 +142,12 @@ public class LiveOp
 
 
     /// <summary>
-    /// Every graphic, representation, stage icon and item icon path must already be a key in
+    /// Every icon, graphic, representation, stage icon and item icon path must already be a key in
     /// readyResources.
     /// </summary>
     public static bool HasReadyResources(LiveOp liveOp, Dictionary<string, Sprite> readyResources)
     {
+        if (!readyResources.ContainsKey(liveOp.iconPath)){ return false; }
         if (!readyResources.ContainsKey(liveOp.graphicPath)){ return false; }
         if (!readyResources.ContainsKey(liveOp.representationPath)) { return false; }
 

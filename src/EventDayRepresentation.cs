@@ -212,7 +212,7 @@ public class EventDayRepresentation : MonoBehaviour {
 
         // Fires every frame once the countdown is at or below zero, until the owner updates the
         // tile and hides the timer.
-        if (unlockTime.Day - maxUnlockTime.Day == 1 && timeToChange.Days <= 0 && timeToChange.Hours <= 0 && timeToChange.Minutes <= 0 && timeToChange.Seconds <= 0) {
+        if ((unlockTime - maxUnlockTime).Days == 1 && timeToChange.Days <= 0 && timeToChange.Hours <= 0 && timeToChange.Minutes <= 0 && timeToChange.Seconds <= 0) {
             raiseDayReadyForUpdate(day, false);
         }
     }

@@ -14,7 +14,7 @@ public class EventList : ScriptableObject
     {
         get
         {
-            return new DateTime(eventEndDate.year, eventStartDate.month, eventStartDate.day);
+            return new DateTime(eventStartDate.year, eventStartDate.month, eventStartDate.day);
         }
     }
     public DateTime endDate

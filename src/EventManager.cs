@@ -121,7 +121,7 @@ public class EventManager : Manager
     /// </summary>
     public void LoadEvent(string eventName)
     {
-        if (eventsData != null && eventsData.Count > 0)
+        if (eventsData != null)
         {
             var eventData = eventsData
                 .FirstOrDefault(data => data.eventName == eventName);
@@ -211,13 +211,13 @@ public class EventManager : Manager
     public void UnlockToday()
     {
         // For example, with the latest unlocked day at 2, unlocked on the 1st, the end date is the
-        // 3rd. If now is the 5th at noon, day 4 is unlocked. Skipped days are not added, and
-        // nothing is saved.
+        // 3rd. If now is the 5th at noon, day 4 is unlocked, never a day past the last. Skipped
+        // days are not added, and nothing is saved.
         var endDate = currentEventData.dateUnlocked.AddDays(currentEventData.daysUnlocked.Max());
         if (DateTime.Now > endDate)
         {
             int difference = (DateTime.Now - endDate).Days;
-            currentEventData.UnlockDay(currentEventData.daysUnlocked.Max() + difference);
+            currentEventData.UnlockDay(Math.Min(currentEventData.daysUnlocked.Max() + difference, eventList.eventMaps.Length - 1));
         }
     }
 

@@ -229,6 +229,7 @@ namespace States
             if (Manager.Get<CurrencyManager>().hardCurrency.Value >= price)
             {
                 Manager.Get<CurrencyManager>().hardCurrency.Value -= price;
+                Manager.Get<CurrencyManager>().Save(true);
                 Unlock(day, true);
             }
             else
@@ -350,7 +351,7 @@ namespace States
                     () => Manager.Get<StateMachineManager>().PushState<Minigame>(
                         new MinigameStartParam(0, false,
                             Manager.Get<BoosterManager>().listOfBoosters, this.boostersSelected,
-                            (available ,bought) => Manager.Get<StateMachineManager>().PopState(),
+                            (coins, diamonds) => { if (coins) connector.ActivateCoinFx(); if (diamonds) connector.ActivateDiamondsFx(); },
                             currentDesign, OnSuccess, OnMinigameStart, OnMinigameFinish, MinigameType.Event)
                         )
                     )

@@ -311,6 +311,7 @@ namespace States
         void StartLevel()
         {
             // The startedLevelEnter flag stops a second tap or swipe-click from entering twice.
+            if (levelThings.GetActiveData().IsEvent() && !IsCurrentLevelUnlocked()) { EnterEventLobby(levelThings.GetActiveData().name); return; }
             if (!IsCurrentLevelUnlocked()) return;
             if (startedLevelEnter) return;
             startedLevelEnter = true;
@@ -350,7 +351,7 @@ namespace States
         {
             bool unlocked = IsCurrentLevelUnlocked();
             
-            connector.enterLevel.interactable = unlocked;
+            connector.enterLevel.interactable = unlocked || levelThings.GetActiveData().IsEvent();
             connector.enterLevel.image.color = GetPlayButtonColor(unlocked);
             
             if (connector.playText != null)

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Resources (engine not available): files under the build output's
 // Resources/ folder (text/xml/json/bytes as TextAsset; a ScriptableObject asset as a .asset file holding
-// JSON of its fields, "m_Script" naming its class, an Object reference given as a Resources path; a prefab
+// JSON of its serialized fields, "m_Script" naming its class, an Object reference given as a Resources path; a prefab
 // as a .prefab file, see PrefabFile);
 // anything missing is a blank placeholder named after its path (a GameObject prefab, or `new T()` for art
 // such as Sprite).
@@ -8,7 +8,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
@@ -63,7 +65,7 @@ namespace UnityEngine
 			{
 				ScriptableObject so = ScriptableObject.CreateInstance(kind);
 				if (file != null && Path.GetExtension(file).ToLowerInvariant() == ".asset")
-					JsonConvert.PopulateObject(File.ReadAllText(file), so, new JsonSerializerSettings { Converters = { new PathConverter() } });
+					JsonConvert.PopulateObject(File.ReadAllText(file), so, new JsonSerializerSettings { Converters = { new PathConverter() }, ContractResolver = new SerializedFields() });
 				so.name = name;
 				return so;
 			}
@@ -78,6 +80,25 @@ namespace UnityEngine
 		{
 			string script = (string)JObject.Parse(File.ReadAllText(file))["m_Script"];
 			return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(script)).First(t => t != null);
+		}
+
+		/// <summary>The fields Unity serializes: the public ones and the [SerializeField] non-public ones.</summary>
+		sealed class SerializedFields : DefaultContractResolver
+		{
+			protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+			{
+				List<MemberInfo> members = base.GetSerializableMembers(objectType);
+				for (Type t = objectType; t != null; t = t.BaseType)
+					members.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => f.IsDefined(typeof(SerializeField), true)));
+				return members;
+			}
+
+			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+			{
+				JsonProperty property = base.CreateProperty(member, memberSerialization);
+				if (member.IsDefined(typeof(SerializeField), true)) property.Writable = true;
+				return property;
+			}
 		}
 
 		/// <summary>An Object reference in a .asset file: the Resources path it loads from.</summary>
