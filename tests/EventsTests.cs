@@ -176,7 +176,12 @@ public class EventsTests : IDisposable
 		Assert.Equal(25, currency.hardCurrency.Value);
 		Assert.True(liveOp.rewards[0].claimed);
 		Assert.Null(liveOps.GetLiveOpToClaim());
-		Assert.NotNull(UnityEngine.Object.FindObjectOfType<LiveOpIcon>());
+
+		// The room's icon opens the live-op's screen: its progress and its tiers.
+		UnityEngine.Object.FindObjectOfType<LiveOpIcon>().button.onClick.Invoke();
+		Program.Run(1f);
+		Assert.IsType<LiveOpRewardState>(scene.stateMachine.currentState);
+		Assert.Equal(110f, UnityEngine.Object.FindObjectOfType<LiveOpRewardConnector>().slider.value);
 	}
 
 	[Fact]
