@@ -161,8 +161,8 @@ public class RoomsTests : IDisposable
 		Assert.IsType<GenericPopup>(scene.stateMachine.currentState);
 		Click("mainButton");
 
-		// A player past the event's required level (as after the first level won).
-		Manager.Get<MinigameManager>().currentData.currentLevel = 2;
+		// A player at the event's required level.
+		Manager.Get<MinigameManager>().currentData.currentLevel = Manager.Get<EventManager>().requiredLevel;
 		Click("enterLevel");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is EventLobbyState), "the event lobby did not open");
 	}
