@@ -167,6 +167,7 @@ public class GameScene : IDisposable
 		{
 			m.overlayCanvas = canvas;
 			m.hintLoadingOverlayContent = Resources.Load<HintLoadingOverlayContent>("Overlays/HintLoadingOverlayContent");
+			m.textOverlayContent = Resources.Load<TextOverlayContent>("Overlays/TextOverlayContent");
 			m.comboBreakpoint = new[] { 3, 5, 8 };
 			m.comboTrigger = new[] { "Good", "Great", "Amazing" };
 		});
@@ -180,7 +181,13 @@ public class GameScene : IDisposable
 		Manager<OneSignalManager>(root, m => m.appId = "onesignal-app");
 		// The local live-ops file that replaces the server's is left unset.
 		Manager<LiveOpsManager>(root).textLiveOps = null;
-		Manager<SocialEngine.GameSocialManager>(root);
+		Manager<SocialEngine.GameSocialManager>(root, m =>
+		{
+			m.accountSprites = Sprites("Avatar", 4).ToArray();
+			m.emblemsSprites = Sprites("Emblem", 4).ToArray();
+			m.playerNames = Resources.Load<TextAsset>("Social/playerNames");
+			m.communityNames = Resources.Load<TextAsset>("Social/communityNames");
+		});
 		Manager<EventManager>(root, m =>
 		{
 			m.eventList = ScriptableObject.CreateInstance<EventList>();
@@ -263,6 +270,10 @@ public class GameScene : IDisposable
 			if (state is GenericPopup popup)
 			{
 				popup.prefabsPaths = new List<string> { "UI/GenericPopup", "UI/GenericPopupPink" };
+			}
+			if (state is SocialEngine.SocialState social)
+			{
+				social.contents = Enum.GetNames(typeof(SocialEngine.SocialStateContent)).Select(n => Resources.Load<SocialEngine.Content>("Social/" + n)).ToArray();
 			}
 			if (state is States.Minigame minigame)
 			{

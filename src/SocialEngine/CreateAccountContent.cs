@@ -132,7 +132,7 @@ namespace SocialEngine
                     commonMethods.unblock();
                     parameter.onCreateAccount(new PlayerData { name = name, avatar = selectedAvatar, community = null }, wasRandomUsed);
                 },
-                error => { Debug.LogError(error); });
+                error => { commonMethods.unblock(); Debug.LogError(error); });
         }
     }
 }

@@ -34,13 +34,9 @@ namespace SocialEngine
         string playerId;
         public TextAsset communityNames;
         public TextAsset playerNames;
-        /// <summary>
-        /// The getter always returns a new empty list and never reads the stored value. The setter
-        /// only writes to PlayerPrefs.
-        /// </summary>
         public List<Message> seenInboxMessages {
             get {
-                return new List<Message>();
+                return JsonConvert.DeserializeObject<List<Message>>(PlayerPrefs.GetString("social.seen.inbox.messages", "[]"));
 
             }
             set {

@@ -10,9 +10,9 @@ namespace SocialEngine
     public class HelpParameter : SocialContentParameter
     {
         /// <summary>
-        /// Receives the search results and the page number that the server returned.
+        /// Receives the search results, the page number that the server returned and the pattern searched.
         /// </summary>
-        public Action<Community[], int> onSearchedCommunities;
+        public Action<Community[], int, string> onSearchedCommunities;
     }
 
     public class HelpContent : SocialContent<HelpParameter>
@@ -58,7 +58,7 @@ namespace SocialEngine
         private void OnGetCommunities(Community[] community, int page)
         {
             commonMethods.unblock();
-            parameter.onSearchedCommunities(community, page);
+            parameter.onSearchedCommunities(community, page, searchCommunitiesText.text);
         }
     }
 }

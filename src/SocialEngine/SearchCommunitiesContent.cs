@@ -10,6 +10,7 @@ namespace SocialEngine
     public class SearchCommunitiesParameter : SocialContentParameter
     {
         public int page;
+        public string searchPattern;
         public Community[] communities;
         public Action<Community, string, int> onCommunityJoined;
     }
@@ -32,6 +33,7 @@ namespace SocialEngine
             base.Init(social, translationsManager, socialParameter);
 
             searchCommunitiesButton.AddClickListener(GetCommunities);
+            searchCommunitiesText.text = parameter.searchPattern;
 
             // count doubles as each row's index, and this index is later reported to
             // onCommunityJoined.
@@ -91,7 +93,7 @@ namespace SocialEngine
             }
             // This repeats the check using the page the server returned, so loading chains until
             // 30 rows exist or the callbacks stop.
-            if (parameter.page != 0 && count < 30)
+            if (page != 0 && count < 30)
             {
                 social.GetCommunities(searchCommunitiesText.text, page, () => { }, OnDownloadedMore, OnErrorGetCommunities);
             }
@@ -129,9 +131,9 @@ namespace SocialEngine
                 count++;
             }
 
-            if (parameter.page != 0 && count < 30)
+            if (page != 0 && count < 30)
             {
-                social.GetCommunities(searchCommunitiesText.text, parameter.page, () => { }, OnDownloadedMore, OnErrorGetCommunities);
+                social.GetCommunities(searchCommunitiesText.text, page, () => { }, OnDownloadedMore, OnErrorGetCommunities);
             }
         }
 

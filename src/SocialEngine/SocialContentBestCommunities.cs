@@ -8,7 +8,7 @@ namespace SocialEngine
     {
         public Community[] communities;
         public Action<Community, string, int> onCommunityJoined;
-        public Action<Community[], int> onSearchedCommunities;
+        public Action<Community[], int, string> onSearchedCommunities;
         public Action onCreateCommunityClicked;
     }
     public class SocialContentBestCommunities : SocialContent<BestCommunitiesParameter>
@@ -76,7 +76,7 @@ namespace SocialEngine
             commonMethods.unblock.Invoke();
             // Search results are handed to the owner, which shows them elsewhere, and are not
             // added to this list.
-            parameter.onSearchedCommunities(community, page);
+            parameter.onSearchedCommunities(community, page, searchCommunitiesText.text);
         }
         private void OnJoin(Community community, int index)
         {

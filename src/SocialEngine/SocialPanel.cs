@@ -35,6 +35,7 @@ namespace SocialEngine
         private SocialPopupEditProfile editProfileInstance;
         private Content content;
         private KeyValuePair<string, int> newData;
+        private int newPrice;
 
         private Action onCommunityButtonClicked;
         private Action onInboxButtonClicked;
@@ -172,8 +173,9 @@ namespace SocialEngine
             }
         }
 
-        private void OnSaveButtonClicked(string playerName, int avatar)
+        private void OnSaveButtonClicked(string playerName, int avatar, int price)
         {
+            newPrice = price;
             social.SetPlayer(playerName, avatar, commonMethods.block, OnSetPlayer, OnErrorSetPlayer);
             // The pending name and avatar are stored for OnSetPlayer, after SetPlayer has been
             // called.
@@ -182,10 +184,11 @@ namespace SocialEngine
 
         private void OnSetPlayer()
         {
-            // Local player data changes only after the server accepts, so a failed save leaves the
-            // old name and avatar.
+            // Local player data changes and the price is paid only after the server accepts, so a
+            // failed save leaves the old name and avatar and costs nothing.
             social.playerData.avatar = newData.Value;
             social.playerData.name = newData.Key;
+            Common.Managers.Manager.Get<CurrencyManager>().hardCurrency.Value -= newPrice;
             SetPlayer(newData.Key, newData.Value);
             commonMethods.unblock();
         }

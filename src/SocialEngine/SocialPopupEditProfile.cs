@@ -123,10 +123,7 @@ namespace SocialEngine
 			}
 			else if (Manager.Get<CurrencyManager>().HaveEnoughHardCurrency(price))
 			{
-				// The save callback and stat event run before the price is deducted from hard
-				// currency.
 				EditProfile(nameInput.text.Trim(), selectedIndex, wasRandomUsed, false, price);
-				Manager.Get<CurrencyManager>().hardCurrency.Value -= price;
 			}
 			else
 			{
@@ -153,7 +150,7 @@ namespace SocialEngine
 
 		private void EditProfile(string name, int avatar, bool randomUsed, bool firstTime, int price)
 		{
-			parameter.onSaveButtonClicked.Invoke(name, avatar);
+			parameter.onSaveButtonClicked.Invoke(name, avatar, price);
 			Singleton<SocialStatSender>.Get.OnProfileChange(name, avatar, randomUsed, firstTime, price);
 		}
 

@@ -219,11 +219,12 @@ namespace SocialEngine
 			}
 		}
 
-		private void OnSearchedCommunities(Community[] communities, int page)
+		private void OnSearchedCommunities(Community[] communities, int page, string searchPattern)
 		{
 			SetContent(true, SocialStateContent.SearchCommunities, new SearchCommunitiesParameter
 			{
 				page = page,
+				searchPattern = searchPattern,
 				communities = communities,
 				commonMethods = commonMethods,
 				onCommunityJoined = OnCommunityJoined

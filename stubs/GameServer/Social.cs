@@ -10,7 +10,7 @@ namespace GameServer
 {
     internal class Social
     {
-        private const int PageSize = 30;
+        private const int PageSize = 10;
 
         private class Player
         {
