@@ -194,7 +194,13 @@ public class GameScene : IDisposable
 		Manager<OneSignalManager>(root, m => m.appId = "onesignal-app");
 		// The local live-ops file that replaces the server's is left unset.
 		Manager<LiveOpsManager>(root).textLiveOps = null;
-		Manager<SocialEngine.GameSocialManager>(root);
+		Manager<SocialEngine.GameSocialManager>(root, m =>
+		{
+			m.accountSprites = Sprites("Avatar", 4).ToArray();
+			m.emblemsSprites = Sprites("Emblem", 4).ToArray();
+			m.playerNames = Resources.Load<TextAsset>("Social/playerNames");
+			m.communityNames = Resources.Load<TextAsset>("Social/communityNames");
+		});
 		Manager<EventManager>(root, m => m.eventList = Resources.Load<EventList>("Events/Christmas"));
 		Manager<ChestManager>(root);
 		Manager<ColorManager>(root, m => m.colors = new List<ColorManager.NamedColor>
@@ -260,6 +266,10 @@ public class GameScene : IDisposable
 			if (state is GenericPopup popup)
 			{
 				popup.prefabsPaths = new List<string> { "UI/GenericPopup", "UI/GenericPopupPink" };
+			}
+			if (state is SocialEngine.SocialState social)
+			{
+				social.contents = Enum.GetNames(typeof(SocialEngine.SocialStateContent)).Select(n => Resources.Load<SocialEngine.Content>("Social/" + n)).ToArray();
 			}
 			if (state is States.Minigame minigame)
 			{
