@@ -88,7 +88,10 @@ public class GameScene : IDisposable
 
 		roots.Add(Root<UtilScript>("UtilScript").gameObject);
 		roots.Add(Root<CorutineProvider>("CorutineProvider").gameObject);
-		roots.Add(Root<DeveloperModeBehaviour>("DeveloperModeBehaviour").gameObject);
+		DeveloperModeBehaviour developerMode = Root<DeveloperModeBehaviour>("DeveloperModeBehaviour");
+		// A developer build's scene had developer mode on (GAME_DEVELOPER=1).
+		SetField(developerMode, "developer", Environment.GetEnvironmentVariable("GAME_DEVELOPER") == "1");
+		roots.Add(developerMode.gameObject);
 		roots.Add(Root<AdUnlockHandler>("AdUnlockHandler").gameObject);
 		roots.Add(new GameObject("AppsFlyerTrackerCallbacks"));
 
@@ -226,7 +229,11 @@ public class GameScene : IDisposable
 		});
 		Manager<PlayerSkillManager>(root);
 		Manager<ParticleManager>(root, m => m.possibleParticles = new List<GameObject> { Placeholder.Prefab("CloudFx") });
-		Manager<FacebookManager>(root);
+		Manager<FacebookManager>(root, m =>
+		{
+			m.appID = "facebook-app";
+			m.logIAP = true;
+		});
 		Manager<AppsFlyerManager>(root);
 		Manager<TimeManager>(root);
 		Manager<LevelDownloadManager>(root);
@@ -263,6 +270,15 @@ public class GameScene : IDisposable
 			if (state is GenericPopup popup)
 			{
 				popup.prefabsPaths = new List<string> { "UI/GenericPopup", "UI/GenericPopupPink" };
+			}
+			if (state is States.ChangeLanguageState language)
+			{
+				language.enabledLanguages = new[] { SystemLanguage.English, SystemLanguage.German };
+				language.flags = language.enabledLanguages.Select(l => Resources.Load<Sprite>("Sprites/flag" + l)).ToArray();
+			}
+			if (state is States.Gameplay gameplay)
+			{
+				gameplay.devButtonPrefab = Resources.Load<GameObject>("Prefabs/DevButtons");
 			}
 			if (state is States.Minigame minigame)
 			{

@@ -13,7 +13,7 @@ using Yurowm.GameCore;
 
 /// <summary>
 /// The start: builds the first scene (GameScene), runs frames of 1/30 s and takes commands from
-/// standard input, one a line: click NAME, type NAME TEXT, swap X Y DIR, tap X Y, wait SECONDS, screen, state, quit.
+/// standard input, one a line: click NAME (or a button's TEXT), type NAME TEXT, swap X Y DIR, tap X Y, wait SECONDS, screen, state, quit.
 /// The engine's log is echoed when UNITY_LOG_CONSOLE=1; errors and exceptions are always printed.
 /// </summary>
 public static class Program
@@ -78,7 +78,7 @@ public static class Program
 				Run(float.Parse(words[1], CultureInfo.InvariantCulture));
 				break;
 			case "click":
-				Click(scene, words[1]);
+				Click(scene, string.Join(" ", words.Skip(1)));
 				break;
 			case "swap":
 				Swap(int.Parse(words[1]), int.Parse(words[2]), words[3]);
@@ -114,11 +114,12 @@ public static class Program
 		}
 	}
 
-	/// <summary>A click on the active, interactable button of that name.</summary>
+	/// <summary>A click on the active, interactable button of that name, else on the one that shows that text (an entry of a list).</summary>
 	public static void Click(GameScene scene, string name)
 	{
-		Button button = UnityEngine.Object.FindObjectsOfType<Button>()
-			.FirstOrDefault(b => b.gameObject.name == name && b.isActiveAndEnabled && b.interactable);
+		Button[] buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.isActiveAndEnabled && b.interactable).ToArray();
+		Button button = buttons.FirstOrDefault(b => b.gameObject.name == name)
+			?? buttons.FirstOrDefault(b => b.GetComponentsInChildren<Text>().Any(t => t.text == name) || b.GetComponentsInChildren<TMP_Text>().Any(t => t.text == name));
 		if (button == null)
 		{
 			Console.WriteLine("no active, interactable button " + name);
@@ -305,6 +306,8 @@ public static class Program
 		if (tmpText != null && !string.IsNullOrEmpty(tmpText.text)) what.Add("\"" + tmpText.text + "\"");
 		Button button = node.GetComponents<Button>().FirstOrDefault();
 		if (button != null) what.Add(button.interactable ? "[button]" : "[button, not interactable]");
+		Image icon = button != null ? node.GetComponents<Image>().FirstOrDefault() : null;
+		if (icon != null && icon.sprite != null) what.Add("[image " + icon.sprite.name + "]");
 		InputField input = node.GetComponents<InputField>().FirstOrDefault();
 		if (input != null) what.Add("[input \"" + input.text + "\"]");
 		TMP_InputField tmpInput = node.GetComponents<TMP_InputField>().FirstOrDefault();

@@ -108,9 +108,9 @@ public class LevelDownloadManager : Manager
         if (www.isNetworkError)
         {
             Debug.LogError(www.error);
+            yield break;
         }
 
-        // Called even after a network error, so the callback may receive empty or null bytes.
         onFinish(www.downloadHandler.data);
     }
 

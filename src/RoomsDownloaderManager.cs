@@ -24,17 +24,16 @@ public class RoomsDownloaderManager : Manager
     
     /// <summary>
     /// Keeps only configs whose roomReq is at or below currentRoomNumber and sorts them by
-    /// ascending priority. The empty check happens before filtering, so if the filter removes every
-    /// config, configs[0] throws.
+    /// ascending priority.
     /// </summary>
     public void DownloadRequierdFiles(int currentRoomNumber)
     {
         var listOfConfigs = GetConfigs();
+        listOfConfigs.RemoveAll(item => currentRoomNumber < item.roomReq);
         if (listOfConfigs.Count == 0)
             return;
 
         isCurrentlyDownloading = true;
-        listOfConfigs.RemoveAll(item => currentRoomNumber < item.roomReq);
         listOfConfigs.Sort((a, b) => a.priority - b.priority);
         RequestBundleDownload(0, listOfConfigs);
 

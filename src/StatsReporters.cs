@@ -364,7 +364,9 @@ public class MatchStatSender : Singleton<MatchStatSender> {
     }
 
     public class DevModeStat : MatchStat {
-        public DevModeStat(MatchStat stat) {
+        public DevModeStat(MatchStat stat) : base(
+            stat.energy, stat.energy_delta, stat.gold, stat.gold_delta, stat.minigames_won, stat.rooms_unlocked,
+            stat.hc, stat.hc_delta) {
             serversideId = "match3devMode";
         }
     } 
@@ -536,7 +538,9 @@ public class MatchStatSender : Singleton<MatchStatSender> {
         public string notification_id;
         public string notification_type;
 
-        public NotificationScheduled(MatchStat stat, string notificationId, string notificationGroup) : base() {
+        public NotificationScheduled(MatchStat stat, string notificationId, string notificationGroup) : base(
+            stat.energy, stat.energy_delta, stat.gold, stat.gold_delta, stat.minigames_won, stat.rooms_unlocked,
+            stat.hc, stat.hc_delta) {
             this.serversideId = "match3notificationScheduled";
             notification_id = notificationId;
             this.notification_type = notificationGroup;
@@ -547,7 +551,9 @@ public class MatchStatSender : Singleton<MatchStatSender> {
         public string notification_id;
         public string notification_type;
 
-        public NotificationClicked(MatchStat stat, string notificationId, string notificationGroup) : base() {
+        public NotificationClicked(MatchStat stat, string notificationId, string notificationGroup) : base(
+            stat.energy, stat.energy_delta, stat.gold, stat.gold_delta, stat.minigames_won, stat.rooms_unlocked,
+            stat.hc, stat.hc_delta) {
             this.serversideId = "match3notificationClicked";
             notification_id = notificationId;
             this.notification_type = notificationGroup;
@@ -558,7 +564,9 @@ public class MatchStatSender : Singleton<MatchStatSender> {
         public string notification_id;
         public string notification_type;
 
-        public NotificationCanceled(MatchStat stat, string notificationId, string notificationGroup) : base() {
+        public NotificationCanceled(MatchStat stat, string notificationId, string notificationGroup) : base(
+            stat.energy, stat.energy_delta, stat.gold, stat.gold_delta, stat.minigames_won, stat.rooms_unlocked,
+            stat.hc, stat.hc_delta) {
             this.serversideId = "match3notificationCanceled";
             notification_id = notificationId;
             this.notification_type = notificationGroup;

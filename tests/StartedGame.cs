@@ -9,12 +9,20 @@ using UnityEngine;
 public abstract class StartedGame : IDisposable
 {
 	readonly string dataPath = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
-	protected readonly GameScene scene;
+	protected GameScene scene;
 
 	protected StartedGame()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		EngineHost.Reset();
+		scene = new GameScene();
+	}
+
+	/// <summary>A restart of the game: a new start (with its own server stand-in) on the same data folder.</summary>
+	protected void Restart()
+	{
+		scene.Dispose();
 		EngineHost.Reset();
 		scene = new GameScene();
 	}

@@ -16,8 +16,6 @@ public class FeedbackState : HomeDesignState<FeedbackStateConnector> {
         TranslationsManager translationManager = Manager.Get<TranslationsManager>();
     
         connector.header.text = translationManager.GetText(keyHeader, "SUPPORT");
-        connector.mail.text = translationManager.GetText(keyMail, "Email Address");
-        connector.content.text = translationManager.GetText(keyContent, "Describe your problem");
         connector.send.text = translationManager.GetText(keySend, "SEND");
 
         connector.buttonSend.AddClickListener(() =>

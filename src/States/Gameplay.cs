@@ -88,7 +88,7 @@ namespace States
 			connector.settings.AddClickListener(() =>
 			{
 				Manager.Get<StateMachineManager>().PushState<SettingsState>();
-			});
+			}, true);
 			connector.levelText.text = Manager.Get<MinigameManager>().GetLevelNumberToShow().ToString();
 
 			buyButtons.Init(connector.transform, OnBuyButtonPress, activeLevel.name, levelThings.levelCamera);

@@ -1,14 +1,28 @@
 // Stand-in for the match-3 engine library's AudioAssistant (library not available): sound is not
-// played; the assistant keeps the track, the last sound and the volumes the game sets.
+// played; the assistant keeps the track and the last sound, and keeps the volumes and mute the game
+// sets in PlayerPrefs, so that they hold after a restart (the game never sets them at start).
+using UnityEngine;
 using Yurowm.GameCore;
 public class AudioAssistant : MonoBehaviourAssistant<AudioAssistant>
 {
     public static string track = "";
     public static string lastShot = "";
 
-    public bool mute;
-    public float sfxVolume = 1;
-    public float musicVolume = 1;
+    public bool mute
+    {
+        get { return PlayerPrefs.GetInt("audio.mute", 0) == 1; }
+        set { PlayerPrefs.SetInt("audio.mute", value ? 1 : 0); }
+    }
+
+    public float sfxVolume
+    {
+        get { return PlayerPrefs.GetFloat("audio.sfx.volume", 1); }
+    }
+
+    public float musicVolume
+    {
+        get { return PlayerPrefs.GetFloat("audio.music.volume", 1); }
+    }
 
     public static void Shot(string clip)
     {
@@ -22,11 +36,11 @@ public class AudioAssistant : MonoBehaviourAssistant<AudioAssistant>
 
     public void ChangeSFXVolume(float volume)
     {
-        sfxVolume = volume;
+        PlayerPrefs.SetFloat("audio.sfx.volume", volume);
     }
 
     public void ChangeMusicVolume(float volume)
     {
-        musicVolume = volume;
+        PlayerPrefs.SetFloat("audio.music.volume", volume);
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the OneSignal push SDK's OneSignal class (SDK not available): init chains record the
 // handlers, tags are kept in memory, the subscription gets a local user id once init ends, and a posted
-// notification succeeds in a later frame with a new local id. Nothing is pushed; an opened notification
-// reaches the handler only through OpenNotification (a test's own call).
+// notification is kept (Posted) and succeeds in a later frame with a new local id. Nothing is pushed; an
+// opened notification reaches the handler only through OpenNotification (a test's own call).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -43,12 +43,15 @@ public class OneSignal
 	/// <summary>The tags sent so far (what the service would hold for this user).</summary>
 	public static readonly Dictionary<string, string> Tags = new Dictionary<string, string>();
 
+	/// <summary>The notifications posted so far, as posted (what the service would hold to send).</summary>
+	public static readonly List<Dictionary<string, object>> Posted = new List<Dictionary<string, object>>();
+
 	static UnityBuilder builder;
 	static string userId;
 
 	static OneSignal()
 	{
-		EngineHost.OnReset += () => { builder = null; userId = null; Tags.Clear(); inFocusDisplayType = OSInFocusDisplayOption.InAppAlert; };
+		EngineHost.OnReset += () => { builder = null; userId = null; Tags.Clear(); Posted.Clear(); inFocusDisplayType = OSInFocusDisplayOption.InAppAlert; };
 	}
 
 	public static void SetRequiresUserPrivacyConsent(bool required)
@@ -87,7 +90,8 @@ public class OneSignal
 	public static void PostNotification(Dictionary<string, object> data, OnPostNotificationSuccess inOnPostNotificationSuccess, OnPostNotificationFailure inOnPostNotificationFailure)
 	{
 		string id = Guid.NewGuid().ToString();
-		Debug.Log("OneSignal: notification posted (not delivered), id " + id);
+		Posted.Add(data);
+		Debug.Log("OneSignal: notification posted (not delivered), id " + id + ", send_after " + data["send_after"]);
 		FrameQueue.NextFrame(() =>
 		{
 			if (inOnPostNotificationSuccess != null)

@@ -22,6 +22,7 @@ namespace Common.Managers
                 return;
             }
             TryToInit();
+            if (logIAP) Get<AbstractIAPManager>().onPurchaseSuccesful += OnIAP;
         }
 
         private void TryToInit()

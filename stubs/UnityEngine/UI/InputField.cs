@@ -1,5 +1,6 @@
-// Stand-in for Unity's UnityEngine.UI.InputField (engine not available): the typed text. Setting text
-// invokes onValueChanged when it changes; the host ends an edit by invoking onEndEdit.
+// Stand-in for Unity's UnityEngine.UI.InputField (engine not available): the typed text, shown on its
+// text component (m_TextComponent). Setting text invokes onValueChanged when it changes; the host ends an
+// edit by invoking onEndEdit.
 using System;
 using UnityEngine.Events;
 
@@ -16,6 +17,7 @@ namespace UnityEngine.UI
         [SerializeField] private string m_Text = string.Empty;
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] private Text m_TextComponent;
 
         public string text
         {
@@ -26,6 +28,8 @@ namespace UnityEngine.UI
                 if (m_Text == value)
                     return;
                 m_Text = value;
+                if (m_TextComponent != null)
+                    m_TextComponent.text = m_Text;
                 m_OnValueChanged.Invoke(m_Text);
             }
         }

@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Linq;
+using Common.Managers;
+using GameServer;
+using Newtonsoft.Json.Linq;
+using States;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The downloads from the server's files route, through the start against a server stand-in set up
+/// first: the level pack (at most once a day, unpacked into the data folder, then read by the level
+/// list) and the room bundles the model names (those the rooms reached allow, by priority).
+/// </summary>
+public class DownloadsTests : IDisposable
+{
+	readonly string dataPath = Path.Combine(Path.GetTempPath(), "downloads-" + Guid.NewGuid().ToString("N"));
+	readonly Server server = Server.Start();
+	GameScene scene;
+
+	public DownloadsTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
+	}
+
+	public void Dispose()
+	{
+		scene?.Dispose();
+		server.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		EngineHost.Reset();
+		CommonScene.DeleteDataFolder(dataPath);
+	}
+
+	[Fact]
+	public void TheLevelPackIsUnpackedIntoTheDataFolderReadByTheLevelListAndFetchedOnceADay()
+	{
+		Boot();
+		// Unpacking runs on a thread of its own: frames go on until the level list has read it.
+		Assert.True(CommonScene.RunUntil(() => EngineHost.Logs.Any(l => l.EndsWith("LevelMap loaded from INTERNET")), 60f), "the downloaded level map was not read");
+		Assert.True(File.Exists(Path.Combine(dataPath, "Levels", "levelMap.json")));
+		Assert.True(File.Exists(Path.Combine(dataPath, "Levels", "Level1.xml")));
+
+		// The same day, a new start does not fetch it again.
+		scene.Dispose();
+		Boot();
+		Program.Run(1f);
+		Assert.Single(server.Requests, r => r.StartsWith("GET /files/HomeDesign/Levels.tar.gz"));
+	}
+
+	[Fact]
+	public void TheRoomBundlesTheRoomsReachedAllowAreFetchedByPriority()
+	{
+		server.SetSetting("download.rooms.configs", JArray.Parse(@"[
+			{ 'roomReq': 0, 'bundleName': 'room2', 'files': [], 'version': 1, 'priority': 5 },
+			{ 'roomReq': 9, 'bundleName': 'room3', 'files': [], 'version': 1, 'priority': 0 },
+			{ 'roomReq': 0, 'bundleName': 'christmas', 'files': [], 'version': 1, 'priority': 1 } ]"));
+		Boot();
+		Assert.True(CommonScene.RunUntil(() => AssetBundleManager.instance.assetBundles.Count == 2), "the bundles were not fetched");
+		Assert.Equal(new[] { "christmas", "room2" }, server.Requests.Where(r => r.StartsWith("GET /files/match/assetbundle/")).Select(r => r.Substring(r.LastIndexOf('/') + 1)));
+	}
+
+	[Fact]
+	public void NoBundleIsFetchedWhileEveryRoomNeedsMoreRoomsThanReached()
+	{
+		server.SetSetting("download.rooms.configs", JArray.Parse("[ { 'roomReq': 9, 'bundleName': 'room3', 'files': [], 'version': 1, 'priority': 0 } ]"));
+		Boot();
+		Program.Run(1f);
+		Assert.DoesNotContain(server.Requests, r => r.Contains("assetbundle"));
+		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Exception"));
+	}
+
+	/// <summary>The start, until the home screen shows and the model has arrived.</summary>
+	void Boot()
+	{
+		EngineHost.Reset();
+		scene = new GameScene();
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser && Manager.Get<ModelManager>().modelDownloaded), "no home screen");
+	}
+}
