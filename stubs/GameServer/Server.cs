@@ -241,7 +241,8 @@ namespace GameServer
         /// <summary>
         /// Server-side changes for a run started alone (the same as the methods above):
         /// admin/version?platform=&amp;value=, admin/setting?key= (body: the JSON value),
-        /// admin/playerdata?playerId= (body: the PlayerData fields to change).
+        /// admin/playerdata?playerId= (body: the PlayerData fields to change); admin/feedback → the
+        /// support messages kept.
         /// </summary>
         private Reply Admin(string action, Request request)
         {
@@ -260,6 +261,8 @@ namespace GameServer
                     if (string.IsNullOrEmpty(request.Arg("playerId"))) return Reply.Error(400, "playerId needed");
                     playerData.Push(request.Arg("playerId"), JsonConvert.DeserializeObject<PlayerRecord>(request.Body));
                     return Reply.Text("ok");
+                case "feedback":
+                    return Reply.Json(stats.GetFeedback());
             }
             return Reply.Error(404, "no admin action " + action);
         }
