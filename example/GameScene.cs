@@ -70,6 +70,8 @@ public class GameScene : IDisposable
 		AppsFlyerManager.wasLaunchSend = false;
 		AppsFlyerManager.endInit = false;
 		SetStatic(typeof(HomeDesignFunnel), "_instance", null);
+		DoubleOffer.shown = false;
+		DoubleOffer.shownPlaces = null;
 	}
 
 	static void SetStatic(Type type, string name, object value)

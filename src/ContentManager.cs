@@ -263,8 +263,7 @@ public class ContentManager : Manager
 
     public void ShowOutOfEnergyAD(Action onSuccess)
     {
-        // The same callback is used for both outcomes of the ad state, so the player gets energy
-        // whether or not the ad completes.
+        // Energy is granted only when the ad is watched; a failed ad gives nothing.
         Action atFinish = () =>
         {
             onSuccess();
@@ -273,7 +272,7 @@ public class ContentManager : Manager
             new States.WatchAd.WatchAdStartParameter(
                 atFinish,
                 null, 
-                atFinish);
+                null);
 
         GenericPopup.GenericPopupParam param = new GenericPopup.GenericPopupParam(
            String.Format(Manager.Get<TranslationsManager>().GetText("gameplay.noenergy", "OUT OF ENERGY"), Manager.Get<MinigameManager>().GetLevelNumberToShow()),
@@ -372,13 +371,13 @@ public class ContentManager : Manager
     void ShowOutOfMovesWindowAD(Action atStart, Action onSuccess, Action onFail, LevelDesign design, int timesBought)
     {
         atStart();
-        // Success is passed for both outcomes of the ad; the middle callback only resets the game
-        // camera depth.
+        // A watched ad gives the moves, a failed one loses the level; the middle callback only
+        // resets the game camera depth.
         States.WatchAd.WatchAdStartParameter adParam =
             new States.WatchAd.WatchAdStartParameter(
                 onSuccess,
                 () => GameCamera.camera.depth = 1f,
-                onSuccess);
+                onFail);
 
         Manager.Get<StateMachineManager>().PushState<OutOfMovesState>(
             new OutOfMovesStateStartParameter()

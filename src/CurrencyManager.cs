@@ -76,8 +76,8 @@ public class CurrencyManager : Manager
     }
 
     /// <summary>
-    /// Writes all three balances, syncs player data when that manager is registered, and marks
-    /// currency as used.
+    /// Writes all three balances, sends them to the server when sendSave is set and that manager
+    /// is registered, and marks currency as used.
     /// </summary>
     public void Save(bool sendSave)
     {
@@ -85,7 +85,7 @@ public class CurrencyManager : Manager
         _hardCurrency = hardCurrency.Value;
         _clapper = clapperCurrency.Value;
 
-        if (Manager.Contains<PlayerDataManager>())
+        if (sendSave && Manager.Contains<PlayerDataManager>())
         {
             Manager.Get<PlayerDataManager>().SaveCurrency();
         }

@@ -38,7 +38,7 @@ public class EnergyContent : MonoBehaviour
 		if (addEnergy)
 			addEnergy.SetText("+1");
 
-		requestButton.AddClickListener(OpenSocial);
+		requestButton.AddClickListener(OpenSocial, true);
 		requestButton.gameObject.SetActive(Manager.Get<GameSocialManager>().IsSocialActive());
 	}
 

@@ -52,7 +52,7 @@ public class GetMoreLivesState : HomeDesignState<GetMoreLivesConnector>
         connector.count.SetActive(!showInfinity);
         if (showInfinity) {
             var timeToEnd = energy.GetTimeToInfinityEnd();
-            connector.infinityTimer.text = timeToEnd.ToString(@"hh\:mm\:ss");
+            connector.infinityTimer.text = string.Format("{0:00}:{1:00}:{2:00}", (int)timeToEnd.TotalHours, timeToEnd.Minutes, timeToEnd.Seconds);
         } else
             connector.countText.text = energy.currentEnergy.Value.ToString();
     }

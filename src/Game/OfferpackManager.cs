@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using Offerpacks;
 using UniRx;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The limited-time offer packs. RealInit downloads the list named by the model
@@ -135,6 +136,20 @@ public class OfferpackManager : Manager
         GameObject window = Instantiate(layout, Get<CanvasManager>().canvas.transform, false);
         window.name = offerpack.gameobjectName;
         window.transform.SetAsLastSibling();
+
+        // The window's tiles sell the offer's packages in order, through the shop's purchase path
+        // (a tile with no package hides itself); it closes when a purchase ends or on its
+        // closeButton.
+        PackageShopItem[] tiles = window.GetComponentsInChildren<PackageShopItem>(true);
+        for (int i = 0; i < tiles.Length; i++)
+        {
+            tiles[i].Init(offerpack.CreatePackage(i), "offerpack", () => { }, () => Destroy(window), null, false);
+        }
+        Transform close = window.transform.Find("closeButton");
+        if (close != null)
+        {
+            close.GetComponent<Button>().AddClickListener(() => Destroy(window));
+        }
     }
 
     /// <summary>

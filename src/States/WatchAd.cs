@@ -86,8 +86,8 @@ namespace States
         {
             connector.waitingOverlay.SetActive(true);
             waitingForAdCallback = true;
-            // The deadline is 0.1 seconds after the overlay appears.
-            callbackTimeoutTime = Time.realtimeSinceStartup + 0.1f;
+            // The deadline is CALLBACK_TIME_OUT seconds after the overlay appears.
+            callbackTimeoutTime = Time.realtimeSinceStartup + CALLBACK_TIME_OUT;
         }
 
         private void HideOverlayAndEndWaiting()
@@ -95,9 +95,10 @@ namespace States
             connector.waitingOverlay.SetActive(false);
             waitingForAdCallback = false;
             connector.gameObject.SetActive(true);
-            // The fail callback runs before the return callback.
-            onAdFail?.Invoke();
+            // This state is popped before the fail callback runs, so a state that the callback
+            // pushes stays on top.
             OnReturn();
+            onAdFail?.Invoke();
         }
 
 		private void RewardedAdShowCallback(bool adWatched)
@@ -108,8 +109,8 @@ namespace States
 				// An unsuccessful show does nothing here. The timeout handles that case.
 				if (adWatched)
 				{
-					onAdWatched();
 					WatchedDesiredAd();
+					onAdWatched();
 				}
 			}
 		}

@@ -1,11 +1,15 @@
 // Stand-in for the app store behind Unity IAP (no store here): initialization succeeds with the configured
 // products; a purchase answers unpaid (OnPurchaseFailed, PaymentDeclined) unless a test's own call set
 // PayNextPurchase, which makes it call ProcessPurchase with a Google Play style receipt (an Apple one on
-// iPhone). Prices are those a test puts in Metadata, else empty. Restore answers false. Callbacks come
-// in a later frame, as the store's do.
+// iPhone). Prices are those of the store's console: the catalogue.json beside this file (product id →
+// price, currency, price string, title), or those a test puts in Metadata; a product in neither is
+// listed unavailable, with no price. Restore answers false. Callbacks come in a later frame, as the
+// store's do.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine.Networking;
 
 namespace UnityEngine.Purchasing
@@ -15,8 +19,11 @@ namespace UnityEngine.Purchasing
 		/// <summary>Test switch: the next purchase is paid (then it resets). Off by default.</summary>
 		public static bool PayNextPurchase;
 
-		/// <summary>Test data: store metadata by product id; products not listed get empty metadata.</summary>
+		/// <summary>Test data: store metadata by product id, over the catalogue's.</summary>
 		public static readonly Dictionary<string, ProductMetadata> Metadata = new Dictionary<string, ProductMetadata>();
+
+		/// <summary>The store console's products (Purchasing/catalogue.json in the build output).</summary>
+		static readonly JObject catalogue = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Purchasing", "catalogue.json")));
 
 		static FakeStore()
 		{
@@ -38,8 +45,10 @@ namespace UnityEngine.Purchasing
 			{
 				if (collection.WithID(definition.id) != null) continue;
 				ProductMetadata metadata;
-				if (!Metadata.TryGetValue(definition.id, out metadata)) metadata = new ProductMetadata();
-				collection.list.Add(new Product(definition, metadata));
+				JToken listed = catalogue[definition.id];
+				if (!Metadata.TryGetValue(definition.id, out metadata) && listed != null)
+					metadata = new ProductMetadata((string)listed["priceString"], (string)listed["title"], "", (string)listed["currency"], (decimal)listed["price"]);
+				collection.list.Add(new Product(definition, metadata ?? new ProductMetadata()) { availableToPurchase = metadata != null });
 			}
 		}
 

@@ -8,12 +8,23 @@ namespace Common.Utils
     {
         private static readonly DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
+        private static DateTime started;
+        private static float lastRealtime = float.MaxValue;
+
         /// <summary>
-        /// Current Unix time in seconds, with fractions.
+        /// Current Unix time in seconds, with fractions: the device clock read when the engine's
+        /// real-time clock (Time.realtimeSinceStartup) started, moved on with that clock, so the
+        /// timers that run on it (lives, chests, offers) follow the frames the host runs.
         /// </summary>
         public static double GetTimeStampDouble()
         {
-            return (DateTime.UtcNow - epoch).TotalSeconds;
+            float realtime = UnityEngine.Time.realtimeSinceStartup;
+            if (realtime < lastRealtime)
+            {
+                started = DateTime.UtcNow.AddSeconds(-realtime);
+            }
+            lastRealtime = realtime;
+            return (started - epoch).TotalSeconds + realtime;
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace Common.Managers.IAP
             string provider = (Application.platform == RuntimePlatform.Android) ? "google" : "apple";
 
             // Json too simple to handle fractional values
-            RegisterPayment(provider, PlayerId.GetId(), productId, (metadata.localizedPrice * 100).ToString(), metadata.isoCurrencyCode, gameName, source, (context) => {
+            RegisterPayment(provider, PlayerId.GetId(), productId, decimal.ToInt64(metadata.localizedPrice * 100).ToString(), metadata.isoCurrencyCode, gameName, source, (context) => {
 
                 if (context.error == null)
                 {
@@ -150,7 +150,6 @@ namespace Common.Managers.IAP
             {
             	Debug.Log("Try to consume product: " + product);
                 m_storeController.ConfirmPendingPurchase(product);
-                SetPlayerPrefsDependsOfProductType(product);
             }
 
             if (context.error != null)
