@@ -26,12 +26,11 @@ public class OpenOfferpack : UnityEngine.MonoBehaviour
             return;
         }
 
-        // Each call adds another listener, so calling Init more than once stacks pushes of the
-        // offer state.
+        // The listener replaces the one of an earlier call, so a tap pushes the offer state once.
         GetComponent<Button>().AddClickListener(delegate
         {
             Common.Managers.Manager.Get<Common.Managers.StateMachineManager>().PushState<DoubleOffer>(null);
-        });
+        }, true);
 
         timer.text = DoubleOffer.GetTimeToEndString();
     }

@@ -150,10 +150,10 @@ public class EconomyTests : IDisposable
 		Assert.True(CommonScene.RunUntil(() => offers.GetActiveOfferpack().Any()), "no active offerpack");
 		offers.TryShowOfferpack(offers.GetActiveOfferpack()[0], false);
 		Program.Run(0.1f);
-		Assert.Contains("buyButton \"BUY $0.99\"", Screen);
+		Assert.Contains("buyOfferpack \"BUY $0.99\"", Screen);
 		int crosses = Manager.Get<BoosterManager>().GetBoosterCount("CrossBooster");
 		FakeStore.PayNextPurchase = true;
-		Program.Click(scene, "buyButton");
+		Program.Click(scene, "buyOfferpack");
 		Assert.True(CommonScene.RunUntil(() => Currency.hardCurrency.Value == 35), "offerpack not granted");
 		Assert.True(Energy.IsEnergyInfinite());
 		Assert.Equal(crosses + 2, Manager.Get<BoosterManager>().GetBoosterCount("CrossBooster"));

@@ -139,13 +139,13 @@ public class OfferpackManager : Manager
 
         // The window's tiles sell the offer's packages in order, through the shop's purchase path
         // (a tile with no package hides itself); it closes when a purchase ends or on its
-        // closeButton.
+        // closeOfferpack button.
         PackageShopItem[] tiles = window.GetComponentsInChildren<PackageShopItem>(true);
         for (int i = 0; i < tiles.Length; i++)
         {
             tiles[i].Init(offerpack.CreatePackage(i), "offerpack", () => { }, () => Destroy(window), null, false);
         }
-        Transform close = window.transform.Find("closeButton");
+        Transform close = window.transform.Find("closeOfferpack");
         if (close != null)
         {
             close.GetComponent<Button>().AddClickListener(() => Destroy(window));
