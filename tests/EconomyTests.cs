@@ -46,6 +46,8 @@ public class EconomyTests : IDisposable
 	public void TheRoomShowsTheBalancesAWonLevelPaysCoinsThatAreSavedAndSentAndOverspendingIsRefused()
 	{
 		Boot();
+		// The starting balances are saved on the device only.
+		Assert.DoesNotContain(server.Requests, r => r.Contains("setfullcurrency"));
 		PlayTheFirstLevel();
 
 		// The counters count up to the new balances.
