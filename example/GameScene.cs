@@ -162,7 +162,11 @@ public class GameScene : IDisposable
 			m.levelsToLoad.resources = Rooms.Select(r => "Rooms/" + r).ToList();
 			m.lastLevelPath = "Rooms/" + Rooms.Last();
 		});
-		Manager<MinigameManager>(root, m => m.loadLevelsAtStart = true);
+		Manager<MinigameManager>(root, m =>
+		{
+			m.loadLevelsAtStart = true;
+			m.bagRandomization = true;
+		});
 		Manager<OverlayManager>(root, m =>
 		{
 			m.overlayCanvas = canvas;

@@ -174,7 +174,7 @@ public static class Program
 	}
 
 	/// <summary>A tap on slot x,y (e.g. a booster's target).</summary>
-	static void Tap(int x, int y)
+	public static void Tap(int x, int y)
 	{
 		Vector3 at = SlotOnScreen(x, y);
 		Input.HostSetMouse(at, true);
@@ -240,7 +240,7 @@ public static class Program
 
 	/// <summary>
 	/// The renderer's stand-in: the active UI under the canvas, one object a line, indented; an
-	/// object is shown when it or something under it holds a text, a button or a slider.
+	/// object is shown when it or something under it holds a text, a button, a slider or a filled bar.
 	/// </summary>
 	public static string Screen(Transform root)
 	{
@@ -253,8 +253,11 @@ public static class Program
 	}
 
 	/// <summary>
-	/// The match-3 board while a level is played: a line per row (y from the top), a letter per slot:
-	/// the chip's colour (R G B Y P O K, U uncoloured), a block's layers as a digit (a chip-less block #), an empty slot ".".
+	/// The match-3 board while a level is played: a line per row (y from the top, x from the left), a
+	/// letter per slot: a plain chip's colour (R G B Y P O K), a bomb's colour in lower case, another
+	/// chip *, a block's layers as a digit (a block without layers #), an empty slot "."; then a line
+	/// per content that is not a plain chip: "x,y Name" and what its level-file form holds (layer,
+	/// health, colour...), " over C" for the chip held under a block.
 	/// </summary>
 	static string Board()
 	{
@@ -264,6 +267,7 @@ public static class Program
 		}
 		int width = Slot.all.Keys.Max(p => p.x) + 1, height = Slot.all.Keys.Max(p => p.y) + 1;
 		var text = new StringBuilder("board\n");
+		var legend = new StringBuilder();
 		for (int y = 0; y < height; y++)
 		{
 			text.Append("  ");
@@ -277,14 +281,51 @@ public static class Program
 						c = slot.block is ILayered layered ? (char)('0' + Math.Min(layered.layer, 9)) : '#';
 					else if (slot.chip == null)
 						c = '.';
+					else if (slot.chip is SimpleChip || slot.chip is IBomb)
+						c = slot.chip is IBomb ? char.ToLowerInvariant(Letter(slot.color)) : Letter(slot.color);
 					else
-						c = "RGBYPOKU"[Math.Min((int)slot.color, 7)];
+						c = '*';
+					foreach (ISlotContent content in new ISlotContent[] { slot.block, slot.chip }.Concat(slot.modifiers))
+					{
+						if (content != null && content.slot == slot && content.GetType() != typeof(SimpleChip) && !(content is SlotGeneratorExtended))
+						{
+							legend.Append("  " + x + "," + y + " " + DescribeContent(content));
+							if (content == slot.block && slot.chip != null) legend.Append(" over " + Letter(slot.color));
+							legend.Append('\n');
+						}
+					}
 				}
 				text.Append(c);
 			}
 			text.Append('\n');
 		}
-		return text.ToString();
+		return text.ToString() + legend;
+	}
+
+	static char Letter(ItemColor color)
+	{
+		return "RGBYPOKU"[Math.Min((int)color, 7)];
+	}
+
+	/// <summary>A content's name, its colour and the attributes of its level-file form (graphics and false flags left out).</summary>
+	static string DescribeContent(ISlotContent content)
+	{
+		var form = new System.Xml.Linq.XElement("content");
+		content.Serialize(form);
+		var words = new List<string> { content.name };
+		if (content.colored != null && content.colored.color < ItemColor.Uncolored && form.Attribute("color") == null)
+			words.Add("color=" + content.colored.color);
+		foreach (System.Xml.Linq.XAttribute attribute in form.Attributes())
+		{
+			string name = attribute.Name.LocalName, value = attribute.Value;
+			if (name == "sprite" || name.EndsWith("GraphicSet") || value.ToLowerInvariant() == "false")
+				continue;
+			int number;
+			if (name == "color" && int.TryParse(value, out number))
+				value = ((ItemColor)number).ToString();
+			words.Add(name + "=" + value);
+		}
+		return string.Join(" ", words);
 	}
 
 	static bool Describe(Transform node, int depth, StringBuilder text)
@@ -309,6 +350,8 @@ public static class Program
 		if (input != null) what.Add("[input \"" + input.text + "\"]");
 		TMP_InputField tmpInput = node.GetComponents<TMP_InputField>().FirstOrDefault();
 		if (tmpInput != null) what.Add("[input \"" + tmpInput.text + "\"]");
+		Image bar = node.GetComponents<Image>().FirstOrDefault();
+		if (bar != null && bar.type == Image.Type.Filled) what.Add("[fill " + bar.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) + "]");
 		Slider slider = node.GetComponents<Slider>().FirstOrDefault();
 		if (slider != null) what.Add("[slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture) + "]");
 		if (what.Count == 0 && below.Length == 0 && depth > 0)

@@ -42,7 +42,7 @@ public class ColoredFlower : ColoredSandwich
         
         // Reveals from the top index down to layer - 1. For example, with 3 layer objects and
         // layer 2, indices 2 and 1 are shown.
-        for (int i = layerObjects.Length - 1; i >= layer - 1; i--)
+        for (int i = layerObjects.Length - 1; i >= Mathf.Max(layer - 1, 0); i--)
         {
             if (layerObjects[i].IsActive() == false)
             {

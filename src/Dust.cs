@@ -164,7 +164,7 @@ public class Dust : IBlock, IHealth, INeedToBeSetup, ICustomColored
             // Case-insensitive name match, so any content whose name contains "broom" is dropped.
             generator.cases.RemoveAll(item => item.content.name.ToUpper().Contains("BROOM"));
         }
-        Singleton<ChipBag>.get.RemoveBrooms();
+        if (ChipBag.active) Singleton<ChipBag>.get.RemoveBrooms();
         // Set only after a full cleanup, so later checks skip it.
         Dust.deathCheckPerformed = true;
     }

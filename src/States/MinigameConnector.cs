@@ -82,7 +82,7 @@ namespace States
 
             Observable.Timer(TimeSpan.FromSeconds(3)).Subscribe(l => {
                 TransplateTexts();
-            });
+            }).AddTo(gameObject);
 
             boosterHighlight = false;
         }

@@ -9,7 +9,8 @@ public class ControlAssistant : MonoBehaviourAssistant<ControlAssistant>
 {
     public enum ControlMode { Regular, Click }
 
-    public Camera controlCamera;
+    /// <summary>The camera the pointer is read through (the board camera unless the game sets one).</summary>
+    [System.NonSerialized] public Camera controlCamera;
 
     ControlMode mode = ControlMode.Regular;
     Slot pressed;

@@ -12,7 +12,7 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant>
 
     static FieldAssistant()
     {
-        // A test's EngineHost.Reset wipes the scene: the board's static state goes with it.
+        // A test's EngineHost.Reset wipes the scene: the board's static state goes with it (and the game's chip bag is off).
         EngineHost.OnReset += () =>
         {
             Slot.all.Clear();
@@ -25,6 +25,7 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant>
             Project.onSlotContentPrepareToDestroy = new UnityEngine.Events.UnityEvent<ISlotContent>();
             Project.onLevelCreate = new UnityEngine.Events.UnityEvent();
             Project.onLevelStart = new UnityEngine.Events.UnityEvent();
+            ChipBag.active = false;
         };
     }
 
@@ -73,7 +74,7 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant>
         {
             slot.generator = true;
             var generator = Place(Content.GetPrefab<SlotGeneratorExtended>(), slot, ItemColor.Unknown) as SlotGeneratorExtended;
-            generator.cases.Add(new SlotGeneratorExtended.Case { content = Content.GetPrefab<SimpleChip>(), weight = 100 - design.broomProb });
+            generator.cases.Add(new SlotGeneratorExtended.Case { content = Content.GetPrefab<SimpleChip>(), weight = 1 - design.broomProb });
             if (design.broomProb > 0)
                 generator.cases.Add(new SlotGeneratorExtended.Case { content = Content.GetPrefab<Broom>(), weight = design.broomProb });
         }

@@ -35,6 +35,9 @@ namespace Yurowm.GameCore
             if (killed) return;
             killed = true;
             live.Remove(this);
+            // A killed content leaves its slot at once (its object goes at the end of the frame).
+            var content = this as ISlotContent;
+            if (content != null && content.slot != null) content.slot.Unlink(content);
             OnKill();
             Destroy(gameObject);
         }

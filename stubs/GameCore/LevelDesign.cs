@@ -21,6 +21,7 @@ public class LevelDesign
     public string name;
     public int number { get; set; }
     public int movesCount;
+    /// <summary>Share (0..1) of new chips that are brooms (as the game's ChipBag takes it).</summary>
     public float broomProb;
     /// <summary>Share of moves left (0..1) at a win that earns the clapper.</summary>
     public float movesLeftReward;
