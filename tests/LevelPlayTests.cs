@@ -21,11 +21,12 @@ public class LevelPlayTests : IDisposable
 {
 	readonly string dataPath = Path.Combine(Path.GetTempPath(), "levels-" + Guid.NewGuid().ToString("N"));
 	readonly Server server = Server.Start();
-	readonly GameScene scene;
+	GameScene scene;
 
 	/// <summary>
-	/// The server's settings, set before the start asks for them: diamonds for winning level 1, one
-	/// move a purchase, and skill steps that a win or a loss alone decides.
+	/// The server's settings: diamonds for winning level 1, one move a purchase, and skill steps that
+	/// a win or a loss alone decides. The start comes with the first level played, after a test's own
+	/// settings.
 	/// </summary>
 	public LevelPlayTests()
 	{
@@ -37,16 +38,15 @@ public class LevelPlayTests : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
 		EngineHost.Reset();
-		scene = new GameScene();
 	}
 
 	public void Dispose()
 	{
-		scene.Dispose();
+		scene?.Dispose();
 		server.Stop();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 		EngineHost.Reset();
-		CommonScene.DeleteDataFolder(dataPath);
+		if (Directory.Exists(dataPath)) CommonScene.DeleteDataFolder(dataPath);
 	}
 
 	[Fact]
@@ -112,6 +112,13 @@ public class LevelPlayTests : IDisposable
 		Assert.Equal(lives + 1, energy.currentEnergy.Value);
 		Assert.Equal(2, Manager.Get<MinigameManager>().currentLevel);
 		Assert.Equal("Level 2", Manager.Get<MinigameManager>().GetDesign().name);
+
+		// Level 2 won without a bonus phase (the level screen's win button): no clapper this time.
+		PlayFromRoom(2);
+		Program.Click(scene, "winButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is MinigameWin), "no second win screen");
+		Assert.DoesNotContain("    clapperText \"+1\"", Lines());
+		Assert.Equal(claps + 1, currency.clapperCurrency.Value);
 	}
 
 	[Fact]
@@ -155,6 +162,22 @@ public class LevelPlayTests : IDisposable
 		Assert.Equal(3, Manager.Get<MinigameManager>().currentLevel);
 		string exception = EngineHost.Logs.FirstOrDefault(line => line.Contains("Exception"));
 		Assert.True(exception == null, exception);
+	}
+
+	[Fact]
+	public void WithMovesForAnAdTheOfferPlaysTheAdAndAddsTheMoves()
+	{
+		server.SetSetting("moremoves.type", "AD");
+		StartLevel(3);
+		int diamonds = Manager.Get<CurrencyManager>().hardCurrency.Value;
+
+		Program.Swap(2, 3, "right");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is OutOfMovesState), "no offer");
+		Shows("    buttonText \"WATCH ADD <sprite=\"tvIcon\" index=0>\"");
+		Program.Click(scene, "mainButton");
+
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current.GetMovesCount() == 1), "the moves were not added");
+		Assert.Equal(diamonds, Manager.Get<CurrencyManager>().hardCurrency.Value);
 	}
 
 	[Fact]
@@ -222,10 +245,9 @@ public class LevelPlayTests : IDisposable
 	[Fact]
 	public void TheSkillBandSetsBonusMovesAndTheColourBagAndAWinOrALossMovesTheSkill()
 	{
-		var skill = Manager.Get<PlayerSkillManager>();
-
 		// Skill 0, the steady band: no bonus moves, runs of two colours from the bag.
 		StartLevel(1);
+		var skill = Manager.Get<PlayerSkillManager>();
 		Assert.Equal(10, SessionInfo.current.GetMovesCount());
 		Assert.Equal(2, ChipBag.get.colorBag.allowedSequence);
 		Program.Swap(2, 3, "right");
@@ -273,9 +295,10 @@ public class LevelPlayTests : IDisposable
 		Assert.Equal(completion * 0.75, bar.fillAmount, 3);
 	}
 
-	/// <summary>The new player's way into the room (the tutorial up to its minigame button), then the level of that number.</summary>
+	/// <summary>The start, the new player's way into the room (the tutorial up to its minigame button), then the level of that number.</summary>
 	MatchThreeSwapRule StartLevel(int number, LevelDesign design = null)
 	{
+		scene = new GameScene();
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
 		Program.Click(scene, "enterLevel");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "the room did not open");
@@ -320,5 +343,28 @@ public class LevelPlayTests : IDisposable
 	List<string> Lines()
 	{
 		return Program.Screen(scene.canvas.transform).Split('\n').ToList();
+	}
+}
+
+/// <summary>The match-3 scene built by hand, as Match3Tests has it: the chip bag is off there.</summary>
+public class DustTests : Match3Scene
+{
+	[Fact]
+	public void TheLastDustGoneTakesTheBroomsOffTheBoardAndOutOfTheGeneratorsWithTheChipBagOff()
+	{
+		new GameObject("DustManager").AddComponent<DustManager>().textPrefab = Placeholder.Prefab("DustText");
+		// The reds of row 0 take the broom at (0,1): the dust of health 1 goes, then the other broom.
+		MatchThreeSwapRule rule = Play(LevelDesign.Deserialize(XElement.Parse(
+			"<level name='Dust' number='1' moves='5' broomProb='0.5'><goal type='CollectionGoal'><target content='Dust' count='1'/></goal>"
+			+ "<field><row>RRGY</row><row>#BRG</row><row>PG#B</row><row>#YBP</row></field><content x='0' y='1' type='Broom'/>"
+			+ "<content x='2' y='2' type='Dust' health='1' sprite='0'/><content x='0' y='3' type='Broom'/></level>")));
+
+		Swap(rule, At(2, 0), At(2, 1));
+
+		Assert.Empty(ILiveContent.GetAll<Dust>());
+		Assert.Empty(ILiveContent.GetAll<Broom>());
+		Assert.All(Slot.all.Values.Select(s => s.GetModifier(m => m is SlotGeneratorExtended)).OfType<SlotGeneratorExtended>(),
+			generator => Assert.DoesNotContain(generator.cases, c => c.content is Broom));
+		Assert.DoesNotContain(EngineHost.Logs, line => line.Contains("Exception"));
 	}
 }

@@ -83,6 +83,7 @@ namespace States
             }
             
             wonMinigame = false;
+            wasClappAwarded = false;
 
             animatingCamera      = true;
             boughtMovesCounter = 0;
