@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Xml.Linq;
 using Common.Managers;
 using Common.Managers.States;
 using TMPro;
@@ -281,8 +282,10 @@ public static class Program
 						c = slot.block is ILayered layered ? (char)('0' + Math.Min(layered.layer, 9)) : '#';
 					else if (slot.chip == null)
 						c = '.';
-					else if (slot.chip is SimpleChip || slot.chip is IBomb)
-						c = slot.chip is IBomb ? char.ToLowerInvariant(Letter(slot.color)) : Letter(slot.color);
+					else if (slot.chip is IBomb)
+						c = char.ToLowerInvariant(Letter(slot.color));
+					else if (slot.chip is SimpleChip)
+						c = Letter(slot.color);
 					else
 						c = '*';
 					foreach (ISlotContent content in new ISlotContent[] { slot.block, slot.chip }.Concat(slot.modifiers))
@@ -302,6 +305,7 @@ public static class Program
 		return text.ToString() + legend;
 	}
 
+	/// <summary>A colour's letter (U for one that never matches).</summary>
 	static char Letter(ItemColor color)
 	{
 		return "RGBYPOKU"[Math.Min((int)color, 7)];
@@ -310,12 +314,12 @@ public static class Program
 	/// <summary>A content's name, its colour and the attributes of its level-file form (graphics and false flags left out).</summary>
 	static string DescribeContent(ISlotContent content)
 	{
-		var form = new System.Xml.Linq.XElement("content");
+		var form = new XElement("content");
 		content.Serialize(form);
 		var words = new List<string> { content.name };
 		if (content.colored != null && content.colored.color < ItemColor.Uncolored && form.Attribute("color") == null)
 			words.Add("color=" + content.colored.color);
-		foreach (System.Xml.Linq.XAttribute attribute in form.Attributes())
+		foreach (XAttribute attribute in form.Attributes())
 		{
 			string name = attribute.Name.LocalName, value = attribute.Value;
 			if (name == "sprite" || name.EndsWith("GraphicSet") || value.ToLowerInvariant() == "false")

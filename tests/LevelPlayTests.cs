@@ -24,13 +24,14 @@ public class LevelPlayTests : IDisposable
 	GameScene scene;
 
 	/// <summary>
-	/// The server's settings: diamonds for winning level 1, one move a purchase, and skill steps that
-	/// a win or a loss alone decides. The start comes with the first level played, after a test's own
+	/// The server's settings: diamonds for winning level 1, level 2 a hard one, one move a purchase,
+	/// and skill steps that a win or a loss alone decides. The start comes with the first level played, after a test's own
 	/// settings.
 	/// </summary>
 	public LevelPlayTests()
 	{
 		server.SetSetting("level.reward.hc.1", "3");
+		server.SetSetting("level.hard", "Level 2");
 		server.SetSetting("minigame.buymovement.moves", 1);
 		server.SetSetting("skill.value.normal.won.game", "0.6");
 		server.SetSetting("skill.value.normal.lost.game", "-1.2");
@@ -113,11 +114,12 @@ public class LevelPlayTests : IDisposable
 		Assert.Equal(2, Manager.Get<MinigameManager>().currentLevel);
 		Assert.Equal("Level 2", Manager.Get<MinigameManager>().GetDesign().name);
 
-		// Level 2 won without a bonus phase (the level screen's win button): no clapper this time.
+		// Level 2, a hard one, won without a bonus phase (the level screen's win button): no clapper this time.
 		PlayFromRoom(2);
 		Program.Click(scene, "winButton");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is MinigameWin), "no second win screen");
 		Assert.DoesNotContain("    clapperText \"+1\"", Lines());
+		Shows("    hardLevelText \"Hard level\"");
 		Assert.Equal(claps + 1, currency.clapperCurrency.Value);
 	}
 
