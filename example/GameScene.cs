@@ -180,7 +180,11 @@ public class GameScene : IDisposable
 			m.levelsToLoad.resources = rooms.Select(r => "Rooms/" + r).ToList();
 			m.lastLevelPath = "Rooms/" + rooms.Last();
 		});
-		Manager<MinigameManager>(root, m => m.loadLevelsAtStart = true);
+		Manager<MinigameManager>(root, m =>
+		{
+			m.loadLevelsAtStart = true;
+			m.bagRandomization = true;
+		});
 		Manager<OverlayManager>(root, m =>
 		{
 			m.overlayCanvas = canvas;

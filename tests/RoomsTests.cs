@@ -197,8 +197,8 @@ public class RoomsTests : IDisposable
 	public void WithNoLevelLeftTheMinigameButtonShowsTheEndScreenWhoseContinueReturns()
 	{
 		EnterFirstRoomAfterTheTutorial();
-		// Past the last of the three shipped levels (as after winning them all).
-		Manager.Get<MinigameManager>().currentData.currentLevel = 4;
+		// Past the last of the shipped levels (as after winning them all).
+		Manager.Get<MinigameManager>().currentData.currentLevel = MinigameManager.MaxLevelNumber + 1;
 		Click("minigameBtn");
 		Assert.IsType<EndGame>(scene.stateMachine.currentState);
 		Assert.Contains("You have played every level", Screen());
