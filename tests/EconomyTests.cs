@@ -145,6 +145,21 @@ public class EconomyTests : IDisposable
 	}
 
 	[Fact]
+	public void WithNoStoreTheNoDiamondsPopupsShopButtonShowsTheNoInternetPopupAndEachClosesOnItsOwnButton()
+	{
+		server.SetSetting("iap.package.new.0", Newtonsoft.Json.Linq.JObject.Parse("{ 'iapIdentifier': 'unknown.pack', 'content': { 'HC': 15 } }"));
+		Boot();
+		Manager.Get<ContentManager>().ShowNoDiamonds(b => { });
+		Program.Run(0.1f);
+		Program.Click(scene, "mainButton");
+		Assert.Contains("headerText \"No connection\"", Screen);
+
+		Program.Click(scene, "mainButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "a popup stayed on the stack");
+		Assert.DoesNotContain("mainButton", Screen);
+	}
+
+	[Fact]
 	public void AnOfferpackAndTheDoubleOfferSellTheirPackagesThroughTheStore()
 	{
 		Boot();

@@ -7,7 +7,8 @@ namespace Common.Managers
 {
     /// <summary>
     /// Stack of states. Each State type has one configured component in the scene (on this
-    /// object, its children, or elsewhere in the scene), reused on every push. Only the top state
+    /// object, its children, or elsewhere in the scene), reused on every push; a type pushed while
+    /// already on the stack gets a copy of it. Only the top state
     /// is updated each frame; the states below it are frozen.
     /// Push, Set and Pop run one at a time: one asked for while another is under way (from a
     /// StartState, FreezeState, UnfreezeState or FinishState) runs right after it, in the order
@@ -68,7 +69,7 @@ namespace Common.Managers
                 {
                     State top = currentState;
                     stack.RemoveAt(stack.Count - 1);
-                    top.FinishState();
+                    Finish(top);
                 }
                 Push(typeof(T), startParameter, false);
             });
@@ -88,7 +89,7 @@ namespace Common.Managers
                 }
                 State top = currentState;
                 stack.RemoveAt(stack.Count - 1);
-                top.FinishState();
+                Finish(top);
                 if (currentState != null)
                 {
                     currentState.UnfreezeState();
@@ -112,12 +113,30 @@ namespace Common.Managers
                 Debug.LogError("StateMachineManager: no " + stateType.Name + " state in the scene");
                 return;
             }
+            if (stack.Contains(state))
+            {
+                // A state already on the stack (a popup whose button opens another popup) runs as a
+                // copy of its scene object, so that each keeps its own UI and parameter.
+                state = (State)Instantiate(state.gameObject, state.transform.parent).GetComponent(stateType);
+            }
             if (freezeTop && currentState != null)
             {
                 currentState.FreezeState();
             }
             stack.Add(state);
             state.StartState(startParameter);
+        }
+
+        /// <summary>
+        /// Finishes a state taken off the stack; a copy made for a second entry of its type goes too.
+        /// </summary>
+        private void Finish(State state)
+        {
+            state.FinishState();
+            if (states[state.GetType()] != state)
+            {
+                Destroy(state.gameObject);
+            }
         }
 
         /// <summary>
