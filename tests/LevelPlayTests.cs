@@ -39,6 +39,9 @@ public class LevelPlayTests : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
 		EngineHost.Reset();
+		// The same refills each run: the engine's random numbers and the chip bag's shuffles.
+		UnityEngine.Random.InitState(7);
+		typeof(RandomBag).GetField("random", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new System.Random(7));
 	}
 
 	public void Dispose()

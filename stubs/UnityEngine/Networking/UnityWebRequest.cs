@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Networking.UnityWebRequest (engine not available): a real HTTP request
 // (HttpClient on a worker task, see WebTransfer) whose result is applied on the main thread in the next
-// frame of the player loop (FrameQueue waits for it). Outside hosts go to the server stand-in (OutsideUrl).
+// frame of the player loop (FrameQueue waits for it). Requests reach the server one after another, in the
+// order they were sent, as over one connection. Outside hosts go to the server stand-in (OutsideUrl).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -23,6 +24,9 @@ namespace UnityEngine.Networking
 		public int timeout { get; set; }
 		public bool chunkedTransfer { get; set; }
 		public bool useHttpContinue { get; set; } = true;
+
+		/// <summary>The request sent last: the next one is sent when it is over.</summary>
+		static Task<WebReply> lastSent = Task.FromResult<WebReply>(null);
 
 		public bool isDone { get; private set; }
 		public bool isNetworkError { get; private set; }
@@ -130,7 +134,7 @@ namespace UnityEngine.Networking
 			byte[] body = uploadHandler == null ? null : uploadHandler.data;
 			if (body != null && !headers.ContainsKey("Content-Type"))
 				headers["Content-Type"] = uploadHandler.contentType ?? "application/octet-stream";
-			Task<WebReply> task = Task.Run(() => WebTransfer.Send(url, method, body, headers, timeout));
+			Task<WebReply> task = lastSent = lastSent.ContinueWith(sent => WebTransfer.Send(url, method, body, headers, timeout)).Unwrap();
 			FrameQueue.Add(() =>
 			{
 				if (!task.IsCompleted) return false;
