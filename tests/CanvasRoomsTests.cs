@@ -10,7 +10,7 @@ using Xunit;
 /// dialogue's furniture choice or the item panel, a level is played, and the way back leads to the
 /// chooser; the furniture is there after a restart. The chooser's tutorial buttons.
 /// </summary>
-public class CanvasRoomsTests : RestartableGame
+public class CanvasRoomsTests : StartedGame
 {
 	public CanvasRoomsTests() : base("loft") { }
 

@@ -13,27 +13,8 @@ using Xunit;
 /// first: the level pack (at most once a day, unpacked into the data folder, then read by the level
 /// list) and the room bundles the model names (those the rooms reached allow, by priority).
 /// </summary>
-public class DownloadsTests : IDisposable
+public class DownloadsTests : ServedGame
 {
-	readonly string dataPath = Path.Combine(Path.GetTempPath(), "downloads-" + Guid.NewGuid().ToString("N"));
-	readonly Server server = Server.Start();
-	GameScene scene;
-
-	public DownloadsTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-	}
-
-	public void Dispose()
-	{
-		scene?.Dispose();
-		server.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-		EngineHost.Reset();
-		CommonScene.DeleteDataFolder(dataPath);
-	}
-
 	[Fact]
 	public void TheLevelPackIsUnpackedIntoTheDataFolderReadByTheLevelListAndFetchedOnceADay()
 	{

@@ -14,30 +14,8 @@ using Xunit;
 /// Coins, diamonds, lives, the shop and its purchases, offers, rewarded ads and chests, through the
 /// start (GameScene) against a server stand-in set up first, played with the program's commands.
 /// </summary>
-public class EconomyTests : IDisposable
+public class EconomyTests : ServedGame
 {
-	readonly string dataPath = Path.Combine(Path.GetTempPath(), "economy-" + Guid.NewGuid().ToString("N"));
-	readonly Server server = Server.Start();
-	readonly string player;
-	GameScene scene;
-
-	public EconomyTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-		EngineHost.Reset();
-		player = PlayerId.GetId();
-	}
-
-	public void Dispose()
-	{
-		scene?.Dispose();
-		server.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-		EngineHost.Reset();
-		CommonScene.DeleteDataFolder(dataPath);
-	}
-
 	CurrencyManager Currency { get { return Manager.Get<CurrencyManager>(); } }
 	EnergyManager Energy { get { return Manager.Get<EnergyManager>(); } }
 	string Screen { get { return Program.Screen(scene.canvas.transform); } }

@@ -16,30 +16,8 @@ using Yurowm.GameCore;
 /// The event's dates are those of the shipped asset (December 2026 to 6 January 2027), the live-op's
 /// those of the server's data (December 2026 and January 2027): the lobby opens within them.
 /// </summary>
-public class EventsTests : IDisposable
+public class EventsTests : ServedGame
 {
-	readonly string dataPath = Path.Combine(Path.GetTempPath(), "events-" + Guid.NewGuid().ToString("N"));
-	readonly Server server = Server.Start();
-	readonly string player;
-	GameScene scene;
-
-	public EventsTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-		EngineHost.Reset();
-		player = PlayerId.GetId();
-	}
-
-	public void Dispose()
-	{
-		scene?.Dispose();
-		server.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-		EngineHost.Reset();
-		CommonScene.DeleteDataFolder(dataPath);
-	}
-
 	[Fact]
 	public void BelowTheRequiredLevelAPopupSaysSoOtherwiseTheLobbyShowsTheDaysTheChestAndTheSlider()
 	{

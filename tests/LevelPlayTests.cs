@@ -17,12 +17,8 @@ using Yurowm.GameCore;
 /// program's commands: play, win, out of moves, retry, the special contents of the shipped levels,
 /// the skill bands, the clapper bar and the combo overlay.
 /// </summary>
-public class LevelPlayTests : IDisposable
+public class LevelPlayTests : ServedGame
 {
-	readonly string dataPath = Path.Combine(Path.GetTempPath(), "levels-" + Guid.NewGuid().ToString("N"));
-	readonly Server server = Server.Start();
-	GameScene scene;
-
 	/// <summary>
 	/// The server's settings: diamonds for winning level 1, level 2 a hard one, one move a purchase,
 	/// and skill steps that a win or a loss alone decides. The start comes with the first level played, after a test's own
@@ -36,21 +32,9 @@ public class LevelPlayTests : IDisposable
 		server.SetSetting("skill.value.normal.won.game", "0.6");
 		server.SetSetting("skill.value.normal.lost.game", "-1.2");
 		server.SetSetting("skill.value.normal.streak", "0");
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-		EngineHost.Reset();
 		// The same refills each run: the engine's random numbers and the chip bag's shuffles.
 		UnityEngine.Random.InitState(7);
 		typeof(RandomBag).GetField("random", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new System.Random(7));
-	}
-
-	public void Dispose()
-	{
-		scene?.Dispose();
-		server.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-		EngineHost.Reset();
-		if (Directory.Exists(dataPath)) CommonScene.DeleteDataFolder(dataPath);
 	}
 
 	[Fact]

@@ -14,27 +14,11 @@ using Xunit;
 /// a restart, as the program's commands make them: furnishing, finishing a room, the home screen's
 /// and the room screen's buttons, the event room, the end of the levels.
 /// </summary>
-public class RoomsTests : IDisposable
+public class RoomsTests : ServedGame
 {
-	readonly string dataPath = Path.Combine(Path.GetTempPath(), "rooms-" + Guid.NewGuid().ToString("N"));
-	readonly Server server = Server.Start();
-	GameScene scene;
-
 	public RoomsTests()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-		EngineHost.Reset();
 		Boot();
-	}
-
-	public void Dispose()
-	{
-		scene.Dispose();
-		server.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-		EngineHost.Reset();
-		CommonScene.DeleteDataFolder(dataPath);
 	}
 
 	[Fact]

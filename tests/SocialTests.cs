@@ -19,29 +19,14 @@ using Xunit;
 /// account, communities found, made, joined and left, the chat, lives asked for and given, the
 /// inbox and the profile. The other players of a community are requests their games would make.
 /// </summary>
-public class SocialTests : IDisposable
+public class SocialTests : ServedGame
 {
 	static readonly HttpClient http = new HttpClient();
-	readonly string dataPath = Path.Combine(Path.GetTempPath(), "social-" + Guid.NewGuid().ToString("N"));
-	readonly Server server = Server.Start();
-	GameScene scene;
 
 	public SocialTests()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-		EngineHost.Reset();
 		// Communities open from the first level on this server.
 		server.SetSetting("social.level.unlocked", 1);
-	}
-
-	public void Dispose()
-	{
-		scene?.Dispose();
-		server.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-		EngineHost.Reset();
-		CommonScene.DeleteDataFolder(dataPath);
 	}
 
 	[Fact]

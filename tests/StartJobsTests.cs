@@ -15,31 +15,8 @@ using Xunit;
 /// first: remote settings feed the modules, the cloud save restores, saves and yields to the
 /// server's copy, and analytics reach the stats route.
 /// </summary>
-public class StartJobsTests : IDisposable
+public class StartJobsTests : ServedGame
 {
-	readonly string dataPath = Path.Combine(Path.GetTempPath(), "start-jobs-" + Guid.NewGuid().ToString("N"));
-	readonly Server server = Server.Start();
-	readonly string player;
-	GameScene scene;
-
-	public StartJobsTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.BaseUrl);
-		EngineHost.Reset();
-		// This install's id, as the game makes it at its first start.
-		player = PlayerId.GetId();
-	}
-
-	public void Dispose()
-	{
-		scene?.Dispose();
-		server.Stop();
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-		EngineHost.Reset();
-		CommonScene.DeleteDataFolder(dataPath);
-	}
-
 	[Fact]
 	public void TheServersSettingsGiveTheNewPlayersStartingCurrencyAndTheStoresProducts()
 	{

@@ -12,11 +12,6 @@ using Xunit;
 /// </summary>
 public class StoryTests : StartedGame
 {
-	string Screen()
-	{
-		return Program.Screen(scene.canvas.transform);
-	}
-
 	static bool StoryShown()
 	{
 		return UnityEngine.Object.FindObjectOfType<DialogueCanvas>() != null;

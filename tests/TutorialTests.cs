@@ -9,7 +9,7 @@ using Xunit;
 /// room's zoom dialogue, the wall with no money, the first level; its step kept over a restart, its
 /// end told to the server (skipping it and starting it again: CanvasRoomsTests, the room chooser's buttons).
 /// </summary>
-public class TutorialTests : RestartableGame
+public class TutorialTests : StartedGame
 {
 	static TutorialEnum Step => Manager.Get<TutorialManager>().GetStep();
 
