@@ -84,6 +84,7 @@ namespace States
             
             wonMinigame = false;
             wasClappAwarded = false;
+            boostersUsed.Clear();
 
             animatingCamera      = true;
             boughtMovesCounter = 0;
