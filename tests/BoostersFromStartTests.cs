@@ -21,12 +21,7 @@ public class BoostersFromStartTests : StartedGame
 	/// <summary>The room screen with the first-run tutorial done up to its minigame button, then the player at that level.</summary>
 	void ToTheRoom(int level)
 	{
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
-		Program.Click(scene, "enterLevel");
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "the room did not open");
-		Program.Click(scene, "button");
-		Program.Click(scene, "okButton");
-		Program.Click(scene, "button");
+		CommonScene.ThroughTheTutorialIntoTheRoom(scene);
 		Manager.Get<MinigameManager>().currentData.currentLevel = level;
 	}
 

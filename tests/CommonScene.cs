@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using Common.Managers;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// The pieces of the game's first scene that the shared-code tests need, built by hand: a
@@ -46,6 +47,21 @@ static class CommonScene
 		go.AddComponent<ManagersContainer>();
 		go.SetActive(true);
 		return go;
+	}
+
+	/// <summary>
+	/// A new player's way from the home screen into the first room, as the program's commands make it:
+	/// the tutorial buys the sofa with the starting coins and tries the table (no money), up to its
+	/// minigame button.
+	/// </summary>
+	public static void ThroughTheTutorialIntoTheRoom(GameScene scene)
+	{
+		Assert.True(RunUntil(() => scene.stateMachine.currentState is States.LevelChooser), "no home screen");
+		Program.Click(scene, "enterLevel");
+		Assert.True(RunUntil(() => scene.stateMachine.currentState is States.Gameplay), "the room did not open");
+		Program.Click(scene, "button");
+		Program.Click(scene, "okButton");
+		Program.Click(scene, "button");
 	}
 
 	/// <summary>Runs frames of 1/30 s until done, for at most that many seconds of game time; false on timeout.</summary>

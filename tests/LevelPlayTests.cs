@@ -288,12 +288,7 @@ public class LevelPlayTests : ServedGame
 	MatchThreeSwapRule StartLevel(int number, LevelDesign design = null)
 	{
 		scene = new GameScene();
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
-		Program.Click(scene, "enterLevel");
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "the room did not open");
-		Program.Click(scene, "button");
-		Program.Click(scene, "okButton");
-		Program.Click(scene, "button");
+		CommonScene.ThroughTheTutorialIntoTheRoom(scene);
 		return PlayFromRoom(number, design);
 	}
 

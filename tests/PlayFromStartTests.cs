@@ -14,13 +14,7 @@ public class PlayFromStartTests : StartedGame
 	[Fact]
 	public void ANewPlayerEntersTheRoomStartsTheFirstLevelAndWinsItWithAMatchingSwap()
 	{
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
-		Program.Click(scene, "enterLevel");
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "the room did not open");
-		// The tutorial: buy the sofa with the starting coins, try the table (no money), then the minigame button shows.
-		Program.Click(scene, "button");
-		Program.Click(scene, "okButton");
-		Program.Click(scene, "button");
+		CommonScene.ThroughTheTutorialIntoTheRoom(scene);
 		Program.Click(scene, "minigameBtn");
 		Program.Click(scene, "mainButton");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current.rule.GetMode() == PlayingMode.Wait), "the level did not start");
