@@ -65,7 +65,7 @@ public class BoostersFromStartTests : StartedGame
 	}
 
 	[Fact]
-	public void AnEmptyBoosterOpensTheShopWhosePackDiamondsBuyAndWithTooFewTheNoDiamondsPopup()
+	public void AnEmptyBoosterOpensTheShopWhosePackDiamondsBuyAndWithTooFewTheNoDiamondsPopupWhoseShopLeadsBackToTheLevel()
 	{
 		ToTheRoom(2);
 		Program.Click(scene, "minigameBtn");
@@ -91,6 +91,15 @@ public class BoostersFromStartTests : StartedGame
 		Assert.IsType<GenericPopup>(scene.stateMachine.currentState);
 		Assert.Equal(0, boosters.GetBoosterCount("GloveBooster"));
 		Assert.True(Shown<BoosterShop>());
+
+		// Its shop, closed, leads back to the level as it was.
+		int moves = SessionInfo.current.GetMovesCount();
+		Program.Click(scene, "mainButton");
+		Assert.IsType<BookmarkShop>(scene.stateMachine.currentState);
+		Program.Click(scene, "closeButton", 2);
+		Program.Run(1f);
+		Assert.IsType<Minigame>(scene.stateMachine.currentState);
+		Assert.Equal(moves, SessionInfo.current.GetMovesCount());
 	}
 
 	[Fact]

@@ -123,7 +123,7 @@ public class EconomyTests : ServedGame
 	}
 
 	[Fact]
-	public void WithNoStoreTheNoDiamondsPopupsShopButtonShowsTheNoInternetPopupAndEachClosesOnItsOwnButton()
+	public void WithNoStoreTheNoDiamondsPopupsShopButtonShowsTheNoInternetPopupWhoseButtonClosesItBackToTheNoDiamondsPopup()
 	{
 		server.SetSetting("iap.package.new.0", Newtonsoft.Json.Linq.JObject.Parse("{ 'iapIdentifier': 'unknown.pack', 'content': { 'HC': 15 } }"));
 		Boot();
@@ -132,9 +132,12 @@ public class EconomyTests : ServedGame
 		Program.Click(scene, "mainButton");
 		Assert.Contains("headerText \"No connection\"", Screen);
 
+		// The no-diamonds popup was switched off under it, so its hide never played: it shows again.
 		Program.Click(scene, "mainButton");
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "a popup stayed on the stack");
-		Assert.DoesNotContain("mainButton", Screen);
+		Program.Run(1f);
+		Assert.DoesNotContain("No connection", Screen);
+		Assert.Contains("headerText \"NO DIAMONDS\"", Screen);
+		Assert.IsType<GenericPopup>(scene.stateMachine.currentState);
 	}
 
 	[Fact]
@@ -206,6 +209,24 @@ public class EconomyTests : ServedGame
 		Assert.IsType<PassiveBoostersPopup>(scene.stateMachine.currentState);
 		Program.Run(6f);
 		Assert.IsType<PassiveBoostersPopup>(scene.stateMachine.currentState);
+	}
+
+	[Fact]
+	public void WithNoLivesAndTooFewDiamondsForTheRefillTheNoDiamondsPopupOpensTheShopOverTheRoom()
+	{
+		server.SetSetting("extraenergy.type", "HC");
+		Boot();
+		PlayTheFirstLevel();
+		Energy.Clear();
+		Program.Click(scene, "minigameBtn");
+		Program.Click(scene, "mainButton");
+		Assert.Contains("headerText \"NO DIAMONDS\"", Screen);
+
+		Program.Click(scene, "mainButton");
+		Assert.Equal("BookmarkShop Gameplay", string.Join(" ", Program.Stack(scene.stateMachine).Select(state => state.GetType().Name)));
+		Program.Click(scene, "closeButton");
+		Assert.IsType<Gameplay>(scene.stateMachine.currentState);
+		Assert.Contains("minigameBtn [button]", Screen);
 	}
 
 	[Fact]

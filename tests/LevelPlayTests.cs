@@ -154,6 +154,23 @@ public class LevelPlayTests : ServedGame
 	}
 
 	[Fact]
+	public void OutOfMovesWithTooFewDiamondsGoesThroughTheShopAndOnClosingItToDontGiveUp()
+	{
+		StartLevel(3);
+		Assert.True(Manager.Get<CurrencyManager>().TryToBuyHardCurrency(Manager.Get<CurrencyManager>().hardCurrency.Value));
+
+		Program.Swap(2, 3, "right");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is OutOfMovesState), "no offer");
+		Program.Click(scene, "mainButton");
+		Shows("  headerText \"NO DIAMONDS\"");
+		Program.Click(scene, "mainButton");
+		Assert.IsType<BookmarkShop>(scene.stateMachine.currentState);
+		Program.Click(scene, "closeButton");
+		Program.Run(1f);
+		Assert.Equal("DontGiveUpState Minigame Gameplay", string.Join(" ", Program.Stack(scene.stateMachine).Select(state => state.GetType().Name)));
+	}
+
+	[Fact]
 	public void WithMovesForAnAdTheOfferPlaysTheAdAndAddsTheMoves()
 	{
 		server.SetSetting("moremoves.type", "AD");
@@ -167,6 +184,23 @@ public class LevelPlayTests : ServedGame
 
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current.GetMovesCount() == 1), "the moves were not added");
 		Assert.Equal(diamonds, Manager.Get<CurrencyManager>().hardCurrency.Value);
+	}
+
+	[Fact]
+	public void AFailedAdForMovesLeadsToDontGiveUpThenRetryWithTheLevelUnderIt()
+	{
+		server.SetSetting("moremoves.type", "AD");
+		StartLevel(3);
+
+		Program.Swap(2, 3, "right");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is OutOfMovesState), "no offer");
+		AdNetwork.RewardedVideo.FailNextVideo = true;
+		Program.Click(scene, "mainButton");
+
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is DontGiveUpState), "no don't-give-up offer: " + scene.stateMachine.currentState);
+		Program.Click(scene, "cancelButton");
+		Assert.Equal("RetryState Minigame Gameplay", string.Join(" ", Program.Stack(scene.stateMachine).Select(state => state.GetType().Name)));
+		Assert.DoesNotContain(EngineHost.Logs, line => line.Contains("Exception"));
 	}
 
 	[Fact]

@@ -60,12 +60,14 @@ namespace States
 		}
 
 		/// <summary>
-		/// Runs the return callback, then pops this state.
+		/// Runs the return callback, then pops this state while it is on top: a fail callback that
+		/// popped it (the level's own window pop) and pushed its own state keeps that one.
 		/// </summary>
 		private void OnReturn()
 		{
 			onReturn?.Invoke();
-			Manager.Get<StateMachineManager>().PopState();
+			if (Manager.Get<StateMachineManager>().IsCurrentStateA<WatchAd>())
+				Manager.Get<StateMachineManager>().PopState();
 		}
 		
 		/// <summary>
@@ -95,10 +97,9 @@ namespace States
             connector.waitingOverlay.SetActive(false);
             waitingForAdCallback = false;
             connector.gameObject.SetActive(true);
-            // This state is popped before the fail callback runs, so a state that the callback
-            // pushes stays on top.
-            OnReturn();
+            // The fail callback runs before the return callback.
             onAdFail?.Invoke();
+            OnReturn();
         }
 
 		private void RewardedAdShowCallback(bool adWatched)

@@ -9,7 +9,12 @@
 // - The behaviours' OnStateExit/OnStateEnter calls are deferred: queued, and delivered at the start of the next
 //   host frame (EngineHost.BeforeUpdate) once the Animator is active and enabled. So a script that sets a trigger
 //   and then subscribes (MinigameConnector.Init: "Show", then the ObservableStateMachineTrigger) still sees the
-//   state entered, and a state machine is never popped from inside a SetTrigger call.
+//   state entered, and a state machine is never popped from inside a SetTrigger call. An Animator whose object is
+//   destroyed before that frame (Destroy is done at the end of the frame the host acts in) gets none: its clip never
+//   ends.
+// - An Animator switched off is reset, as keepAnimatorStateOnDisable (false by default) has it: back to its default
+//   state when switched on again, its entries not yet delivered and its parameters dropped. SetTrigger, SetBool and
+//   Play on an Animator that is not active and enabled do nothing.
 // - A state the controller lists as "inactive" (its clip ends by switching the object off) switches the GameObject
 //   off once the enter events are delivered, if the Animator is still in it.
 // - The controller is a serialized field, so a prefab file can name one (a Resources path under Animators/).
@@ -67,6 +72,17 @@ namespace UnityEngine
 			_ = Started;
 		}
 
+		void OnDisable()
+		{
+			Runtime rt;
+			if (!runtimes.TryGetValue(this, out rt)) return;
+			rt.state = null;
+			rt.pending.Clear();
+			rt.bools.Clear();
+			rt.floats.Clear();
+			waiting.Remove(this);
+		}
+
 		public static int StringToHash(string name)
 		{
 			// FNV-1a: stable across runs.
@@ -85,12 +101,14 @@ namespace UnityEngine
 
 		public void SetTrigger(string name)
 		{
+			if (!isActiveAndEnabled) return;
 			Runtime rt = Started;
 			Follow(rt, Controller.transitions.Where(t => t.trigger == name));
 		}
 
 		public void SetBool(string name, bool value)
 		{
+			if (!isActiveAndEnabled) return;
 			Runtime rt = Started;
 			rt.bools[name] = value;
 			Follow(rt, Controller.transitions.Where(t => t.boolName == name && t.value == value));
@@ -115,6 +133,7 @@ namespace UnityEngine
 
 		public void Play(string stateName)
 		{
+			if (!isActiveAndEnabled) return;
 			Enter(Started, stateName);
 		}
 
@@ -153,7 +172,7 @@ namespace UnityEngine
 		{
 			foreach (Animator animator in waiting.ToArray())
 			{
-				if (animator == null)
+				if (animator == null || Dying(animator))
 				{
 					waiting.Remove(animator);
 					continue;
@@ -181,6 +200,15 @@ namespace UnityEngine
 				}
 				if (animator.Controller.inactive.Contains(rt.state)) animator.gameObject.SetActive(false);
 			}
+		}
+
+		/// <summary>The Animator, its object or one above it is to be destroyed at the end of this frame.</summary>
+		static bool Dying(Animator animator)
+		{
+			if (EngineHost.pendingDestroy.Contains(animator)) return true;
+			for (Transform t = animator.transform; t != null; t = t.parent)
+				if (EngineHost.pendingDestroy.Contains(t.gameObject)) return true;
+			return false;
 		}
 
 		/// <summary>The animation events of the state's clip: each names a method called on the object's components.</summary>
