@@ -37,8 +37,8 @@ public class EnergyManager : Manager
     }
 
     /// <summary>
-    /// The setter also refills energy to max. The default of -1 means infinite energy was never
-    /// granted.
+    /// The setter also refills energy to max and saves it. The default of -1 means infinite
+    /// energy was never granted.
     /// </summary>
     private double infinity_end
     {
@@ -46,6 +46,7 @@ public class EnergyManager : Manager
         set
         {
            currentEnergy.Value = GetMaxEnergy();
+            Save();
             PlayerPrefs.SetString(ENERGY_INFINITE_END_KEY, value.ToString());
         }
     }
@@ -179,7 +180,7 @@ public class EnergyManager : Manager
     }
 
     /// <summary>
-    /// Does not save. The value is persisted on the next Save or refill in Update.
+    /// Saves at once, so a life given back is kept over a restart.
     /// </summary>
     public void AddEnergy()
     {
@@ -187,11 +188,13 @@ public class EnergyManager : Manager
         {
             currentEnergy.Value++;
         }
+        Save();
     }
 
     public void AddEnergy(int toAdd)
     {
         currentEnergy.Value = Mathf.Min(currentEnergy.Value + toAdd, GetMaxEnergy());
+        Save();
     }
 
 

@@ -189,6 +189,24 @@ public class EconomyTests : ServedGame
 	}
 
 	[Fact]
+	public void ALifeGivenBackByAWinAndTheLivesOfInfiniteEnergyAreKeptOverARestart()
+	{
+		Boot();
+		PlayTheFirstLevel();
+		Restart();
+		Assert.Equal(10, Energy.currentEnergy.Value);
+
+		Energy.Clear();
+		Energy.SetInfiniteEnergy(1f);
+		Restart();
+		Assert.Equal(10, Energy.currentEnergy.Value);
+		Program.Click(scene, "enterLevel");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "the room did not open");
+		Program.Click(scene, "minigameBtn");
+		Assert.IsType<PassiveBoostersPopup>(scene.stateMachine.currentState);
+	}
+
+	[Fact]
 	public void WithNoLivesAWatchedAdGivesOneAndAFailedAdGivesNothingAndCloses()
 	{
 		Boot();
