@@ -293,6 +293,10 @@ public class GameScene : IDisposable
 			{
 				gameplay.devButtonPrefab = Resources.Load<GameObject>("Prefabs/DevButtons");
 			}
+			if (state is States.RoomGameplay roomGameplay)
+			{
+				roomGameplay.devButtonPrefab = Resources.Load<GameObject>("Prefabs/DevButtons");
+			}
 			if (state is States.Minigame minigame)
 			{
 				minigame.nodeEffect = Content.GetPrefab<CollectionEffect>();

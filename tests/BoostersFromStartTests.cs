@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Common.Behaviours;
 using Common.Managers;
 using Common.Utils;
 using States;
@@ -146,6 +147,7 @@ public class BoostersFromStartTests : StartedGame
 	public void TheAIToolPlaysTheLevelTheSetNumberOfTimesWithOneAIPlayerAndLogsItsStatistics()
 	{
 		ToTheRoom(1);
+		DeveloperModeBehaviour.get.isDeveloper = true;
 		Program.Click(scene, "minigameBtn");
 		Program.Click(scene, "cancelButton");
 		AISupervisor.get.numberOfTries = 3;

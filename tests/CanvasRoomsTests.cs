@@ -1,4 +1,5 @@
 using System.Linq;
+using Common.Behaviours;
 using Common.Managers;
 using States;
 using UnityEngine;
@@ -26,6 +27,7 @@ public class CanvasRoomsTests : StartedGame
 	[Fact]
 	public void ACanvasRoomIsFurnishedThroughItsStoryAndItemPanelPlayedAndKeptAfterARestart()
 	{
+		DeveloperModeBehaviour.get.isDeveloper = true;
 		EnterTheRoom();
 		// The sofa: a first tap opens its buy button, a second buys it for the starting coins and
 		// starts its story, whose furniture choice offers variants 1 and 2; the second card is variant 2.
@@ -57,6 +59,7 @@ public class CanvasRoomsTests : StartedGame
 		Program.Click(scene, "minigameBtn");
 		Program.Click(scene, "mainButton");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame), "the level did not start");
+		Program.Run(1f);
 		Program.Click(scene, "winButton");
 		Program.Click(scene, "continueButton");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomGameplay), "no way back from the level");
@@ -73,15 +76,19 @@ public class CanvasRoomsTests : StartedGame
 	[Fact]
 	public void ASkippedTutorialStaysSkippedAndRestoreStartsItAgain()
 	{
+		DeveloperModeBehaviour.get.isDeveloper = true;
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomChooser), "no room chooser");
 		Assert.Equal(TutorialEnum.DialogZoom, Manager.Get<TutorialManager>().GetStep());
+		Program.Run(0.1f);
 		Program.Click(scene, "skipTutorial");
 		Assert.True(Manager.Get<TutorialManager>().IsFinished());
 		Assert.Contains("Who should help us move in?", Screen());
 
 		Restart();
+		DeveloperModeBehaviour.get.isDeveloper = true;
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomChooser), "no room chooser after the restart");
 		Assert.True(Manager.Get<TutorialManager>().IsFinished());
+		Program.Run(0.1f);
 		Program.Click(scene, "restoreTut");
 		Assert.False(PlayerPrefs.HasKey(TutorialManager.SAVE_KEY));
 

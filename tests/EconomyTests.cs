@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Common.Behaviours;
 using Common.Managers;
 using Common.Utils;
 using GameServer;
@@ -251,12 +252,14 @@ public class EconomyTests : ServedGame
 	public void ALevelChestFillsWithWinsAndOpensInItsPopupGrantingItsRewardsOnce()
 	{
 		Boot();
+		DeveloperModeBehaviour.get.isDeveloper = true;
 		PlayTheFirstLevel();
 		for (int level = 2; level <= 3; level++)
 		{
 			Program.Click(scene, "minigameBtn");
 			Program.Click(scene, "mainButton");
 			Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame), "level " + level + " did not start");
+			Program.Run(1f);
 			Program.Click(scene, "winButton");
 			Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is MinigameWin), "level " + level + " not won");
 			Program.Click(scene, "continueButton");

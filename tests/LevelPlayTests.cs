@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Common.Behaviours;
 using Common.Managers;
 using GameServer;
 using States;
@@ -79,6 +80,7 @@ public class LevelPlayTests : ServedGame
 	public void AWinAddsAndShowsTheRewardsGivesTheLifeBackAndTheNextLevelIsTheNextFileOfTheMap()
 	{
 		StartLevel(1);
+		DeveloperModeBehaviour.get.isDeveloper = true;
 		var currency = Manager.Get<CurrencyManager>();
 		var energy = Manager.Get<EnergyManager>();
 		int coins = currency.currency.Value, diamonds = currency.hardCurrency.Value, claps = currency.clapperCurrency.Value;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Common.Behaviours;
 using Common.Managers;
 using Common.Utils;
 using GameServer;
@@ -195,7 +196,10 @@ public class RoomsTests : ServedGame
 	void Boot()
 	{
 		scene = new GameScene();
+		// The developer buttons these tests press come with developer mode, as in a developer build.
+		DeveloperModeBehaviour.get.isDeveloper = true;
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser && Manager.Get<ModelManager>().modelDownloaded), "no home screen");
+		Program.Run(0.1f);
 	}
 
 	/// <summary>A returning player whose tutorial is over (as the server's data restores it) enters the first room.</summary>

@@ -83,7 +83,9 @@ public class SettingsTests : StartedGame
 		Server other = Server.Start();
 		try
 		{
+			DeveloperModeBehaviour.get.isDeveloper = true;
 			Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
+			Program.Run(0.1f);
 			Program.Click(scene, "urlChanger");
 			Program.Type("inputPart", "version");
 			Program.Type("inputUrl", other.BaseUrl);
@@ -104,12 +106,17 @@ public class SettingsTests : StartedGame
 	}
 
 	[Fact]
-	public void DeveloperModeSendsItsStatAndTheRoomsDevButtonsOpenTheDeveloperSettings()
+	public void DeveloperModeShowsTheDevelopersButtonsSendsItsStatAndTheRoomsDevButtonsOpenTheDeveloperSettings()
 	{
 		Manager.Get<TutorialManager>().Skip();
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
+		Program.Run(0.1f);
+		Assert.DoesNotContain("deleteAllPrefs", Screen());
 		DeveloperModeBehaviour.get.isDeveloper = true;
+		Program.Run(0.1f);
+		Assert.Contains("deleteAllPrefs [button]", Screen());
 		EnterRoom();
+		Assert.Contains("runDialogButton [button]", Screen());
 		Program.Click(scene, "devSettings");
 		Assert.IsType<DevSettings>(scene.stateMachine.currentState);
 		Program.Click(scene, "closeButton");

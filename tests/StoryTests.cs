@@ -1,4 +1,5 @@
 using System.Reflection;
+using Common.Behaviours;
 using DialogueEngine;
 using States;
 using UnityEngine;
@@ -20,7 +21,9 @@ public class StoryTests : StartedGame
 	[Fact]
 	public void TheHomeScreensStoryFollowsTheChosenEdgesToItsEnd()
 	{
+		DeveloperModeBehaviour.get.isDeveloper = true;
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
+		Program.Run(0.1f);
 		Program.Click(scene, "skipTutorial");
 		Program.Run(2f);
 		Assert.Contains("Welcome to your new house!", Screen());
