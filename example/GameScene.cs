@@ -293,6 +293,10 @@ public class GameScene : IDisposable
 			{
 				gameplay.devButtonPrefab = Resources.Load<GameObject>("Prefabs/DevButtons");
 			}
+			if (state is States.EventLobbyState lobby)
+			{
+				lobby.eventDayRepresentation = Resources.Load<EventDayRepresentation>("Prefabs/EventDayRepresentation");
+			}
 			if (state is States.RoomGameplay roomGameplay)
 			{
 				roomGameplay.devButtonPrefab = Resources.Load<GameObject>("Prefabs/DevButtons");

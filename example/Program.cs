@@ -248,7 +248,7 @@ public static class Program
 	/// <summary>
 	/// The renderer's stand-in: the active UI under the canvas, then under each other canvas at the
 	/// top of the scene (a room, a story dialogue), one object a line, indented; an object is shown
-	/// when it or something under it holds a text, a button, a slider or a filled bar.
+	/// when it or something under it holds a text, a button, an image with a sprite, a slider or a filled bar.
 	/// </summary>
 	public static string Screen(Transform root)
 	{
@@ -369,7 +369,7 @@ public static class Program
 		if (tmpText != null && !string.IsNullOrEmpty(tmpText.text)) what.Add("\"" + tmpText.text + "\"");
 		Button button = node.GetComponents<Button>().FirstOrDefault();
 		if (button != null) what.Add(button.interactable ? "[button]" : "[button, not interactable]");
-		Image icon = button != null ? node.GetComponents<Image>().FirstOrDefault() : null;
+		Image icon = node.GetComponents<Image>().FirstOrDefault();
 		if (icon != null && icon.sprite != null) what.Add("[image " + icon.sprite.name + "]");
 		InputField input = node.GetComponents<InputField>().FirstOrDefault();
 		if (input != null) what.Add("[input \"" + input.text + "\"]");

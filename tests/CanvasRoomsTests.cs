@@ -49,12 +49,14 @@ public class CanvasRoomsTests : StartedGame
 		Program.Click(scene, "item1");
 		Program.Click(scene, "okButton");
 		Assert.Equal(1, Loft.GetPlacedObject("Lamp"));
+		Assert.DoesNotContain("itemPanel", Screen());
 		// Tapping the placed sofa opens the panel again: a preview, then cancel puts the sofa back.
 		Program.Click(scene, "Green");
 		Program.Click(scene, "item0");
 		Assert.Contains("Blue [button]", Screen());
 		Program.Click(scene, "cancelButton");
 		Assert.Contains("Green [button]", Screen());
+		Assert.DoesNotContain("itemPanel", Screen());
 
 		Program.Click(scene, "minigameBtn");
 		Program.Click(scene, "mainButton");
@@ -63,6 +65,7 @@ public class CanvasRoomsTests : StartedGame
 		Program.Click(scene, "winButton");
 		Program.Click(scene, "continueButton");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomGameplay), "no way back from the level");
+		Assert.DoesNotContain(EngineHost.Logs, line => line.Contains("couldn't be started"));
 		Program.Click(scene, "toLevelChangeBtn");
 		Assert.True(scene.stateMachine.currentState is RoomChooser);
 

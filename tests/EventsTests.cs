@@ -43,6 +43,12 @@ public class EventsTests : ServedGame
 		Assert.False(days[2].unlockButton.gameObject.activeSelf || days[2].timer.activeSelf);
 		Assert.True(Lobby().eventChestPanel.eventChest.gameObject.activeSelf);
 		Assert.Equal(0f, Lobby().progressSlider.slider.value);
+		// Its tiles show it: the open day's gift, the next day's timer and price, the others' locks.
+		string screen = Program.Screen(scene.canvas.transform);
+		Assert.Contains("openGiftText \"OPEN GIFT\"", screen);
+		Assert.Contains("          timerText \"", screen);
+		Assert.Contains("price \"2000\"", screen);
+		Assert.Contains("lockIcon [image lock]", screen);
 	}
 
 	[Fact]
@@ -160,6 +166,23 @@ public class EventsTests : ServedGame
 		Program.Run(1f);
 		Assert.IsType<LiveOpRewardState>(scene.stateMachine.currentState);
 		Assert.Equal(110f, UnityEngine.Object.FindObjectOfType<LiveOpRewardConnector>().slider.value);
+	}
+
+	[Fact]
+	public void AFurnitureLiveOpCountsAPieceBoughtInTheRoomAndFliesToItsIcon()
+	{
+		Boot(24);
+		LiveOpsManager liveOps = Manager.Get<LiveOpsManager>();
+		Assert.True(CommonScene.RunUntil(() => liveOps.GetActiveLiveOps().Length == 1), "no live-op");
+		LiveOp liveOp = liveOps.liveOps.Single();
+		liveOp.type = "FurniturePlaced";
+		Program.Click(scene, "enterLevel");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "the room did not open");
+
+		Program.Click(scene, "button");
+		Program.Click(scene, "okButton");
+		Assert.Equal(1, liveOp.currentCount);
+		Assert.DoesNotContain(EngineHost.Logs, line => line.Contains("Exception"));
 	}
 
 	[Fact]

@@ -362,11 +362,11 @@ namespace States
     }
 
     /// <summary>
-    /// A win refunds one energy point.
+    /// A win refunds one energy point. Its currency effects play in OnMinigameWon, once this
+    /// screen shows again (the level is still on top here).
     /// </summary>
     private void OnSuccess(MinigameReturnData data)
     {
-      RunFx(data.softCurrency, data.hardCurrency);
       Manager.Get<MinigameManager>().OnSuccess();
       Manager.Get<EnergyManager>().AddEnergy();
     }
