@@ -15,6 +15,7 @@ using Yurowm.GameCore;
 /// <summary>
 /// The start: builds the first scene (GameScene), runs frames of 1/30 s and takes commands from
 /// standard input, one a line: click NAME [N] (or a button's TEXT), type NAME TEXT, swap X Y DIR, tap X Y, wait SECONDS, screen, state, quit.
+/// It ends after the frame that calls Application.Quit, as the engine's player does.
 /// The engine's log is echoed when UNITY_LOG_CONSOLE=1; errors and exceptions are always printed.
 /// </summary>
 public static class Program
@@ -40,7 +41,7 @@ public static class Program
 			// Boot: frames until the first screen settles.
 			Run(1f);
 			string line;
-			while ((line = Console.ReadLine()) != null)
+			while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 			{
 				string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				if (words.Length == 0)
@@ -67,6 +68,10 @@ public static class Program
 				{
 					PrintChanges(stateBefore, StateLine(scene), screenBefore, Screen(scene.canvas.transform));
 				}
+			}
+			if (EngineHost.QuitRequested)
+			{
+				EngineHost.Quit();
 			}
 		}
 	}
@@ -107,11 +112,11 @@ public static class Program
 		}
 	}
 
-	/// <summary>Runs frames of game time.</summary>
+	/// <summary>Runs frames of game time, none after the frame that called Application.Quit.</summary>
 	public static void Run(float seconds)
 	{
 		int frames = Math.Max(1, (int)Math.Round(seconds / FrameStep));
-		for (int i = 0; i < frames; i++)
+		for (int i = 0; i < frames && !EngineHost.QuitRequested; i++)
 		{
 			EngineHost.Frame(FrameStep);
 		}

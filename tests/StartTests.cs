@@ -1,5 +1,7 @@
 using System;
+using System;
 using System.Linq;
+using Common.Managers;
 using Common.Managers.States;
 using States;
 using TMPro;
@@ -9,7 +11,7 @@ using Xunit;
 
 /// <summary>
 /// The start as the program makes it (GameScene, with its own server stand-in): boot to the home
-/// screen, and the version check that opens the update screen.
+/// screen, the version check that opens the update screen, and the end at Application.Quit.
 /// </summary>
 public class StartTests : StartedGame
 {
@@ -38,6 +40,27 @@ public class StartTests : StartedGame
 			Find<Button>("button").OnPointerClick(null);
 			Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/details?id=" + Application.identifier, EngineHost.Logs);
 		}
+	}
+
+	[Fact]
+	public void DeleteAllPrefsEndsTheStartAndTheNextStartIsANewPlayer()
+	{
+		Environment.SetEnvironmentVariable("GAME_DEVELOPER", "1");
+		Restart();
+		Environment.SetEnvironmentVariable("GAME_DEVELOPER", null);
+		Assert.True(CommonScene.RunUntil(() => Top() is LevelChooser), "no home screen");
+		Manager.Get<TutorialManager>().Skip();
+		Manager.Get<CurrencyManager>().AddCurrency(100);
+
+		Program.Click(scene, "deleteAllPrefs");
+		// The start runs no frame after the quit, so nothing (a new player id first) is saved over the wiped prefs.
+		Program.Run(10f);
+		Assert.False(PlayerPrefs.HasKey("player.id"));
+
+		Restart();
+		Assert.True(CommonScene.RunUntil(() => Top() is LevelChooser), "no home screen after the restart");
+		Assert.Equal(TutorialEnum.DialogZoom, Manager.Get<TutorialManager>().GetStep());
+		Assert.Equal(600, Manager.Get<CurrencyManager>().currency.Value);
 	}
 
 	State Top()

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Application (engine not available): an Android player, not the editor;
 // persistentDataPath from the environment variable GAME_DATA_PATH (else a folder under the temp dir);
-// internetReachability is settable so that a test can take the network away.
+// internetReachability is settable so that a test can take the network away; Quit asks the host to end
+// after the frame (EngineHost.QuitRequested).
 using System;
 using System.IO;
 
@@ -28,7 +29,7 @@ namespace UnityEngine
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
-		public static void Quit() { Debug.Log("Application.Quit"); EngineHost.Quit(); }
+		public static void Quit() { Debug.Log("Application.Quit"); EngineHost.QuitRequested = true; }
 	}
 
 	public enum RuntimePlatform { OSXPlayer = 1, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }

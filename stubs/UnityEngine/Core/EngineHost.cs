@@ -33,6 +33,8 @@ namespace UnityEngine
 		public static event Action BeforeUpdate;
 		/// <summary>Raised at the end of Reset().</summary>
 		public static event Action OnReset;
+		/// <summary>Set by Application.Quit: the start ends its loop after that frame (Quit() sends OnApplicationQuit); a test goes on.</summary>
+		public static bool QuitRequested { get; internal set; }
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
@@ -268,7 +270,7 @@ namespace UnityEngine
 			sceneObjects.Clear(); behaviours.Clear(); pendingDestroy.Clear(); timedDestroy.Clear();
 			foreach (Coroutine co in coroutines) co.done = true;
 			coroutines.Clear(); invokes.Clear(); scenes.Clear(); pendingSceneLoads.Clear();
-			creatingAsset = false; suppressMessages = false;
+			creatingAsset = false; suppressMessages = false; QuitRequested = false;
 			Logs.Clear();
 			Time.ResetTime();
 			PlayerPrefs.DropCache();
