@@ -9,33 +9,33 @@ using Xunit;
 
 /// <summary>
 /// Push notifications (OneSignal over its stand-in): a lost level schedules the lives reminder for
-/// when the lives are full again, opening it is counted on the stats route, and the lives go as a tag.
+/// when the lives are full again, a second loss cancels it for a new one, opening it is counted on the
+/// stats route, and the lives go as a tag.
 /// </summary>
 public class NotificationsTests : StartedGame
 {
 	[Fact]
-	public void ALostLevelSchedulesTheLivesReminderAndOpeningItIsCounted()
+	public void ALostLevelSchedulesTheLivesReminderASecondReschedulesItAndOpeningItIsCounted()
 	{
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
 		Manager.Get<TutorialManager>().Skip();
 		Program.Click(scene, "enterLevel");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "the room did not open");
 		Program.Run(1f);
-		Program.Click(scene, "minigameBtn");
-		Program.Click(scene, "mainButton");
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame), "the level did not start");
-		// Quit the level, and leave it from the retry screen: lost.
-		Program.Click(scene, "quitMinigameBtn");
-		Program.Click(scene, "mainButton");
-		Program.Click(scene, "cancelButton");
-		Assert.True(CommonScene.RunUntil(() => OneSignal.Posted.Count == 1), "no notification scheduled");
+		LoseALevel();
+		Assert.True(CommonScene.RunUntil(() => scene.server.GetNotifications().Count == 1), "no notification scheduled");
+		string first = (string)scene.server.GetNotifications()[0]["id"];
 
+		// A second loss: the first reminder is cancelled (and counted so), the new one is for two lives.
+		LoseALevel();
+		string player = PlayerId.GetId();
+		Assert.True(CommonScene.RunUntil(() => scene.server.GetStats(player).Any(s => (string)s["serversideId"] == "match3notificationCanceled" && (string)s["notification_id"] == first)), "the first reminder was not cancelled");
+		Assert.True(CommonScene.RunUntil(() => scene.server.GetNotifications().Count == 1 && (string)scene.server.GetNotifications()[0]["id"] != first), "no second reminder");
 		var energy = Manager.Get<EnergyManager>();
-		Assert.Equal(energy.GetMaxEnergy() - 1, energy.currentEnergy.Value);
+		Assert.Equal(energy.GetMaxEnergy() - 2, energy.currentEnergy.Value);
 		Assert.Equal(energy.currentEnergy.Value.ToString(), OneSignal.Tags["player.energy"]);
-		Dictionary<string, object> posted = OneSignal.Posted[0];
-		DateTime sendAfter = DateTime.Parse((string)posted["send_after"], CultureInfo.InvariantCulture);
-		DateTime expected = DateTime.Now.AddSeconds(energy.GetRecoveryTime());
+		DateTime sendAfter = DateTime.Parse((string)scene.server.GetNotifications()[0]["send_after"], CultureInfo.InvariantCulture);
+		DateTime expected = DateTime.Now.AddSeconds(energy.GetRecoveryTime() * 2);
 		Assert.InRange(sendAfter, expected.AddMinutes(-1), expected.AddMinutes(1));
 
 		OneSignal.OpenNotification(new OSNotificationOpenedResult
@@ -46,7 +46,17 @@ public class NotificationsTests : StartedGame
 				additionalData = new Dictionary<string, object> { { "notification_group", "energy.notification" } }
 			} }
 		});
-		string player = PlayerId.GetId();
 		Assert.True(CommonScene.RunUntil(() => scene.server.GetStats(player).Any(s => (string)s["serversideId"] == "match3notificationClicked" && (string)s["notification_id"] == "opened-1")), "the opening was not counted");
+	}
+
+	/// <summary>A level started from the room, quit and left from the retry screen: lost.</summary>
+	void LoseALevel()
+	{
+		Program.Click(scene, "minigameBtn");
+		Program.Click(scene, "mainButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame), "the level did not start");
+		Program.Click(scene, "quitMinigameBtn");
+		Program.Click(scene, "mainButton");
+		Program.Click(scene, "cancelButton");
 	}
 }

@@ -14,6 +14,11 @@ namespace GameServer
     {
         private readonly List<JObject> notifications = new List<JObject>();
 
+        public List<JObject> GetNotifications()
+        {
+            return notifications.Select(n => (JObject)n.DeepClone()).ToList();
+        }
+
         public Reply Handle(string host, string path, Request request)
         {
             if (host == "google.com" || host == "www.google.com")

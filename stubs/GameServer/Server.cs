@@ -90,6 +90,14 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The notifications posted to onesignal.com and not cancelled (each as posted, with its id), oldest first.
+        /// </summary>
+        public List<JObject> GetNotifications()
+        {
+            lock (gate) return outside.GetNotifications();
+        }
+
+        /// <summary>
         /// The feedback messages received, each as its form fields.
         /// </summary>
         public List<Dictionary<string, string>> GetFeedback()

@@ -1,9 +1,12 @@
 // Stand-in for the OneSignal push SDK's OneSignal class (SDK not available): init chains record the
 // handlers, tags are kept in memory, the subscription gets a local user id once init ends, and a posted
-// notification is kept (Posted) and succeeds in a later frame with a new local id. Nothing is pushed; an
-// opened notification reaches the handler only through OpenNotification (a test's own call).
+// notification goes with the app's id to the service's REST route (onesignal.com/api/v1/notifications:
+// the server stand-in, which keeps it), whose answer reaches the handlers in a later frame. Nothing is
+// pushed; an opened notification reaches the handler only through OpenNotification (a test's own call).
 using System;
 using System.Collections.Generic;
+using System.Text;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -43,15 +46,13 @@ public class OneSignal
 	/// <summary>The tags sent so far (what the service would hold for this user).</summary>
 	public static readonly Dictionary<string, string> Tags = new Dictionary<string, string>();
 
-	/// <summary>The notifications posted so far, as posted (what the service would hold to send).</summary>
-	public static readonly List<Dictionary<string, object>> Posted = new List<Dictionary<string, object>>();
-
 	static UnityBuilder builder;
 	static string userId;
+	static string appId;
 
 	static OneSignal()
 	{
-		EngineHost.OnReset += () => { builder = null; userId = null; Tags.Clear(); Posted.Clear(); inFocusDisplayType = OSInFocusDisplayOption.InAppAlert; };
+		EngineHost.OnReset += () => { builder = null; userId = null; appId = null; Tags.Clear(); inFocusDisplayType = OSInFocusDisplayOption.InAppAlert; };
 	}
 
 	public static void SetRequiresUserPrivacyConsent(bool required)
@@ -66,6 +67,7 @@ public class OneSignal
 
 	public static UnityBuilder StartInit(string appID, string googleProjectNumber = null)
 	{
+		appId = appID;
 		return new UnityBuilder();
 	}
 
@@ -89,14 +91,27 @@ public class OneSignal
 
 	public static void PostNotification(Dictionary<string, object> data, OnPostNotificationSuccess inOnPostNotificationSuccess, OnPostNotificationFailure inOnPostNotificationFailure)
 	{
-		string id = Guid.NewGuid().ToString();
-		Posted.Add(data);
-		Debug.Log("OneSignal: notification posted (not delivered), id " + id + ", send_after " + data["send_after"]);
-		FrameQueue.NextFrame(() =>
+		var notification = new Dictionary<string, object>(data);
+		if (!notification.ContainsKey("app_id"))
+			notification["app_id"] = appId;
+		var request = new UnityWebRequest("https://onesignal.com/api/v1/notifications", UnityWebRequest.kHttpVerbPOST, new DownloadHandlerBuffer(),
+			new UploadHandlerRaw(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(notification))) { contentType = "application/json" });
+		request.SendWebRequest().completed += operation =>
 		{
-			if (inOnPostNotificationSuccess != null)
-				inOnPostNotificationSuccess(new Dictionary<string, object> { { "id", id }, { "recipients", 1 } });
-		});
+			if (request.responseCode == 200)
+			{
+				var response = JsonConvert.DeserializeObject<Dictionary<string, object>>(request.downloadHandler.text);
+				Debug.Log("OneSignal: notification posted (not delivered), id " + response["id"] + ", send_after " + data["send_after"]);
+				if (inOnPostNotificationSuccess != null)
+					inOnPostNotificationSuccess(response);
+			}
+			else
+			{
+				Debug.Log("OneSignal: notification not posted: " + request.error);
+				if (inOnPostNotificationFailure != null)
+					inOnPostNotificationFailure(new Dictionary<string, object> { { "error", request.error } });
+			}
+		};
 	}
 
 	/// <summary>Test hook: the player opened <paramref name="result"/>; runs the handler given at init.</summary>
