@@ -169,6 +169,14 @@ public class LiveOpsManager : Manager
 
     private void SchelduleNotification(LiveOp liveOp)
     {
+        // Delay is the time from now to the live-op's start.
+        float scheduleTime = (float)(liveOp.start - DateTime.Now).TotalSeconds;
+        Debug.LogFormat("Schedule notification for: {0}", liveOp.start);
+
+        oneSignalManager.ScheduleNotification(scheduleTime,
+                                              Get<TranslationsManager>().GetText(liveOp.nameKey, "EVENT"),
+                                              Get<TranslationsManager>().GetText(liveOp.shortDescriptionKey, "Complete the goal to earn rewards"),
+                                              liveOp.uiq);
     }
 
     private void DownloadResources(LiveOp liveOp)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Common.Managers;
@@ -136,12 +137,16 @@ public class EventsTests : ServedGame
 	}
 
 	[Fact]
-	public void TheServersLiveOpShowsItsIconCountsCoinsAndItsRewardIsClaimedOnce()
+	public void TheServersLiveOpSchedulesItsNotificationShowsItsIconCountsCoinsAndItsRewardIsClaimedOnce()
 	{
 		Boot(24);
 		LiveOpsManager liveOps = Manager.Get<LiveOpsManager>();
 		Assert.True(CommonScene.RunUntil(() => liveOps.GetActiveLiveOps().Length == 1), "no live-op");
 		LiveOp liveOp = liveOps.liveOps.Single();
+		// Its notification, in its own group, is scheduled for its start.
+		Assert.True(CommonScene.RunUntil(() => server.GetNotifications().Any(n => (string)n["data"]["notification_group"] == liveOp.uiq)), "no notification for the live-op");
+		DateTime sendAfter = DateTime.Parse((string)server.GetNotifications().Single()["send_after"], CultureInfo.InvariantCulture);
+		Assert.InRange(sendAfter, liveOp.start.AddMinutes(-1), liveOp.start.AddMinutes(1));
 		CurrencyManager currency = Manager.Get<CurrencyManager>();
 		currency.AddCurrency(60);
 		currency.AddCurrency(50);
