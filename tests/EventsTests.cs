@@ -149,17 +149,21 @@ public class EventsTests : ServedGame
 
 		Program.Click(scene, "enterLevel");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LiveOpClaimRewardState), "no reward to claim");
+		Assert.Equal("Winter Coins", UnityEngine.Object.FindObjectOfType<LiveOpClaimRewardStateConnector>().textName.text);
 		Program.Click(scene, "claim");
 		Assert.IsType<Gameplay>(scene.stateMachine.currentState);
 		Assert.Equal(25, currency.hardCurrency.Value);
 		Assert.True(liveOp.rewards[0].claimed);
 		Assert.Null(liveOps.GetLiveOpToClaim());
 
-		// The room's icon opens the live-op's screen: its progress and its tiers.
+		// The room's icon opens the live-op's screen: its name, description, progress and tiers.
 		UnityEngine.Object.FindObjectOfType<LiveOpIcon>().button.onClick.Invoke();
 		Program.Run(1f);
 		Assert.IsType<LiveOpRewardState>(scene.stateMachine.currentState);
-		Assert.Equal(110f, UnityEngine.Object.FindObjectOfType<LiveOpRewardConnector>().slider.value);
+		LiveOpRewardConnector screen = UnityEngine.Object.FindObjectOfType<LiveOpRewardConnector>();
+		Assert.Equal(110f, screen.slider.value);
+		Assert.Equal("Winter Coins", screen.headerText.text);
+		Assert.Equal("Earn coins this winter to win diamonds, boosters and unlimited lives.", screen.text.text);
 	}
 
 	[Fact]

@@ -71,6 +71,11 @@ public class SettingsTests : StartedGame
 		Program.Click(scene, "cancel");
 		Assert.IsType<SettingsState>(scene.stateMachine.currentState);
 		Assert.Equal("Ton", Shown<TextMeshProUGUI>("soundText").text);
+		// The room's own texts follow: a life spent, its timer in German.
+		Program.Click(scene, "cancel");
+		Manager.Get<EnergyManager>().TryToUseEnergy();
+		Program.Run(1f);
+		Assert.StartsWith("+1 in ", Shown<TextMeshProUGUI>("energyTimer").text);
 
 		Restart();
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");

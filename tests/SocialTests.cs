@@ -160,6 +160,7 @@ public class SocialTests : ServedGame
 
 		Program.Click(scene, "memberSettingsButton");
 		Program.Click(scene, "button");
+		Assert.Equal("Kick Bea", Shown<SocialPopupConfirmKick>().areYouSureText.text);
 		Program.Click(scene, "confirmButton");
 		Assert.True(CommonScene.RunUntil(() => Shown<CommunityViewContent>().membersContent.childCount == 1), "not kicked");
 		Assert.Contains("\"c\":\"\"", Other("GetPlayerData", "playerId", "bea"));
