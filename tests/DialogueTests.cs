@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Common.Managers;
 using States;
-using UnityEngine;
 using Yurowm.GameCore;
 using Xunit;
 
@@ -19,13 +19,14 @@ public class DialogueTests : StartedGame
 	[Fact]
 	public void ALevelsTutorialRunsWithItsSessionStepAfterStep()
 	{
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
-		LevelDesign design = LevelDesign.Deserialize(XElement.Parse(Resources.Load<TextAsset>("Levels/Level2").text));
-		design.name = "Level 10";
-		SessionAssistant.main.StartSession(design);
+		// Level 10 from the room, as a player who has won the levels before it.
+		CommonScene.ThroughTheTutorialIntoTheRoom(scene);
+		Manager.Get<MinigameManager>().currentData.currentLevel = 10;
+		Program.Click(scene, "minigameBtn");
 
 		// Only the swap the hand shows can be made until it is made.
 		Assert.True(CommonScene.RunUntil(() => Slot.interactive != null && Slot.interactive.Count == 2), "the board was not limited");
+		Assert.Equal("Level 10", SessionInfo.current.design.name);
 		Assert.True(Dialogue.isDialogActive);
 		Assert.Contains(ILiveContent.GetAll<DialogueHelper>(), helper => helper.transform.childCount == 0 || helper.transform.GetChild(0).gameObject.activeSelf);
 		Program.Run(1f);
@@ -36,6 +37,17 @@ public class DialogueTests : StartedGame
 		Assert.True(CommonScene.RunUntil(() => Slot.all[new Int2(2, 2)].chip is SimpleBomb), "no bomb was added");
 		Assert.True(CommonScene.RunUntil(() => Slot.interactive.Contains(new Int2(2, 3)) && SessionInfo.current.rule.enableTouch), "the bomb's move was not offered");
 		Assert.Equal(new[] { new Int2(2, 2), new Int2(2, 3) }, Slot.interactive);
+		Program.Swap(2, 2, "down");
+
+		// Then only the glove's button takes a tap, and the glove used on a slot ends the tutorial.
+		Assert.True(CommonScene.RunUntil(() => Slot.interactive == null && SessionInfo.current.rule.enableTouch), "the booster was not offered");
+		Program.Run(1f);
+		int gloves = Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster");
+		Program.Click(scene, "boosterButton(Clone)");
+		Program.Tap(0, 0);
+		Assert.True(CommonScene.RunUntil(() => !Dialogue.isDialogActive), "the tutorial did not end");
+		Assert.Equal(gloves - 1, Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster"));
+		Assert.Equal(18, SessionInfo.current.GetMovesCount());
 	}
 
 	[Fact]

@@ -178,17 +178,30 @@ public class RoomsTests : ServedGame
 	}
 
 	[Fact]
-	public void WithNoLevelLeftTheMinigameButtonShowsTheEndScreenWhoseContinueReturns()
+	public void WithNoLevelLeftTheMinigameButtonShowsTheEndScreenWhoseContinueReturnsAndTheEventStillNeedsItsLevel()
 	{
 		EnterFirstRoomAfterTheTutorial();
-		// Past the last of the shipped levels (as after winning them all).
-		Manager.Get<MinigameManager>().currentData.currentLevel = MinigameManager.MaxLevelNumber + 1;
+		// The last of the shipped levels, the model's last, won.
+		Manager.Get<MinigameManager>().currentData.currentLevel = MinigameManager.MaxLevelNumber;
+		Click("minigameBtn");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current != null), "the last level did not start");
+		Click("winButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is MinigameWin), "no win screen");
+		Click("continueButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "not back in the room");
 		Click("minigameBtn");
 		Assert.IsType<EndGame>(scene.stateMachine.currentState);
 		Assert.Contains("You have played every level", Screen());
 
 		Click("continueButton");
 		Assert.IsType<Gameplay>(scene.stateMachine.currentState);
+		Click("toLevelChangeBtn");
+		for (int i = 0; i < 3; i++)
+		{
+			Click("nextLevel");
+		}
+		Click("enterLevel");
+		Assert.IsType<GenericPopup>(scene.stateMachine.currentState);
 	}
 
 	/// <summary>The start, until the home screen shows and the model has arrived.</summary>
