@@ -186,6 +186,7 @@ public class RoomsTests : ServedGame
 		Manager.Get<MinigameManager>().currentData.currentLevel = MinigameManager.MaxLevelNumber;
 		Click("minigameBtn");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current != null), "the last level did not start");
+		Program.Run(1f);
 		Click("winButton");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is MinigameWin), "no win screen");
 		Click("continueButton");
