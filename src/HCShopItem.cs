@@ -33,13 +33,14 @@ public class HCShopItem : ShopItem
 
         var remoteIAPManager = Common.Managers.Manager.Get<Common.Managers.IAP.RemoteValidationIAPManager>();
 
-        // Shared by every click on this tile. After one successful purchase, later timeouts never
-        // show the no-internet dialog.
+        // Shared by every click on this tile. Set by a successful purchase and cleared at each
+        // click, so it silences no later click's timeout.
         var packageGranted = false;
 
         buyButton.AddClickListener(() =>
         {
             onStart();
+            packageGranted = false;
 
             // Per click. Cleared by either callback so that a late timer does not call onFinish a
             // second time.

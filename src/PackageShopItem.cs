@@ -41,8 +41,8 @@ public class PackageShopItem : ShopItem
     public TextMeshProUGUI priceDropText;
 
     /// <summary>
-    /// Set after a successful purchase and never cleared. Once set, no later timeout on this item
-    /// reports a lost connection.
+    /// Set after a successful purchase and cleared at each click, so it silences no later click's
+    /// timeout.
     /// </summary>
     bool packageGranted = false;
     public override void Init(IAPModel.Package package, string source, System.Action onStart, System.Action onFinish, System.Action onSuccess = null, bool setColors = true)
@@ -93,6 +93,7 @@ public class PackageShopItem : ShopItem
     {
         var manager = Manager.Get<RemoteValidationIAPManager>();
         onStart();
+        packageGranted = false;
         // This flag belongs to one click. Either purchase callback clears it, so that click's
         // timeout then does nothing.
         bool shoudFireTimer = true;
