@@ -43,11 +43,11 @@ namespace States
 				CloseWithAnimation();
 			});
 
-			// Only ts.Hours reaches the label, so 36 hours shows as 12 and minutes are dropped.
+			// The whole length in hours reaches the label, e.g. 37.5 for 37 hours 30 minutes.
 			TimeSpan ts = TimeSpan.FromSeconds(Manager.Get<ModelManager>().energy.infiniteEnergyTime);
 
 			energyHCText.SetText(Manager.Get<Common.Managers.TranslationsManager>().GetText("shop.energy.refiil", "REFILL"));
-			infinityText.SetText(string.Format(Manager.Get<Common.Managers.TranslationsManager>().GetText("shop.energy.infinity", "{0}hrs"), ts.Hours));
+			infinityText.SetText(string.Format(Manager.Get<Common.Managers.TranslationsManager>().GetText("shop.energy.infinity", "{0}hrs"), ts.TotalHours));
 
 			headerText.SetText(Manager.Get<Common.Managers.TranslationsManager>().GetText("shop.energy.header", "MORE LIFE"));
 
