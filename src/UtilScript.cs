@@ -208,6 +208,7 @@ public class UtilScript : MonoBehaviourSingleton<UtilScript>
 
 	static bool iapInited = false;
 	static bool checkInProgress = false;
+	static IDisposable nextCheck;
 
 	/// <summary>
 	/// Skips the check if the polling loop started by CheckIfIAPAreValid is already running, so two
@@ -261,10 +262,12 @@ public class UtilScript : MonoBehaviourSingleton<UtilScript>
 			}
 		}
 
-		// Polls without end: every 300 s while valid, every 30 s while invalid. The timer is tied
-		// to CorutineProvider.instance, so the loop lives as long as that object does.
+		// Polls without end: every 300 s while valid, every 30 s while invalid. A check replaces the
+		// pending one, so one loop runs; the timer is tied to CorutineProvider.instance, so the loop
+		// lives as long as that object does.
 		int time = valid ? 300 : 30;
-		Observable.Timer(System.TimeSpan.FromSeconds(time)).Subscribe(l => {
+		nextCheck?.Dispose();
+		nextCheck = Observable.Timer(System.TimeSpan.FromSeconds(time)).Subscribe(l => {
 			CheckIfIAPAreValid();
 		}).AddTo(CorutineProvider.instance);
 		Debug.LogWarningFormat("IAP seem to be {0}. Next check in {1} sec.", valid ? "valid" : "invalid", time);
