@@ -389,8 +389,11 @@ public class ContentManager : Manager
                 initial = false,
                 onAnimationFinish = (bool b) =>
                 {
-                    MatchStatSender.get.OnAdRequest("buy_moves", 0, 0);
-                    Manager.Get<StateMachineManager>().PushState<States.WatchAd>(adParam);
+                    if (b)
+                    {
+                        MatchStatSender.get.OnAdRequest("buy_moves", 0, 0);
+                        Manager.Get<StateMachineManager>().PushState<States.WatchAd>(adParam);
+                    }
                 },
                 onCancel = () =>
                 {
