@@ -76,8 +76,7 @@ public class IAPModel : ModelModule {
 				return Color.cyan;
 
 			Color temp = Color.cyan;
-			ColorUtility.TryParseHtmlString("#"+htmlColor, out temp);
-			return temp;
+			return ColorUtility.TryParseHtmlString("#"+htmlColor, out temp) ? temp : Color.cyan;
 		}
 
 		/// <summary>
@@ -152,7 +151,7 @@ public class IAPModel : ModelModule {
         public Package() {}
 
         public string GetTitleTranslation(){
-            return Manager.Get<TranslationsManager>().GetText(string.Format("{0}", iapIdentifier.ToLower()), iapId);
+            return Manager.Get<TranslationsManager>().GetText(string.Format("{0}", (iapIdentifier ?? iapId).ToLower()), iapId);
         }
 
 		/// <summary>

@@ -40,6 +40,7 @@ public class OfferpackButtonsPanel : MonoBehaviour
             if (offerpacks == null)
             {
                 DestroyCurrentButtons();
+                currentOfferpacks.Clear();
             }
 
             return;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Common.Managers;
 using UnityEngine;
 
@@ -99,6 +100,8 @@ namespace Offerpacks
 			this.iapIdentifier = iapIdentifier;
 			this.mainGraphic = mainGraphic;
 			this.thumbnailGraphic = thumbnailGraphic;
+			this.layoutPrefabAndroid = layoutPrefab;
+			this.content = Array.ConvertAll(content, c => c.GetDict()?.ToDictionary(pair => pair.Key, pair => (object)pair.Value));
 			this.isActive = isActive;
 			this.isGeneric = isGeneric;
 			this.priority = priority;
