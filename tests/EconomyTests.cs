@@ -217,6 +217,8 @@ public class EconomyTests : ServedGame
 		Assert.Contains("mainButton \"WATCH AD\"", Screen);
 		AdNetwork.RewardedVideo.FailNextVideo = true;
 		Program.Click(scene, "mainButton");
+		// The ad gets five seconds to report before it counts as failed.
+		Assert.IsType<WatchAd>(scene.stateMachine.currentState);
 		Program.Run(6f);
 		Assert.IsType<Gameplay>(scene.stateMachine.currentState);
 		Assert.Equal(0, Energy.currentEnergy.Value);
@@ -281,6 +283,54 @@ public class EconomyTests : ServedGame
 		Program.Click(scene, "mainButton");
 		Program.Run(1f);
 		Assert.Equal(coins + 100, Currency.currency.Value);
+	}
+
+	[Fact]
+	public void AfterAPaidPurchaseATilesNextPurchaseThatGetsNoAnswerEndsItsWaitWithTheNoConnectionPopup()
+	{
+		Boot();
+		BookmarkShop.TryToOpenShop();
+		Program.Run(0.1f);
+		FakeStore.PayNextPurchase = true;
+		Program.Click(scene, "buyButton");
+		FakeStore.PayNextPurchase = true;
+		Program.Click(scene, "buyButton", 3);
+		Assert.True(CommonScene.RunUntil(() => Currency.hardCurrency.Value == 40), "not granted: " + Currency.hardCurrency.Value);
+
+		// With the server gone, a purchase's registration gets no answer: each tile's timeout ends the wait.
+		server.Stop();
+		foreach (int tile in new[] { 1, 3 })
+		{
+			Program.Click(scene, "buyButton", tile);
+			Assert.Contains("Please wait", Screen);
+			Program.Run(15f);
+			Assert.DoesNotContain("Please wait", Screen);
+			Assert.Contains("headerText \"No connection\"", Screen);
+			Program.Click(scene, "mainButton");
+		}
+	}
+
+	[Fact]
+	public void TheLivesShopShowsTheWholeLengthOfInfiniteLives()
+	{
+		server.SetSetting("energy.infinite.time", 135000);
+		Boot();
+		scene.stateMachine.PushState<HPShop>();
+		Program.Run(0.1f);
+		Assert.Contains("infinityText \"37.5hrs\"", Screen);
+	}
+
+	[Fact]
+	public void AModelRefreshedAfterADayLeavesOneStoreCheckEveryFiveMinutes()
+	{
+		Boot();
+		EngineHost.Frame(86400f);
+		Program.Run(5f);
+		Assert.True(Manager.Get<ModelManager>().timeToRefresh > Common.Utils.Misc.GetTimeStampDouble(), "the model was not refreshed");
+		EngineHost.Logs.Clear();
+		for (int i = 0; i < 300; i++)
+			EngineHost.Frame(1f);
+		Assert.Single(EngineHost.Logs, line => line.Contains("Next check in 300 sec"));
 	}
 
 	/// <summary>The start, until the home screen shows, the model has arrived and the store is set up.</summary>
