@@ -333,6 +333,28 @@ public class EconomyTests : ServedGame
 		Assert.Single(EngineHost.Logs, line => line.Contains("Next check in 300 sec"));
 	}
 
+	[Fact]
+	public void TheEventLobbysDoubleOfferButtonOpensTheOfferOnceAfterTheLobbyCameBackTwice()
+	{
+		server.PushPlayerData(player, new PlayerRecord { sc = "600", hc = "5", minigame_progress = "24", tutorial = "true" });
+		Boot();
+		Assert.True(CommonScene.RunUntil(() => Manager.Get<MinigameManager>().currentData.currentLevel == 24 && PlayerPrefs.GetInt("event.data.valid", 0) == 1), "no event data");
+		for (int i = 0; i < 3; i++)
+			Program.Click(scene, "nextLevel");
+		Program.Click(scene, "enterLevel");
+		Program.Run(2f);
+		Assert.IsType<EventLobbyState>(scene.stateMachine.currentState);
+
+		// The offer shown once, then opened from the lobby's button: the lobby comes back after each.
+		scene.stateMachine.PushState<DoubleOffer>();
+		Program.Run(0.1f);
+		Program.Click(scene, "closeButton");
+		Program.Click(scene, "offerpack");
+		Program.Click(scene, "closeButton");
+		Program.Click(scene, "offerpack");
+		Assert.Equal("DoubleOffer EventLobbyState", string.Join(" ", Program.Stack(scene.stateMachine).Take(2).Select(state => state.GetType().Name)));
+	}
+
 	/// <summary>The start, until the home screen shows, the model has arrived and the store is set up.</summary>
 	void Boot()
 	{
