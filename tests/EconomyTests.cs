@@ -217,6 +217,8 @@ public class EconomyTests : ServedGame
 		Assert.Contains("mainButton \"WATCH AD\"", Screen);
 		AdNetwork.RewardedVideo.FailNextVideo = true;
 		Program.Click(scene, "mainButton");
+		// The ad gets five seconds to report before it counts as failed.
+		Assert.IsType<WatchAd>(scene.stateMachine.currentState);
 		Program.Run(6f);
 		Assert.IsType<Gameplay>(scene.stateMachine.currentState);
 		Assert.Equal(0, Energy.currentEnergy.Value);
@@ -281,6 +283,76 @@ public class EconomyTests : ServedGame
 		Program.Click(scene, "mainButton");
 		Program.Run(1f);
 		Assert.Equal(coins + 100, Currency.currency.Value);
+	}
+
+	[Fact]
+	public void AfterAPaidPurchaseATilesNextPurchaseThatGetsNoAnswerEndsItsWaitWithTheNoConnectionPopup()
+	{
+		Boot();
+		BookmarkShop.TryToOpenShop();
+		Program.Run(0.1f);
+		FakeStore.PayNextPurchase = true;
+		Program.Click(scene, "buyButton");
+		FakeStore.PayNextPurchase = true;
+		Program.Click(scene, "buyButton", 3);
+		Assert.True(CommonScene.RunUntil(() => Currency.hardCurrency.Value == 40), "not granted: " + Currency.hardCurrency.Value);
+
+		// With the server gone, a purchase's registration gets no answer: each tile's timeout ends the wait.
+		server.Stop();
+		foreach (int tile in new[] { 1, 3 })
+		{
+			Program.Click(scene, "buyButton", tile);
+			Assert.Contains("Please wait", Screen);
+			Program.Run(15f);
+			Assert.DoesNotContain("Please wait", Screen);
+			Assert.Contains("headerText \"No connection\"", Screen);
+			Program.Click(scene, "mainButton");
+		}
+	}
+
+	[Fact]
+	public void TheLivesShopShowsTheWholeLengthOfInfiniteLives()
+	{
+		server.SetSetting("energy.infinite.time", 135000);
+		Boot();
+		scene.stateMachine.PushState<HPShop>();
+		Program.Run(0.1f);
+		Assert.Contains("infinityText \"37.5hrs\"", Screen);
+	}
+
+	[Fact]
+	public void AModelRefreshedAfterADayLeavesOneStoreCheckEveryFiveMinutes()
+	{
+		Boot();
+		EngineHost.Frame(86400f);
+		Program.Run(5f);
+		Assert.True(Manager.Get<ModelManager>().timeToRefresh > Common.Utils.Misc.GetTimeStampDouble(), "the model was not refreshed");
+		EngineHost.Logs.Clear();
+		for (int i = 0; i < 300; i++)
+			EngineHost.Frame(1f);
+		Assert.Single(EngineHost.Logs, line => line.Contains("Next check in 300 sec"));
+	}
+
+	[Fact]
+	public void TheEventLobbysDoubleOfferButtonOpensTheOfferOnceAfterTheLobbyCameBackTwice()
+	{
+		server.PushPlayerData(player, new PlayerRecord { sc = "600", hc = "5", minigame_progress = "24", tutorial = "true" });
+		Boot();
+		Assert.True(CommonScene.RunUntil(() => Manager.Get<MinigameManager>().currentData.currentLevel == 24 && PlayerPrefs.GetInt("event.data.valid", 0) == 1), "no event data");
+		for (int i = 0; i < 3; i++)
+			Program.Click(scene, "nextLevel");
+		Program.Click(scene, "enterLevel");
+		Program.Run(2f);
+		Assert.IsType<EventLobbyState>(scene.stateMachine.currentState);
+
+		// The offer shown once, then opened from the lobby's button: the lobby comes back after each.
+		scene.stateMachine.PushState<DoubleOffer>();
+		Program.Run(0.1f);
+		Program.Click(scene, "closeButton");
+		Program.Click(scene, "offerpack");
+		Program.Click(scene, "closeButton");
+		Program.Click(scene, "offerpack");
+		Assert.Equal("DoubleOffer EventLobbyState", string.Join(" ", Program.Stack(scene.stateMachine).Take(2).Select(state => state.GetType().Name)));
 	}
 
 	/// <summary>The start, until the home screen shows, the model has arrived and the store is set up.</summary>
