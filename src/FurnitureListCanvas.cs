@@ -307,10 +307,10 @@ public class FurnitureListCanvas : PlacablesList, MementoOriginator
    }
 
    /// <summary>
-   /// outline must not be null here, although EnableOutline allows a null outline.
+   /// A slot with no outline, which EnableOutline allows, keeps its outline off.
    /// </summary>
    public override Memento CreateMemento()
    {
-      return new FurnitureMemento(this, activeIndex, outline.IsActive());
+      return new FurnitureMemento(this, activeIndex, outline != null && outline.IsActive());
    }
 }

@@ -109,7 +109,7 @@ public class ItemChooserPanel : MonoBehaviour
                 cameras[i].SetActive(false);
                 images[i].gameObject.SetActive(true);
                 images[i].sprite = mainImage.sprite;
-                items.ForEach((item) => DestroyUtil.DestroyIfNotNull(item));
+                DestroyUtil.DestroyIfNotNull(items[i]);
 
                 var savedTransform = items[i].GetComponent<SavedTransform>();
                 if (savedTransform != null)

@@ -99,4 +99,25 @@ public class CanvasRoomsTests : StartedGame
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomChooser), "no room chooser after restoring");
 		Assert.Equal(TutorialEnum.DialogZoom, Manager.Get<TutorialManager>().GetStep());
 	}
+
+	[Fact]
+	public void TheItemPanelOverASlotWithNoOutlineAndAFlatAndASolidVariantKeepsTheSolidOnesPreview()
+	{
+		DeveloperModeBehaviour.get.isDeveloper = true;
+		EnterTheRoom();
+		// The lamp with no outline and a solid second variant, and two preview cameras to place it under.
+		FurnitureListCanvas lamp = Object.FindObjectsOfType<FurnitureListCanvas>().First(f => f.name == "Lamp");
+		lamp.outline = null;
+		lamp.alreadySpawned[1] = new GameObject("Stone");
+		ItemsRender.get.cameras = new[] { new GameObject("camera0").AddComponent<Camera>(), new GameObject("camera1").AddComponent<Camera>() };
+		ItemsRender.get.placedItems = new GameObject[2];
+
+		// The developer coins, then the lamp's buy button tapped twice opens its item panel.
+		Program.Click(scene, "runDialogButton");
+		Program.Click(scene, "button", 2);
+		Program.Click(scene, "button");
+		Program.Run(0.5f);
+		Assert.Contains("furnitureName \"Lamp\"", Screen());
+		Assert.True(ItemsRender.get.placedItems[1] != null, "the solid variant's preview is gone");
+	}
 }
