@@ -71,6 +71,8 @@ public class BuyButtons : MonoBehaviour
             else if(buyButtons[i] != null)
             {
                 DestroyUtil.DestroyIfNotNull(buyButtons[i].gameObject);
+                // Destroy happens at the end of the frame, so the entry is cleared for the RemoveAll below.
+                buyButtons[i] = null;
             }
         }
 
@@ -126,8 +128,7 @@ public class BuyButtons : MonoBehaviour
     public IEnumerator BuyButtonsTrigger(string trigger, float speed)
     {
         UpdateBuyButtonPosition();
-        // This runs before the null checks below, so a destroyed entry still in the list throws
-        // here.
+        // CreateBuyCategories leaves no destroyed entry in the list, so this needs no null check.
         buyButtons.ForEach((b) => b.EnableBtn(false));
 
         foreach (BuyItemButton b in buyButtons)

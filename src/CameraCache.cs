@@ -20,14 +20,14 @@ public class CameraCache { private static Dictionary<string, Camera> tagCameras 
 
 	public static Camera GetTaggedCamera(string tag)
 	{
-		if (!tagCameras.ContainsKey(tag))
+		if (!tagCameras.ContainsKey(tag) || tagCameras[tag] == null)
 		{
 			var go=GameObject.FindGameObjectWithTag(tag);
 			// Misses are not cached, so a tag that is not found is searched again on every call.
 			if (go==null) return null;
 			var cam = go.GetComponent<Camera>();
 			if (cam==null) return null;
-			// A cached tagged camera is returned even after it is destroyed.
+			// A destroyed cached camera compares equal to null, so the tag is looked up again.
 			tagCameras[tag] = cam;
 		}
 		return tagCameras[tag];

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +8,7 @@ using UnityEngine;
 public class ChangeTargetsMaterial : FurnitureExtension
 {
     public FurnitureList[] targets;
-    public Material oldMaterial;
+    Dictionary<MeshRenderer, Material> oldMaterials = new Dictionary<MeshRenderer, Material>();
 
     public override void Apply(bool loading)
     {
@@ -20,9 +21,10 @@ public class ChangeTargetsMaterial : FurnitureExtension
                 var renderTarget = target.GetComponentInChildren<MeshRenderer>();
                 if(renderTarget)
                 {
-                    // oldMaterial is overwritten for each target, so every target reverts to the
-                    // last stored material.
-                    oldMaterial = renderTarget.material;
+                    // Each target's own material is kept once, so a repeated Apply does not store the
+                    // copied one.
+                    if (!oldMaterials.ContainsKey(renderTarget))
+                        oldMaterials[renderTarget] = renderTarget.material;
                     renderTarget.material = renderer.material;
                 }
             }
@@ -35,9 +37,9 @@ public class ChangeTargetsMaterial : FurnitureExtension
         foreach (var target in targets)
         {
             var renderTarget = target.GetComponentInChildren<MeshRenderer>();
-            if (renderTarget)
+            if (renderTarget && oldMaterials.ContainsKey(renderTarget))
             {
-                renderTarget.material = oldMaterial;
+                renderTarget.material = oldMaterials[renderTarget];
             }
         }
     }

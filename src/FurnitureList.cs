@@ -182,7 +182,7 @@ public class FurnitureList : PlacablesList, MementoOriginator
         else
         {
             spawned = true;
-            GameObject original = list.GetItem(index);
+            GameObject original = list != null ? list.GetItem(index) : null;
             if (original == null)
                 return null;
             return GameObject.Instantiate(original);
@@ -236,8 +236,8 @@ public class FurnitureList : PlacablesList, MementoOriginator
 
     public override Memento CreateMemento()
     {
-        // outline is used without a null check here, though EnableOutline allows it to be null.
-        return new FurnitureMemento(this, activeIndex, outline.IsActive());
+        // A slot with no outline, which EnableOutline allows, keeps its outline off.
+        return new FurnitureMemento(this, activeIndex, outline != null && outline.IsActive());
     }
 
     /// <summary>

@@ -17,12 +17,14 @@ public class PositionKeeper : MonoBehaviour
 			allowX ? transform.position.x : keptObject.transform.position.x,
 			allowY ? transform.position.y : keptObject.transform.position.y,
 			allowZ ? transform.position.z : keptObject.transform.position.z);
+		// The offset moves only the allowed axes, so a disallowed one is not pushed again each frame.
+		Vector3 allowed = new Vector3(allowX ? 1 : 0, allowY ? 1 : 0, allowZ ? 1 : 0);
 		if (asLocal)
 		{
 			// The offset follows this transform's rotation but not its scale.
-			return position + transform.TransformDirection(positionOffset);
+			return position + Vector3.Scale(transform.TransformDirection(positionOffset), allowed);
 		}
-		return position + positionOffset;
+		return position + Vector3.Scale(positionOffset, allowed);
 	}
 
 	public Vector3 positionOffset;

@@ -8,7 +8,7 @@ public class ScaleKeeper : MonoBehaviour {
 	}
 
 	void LateUpdate() {
-		// Runs after other updates and recomputes local scale from the current lossy scale.
-		transform.localScale = transform.localScale.DiffEveryAxis(transform.lossyScale);
+		// Runs after other updates and rescales local scale so the lossy scale returns to the one saved at Start.
+		transform.localScale = Vector3.Scale(transform.localScale, lossyScale.DiffEveryAxis(transform.lossyScale));
 	}
 }

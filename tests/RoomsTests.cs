@@ -206,6 +206,83 @@ public class RoomsTests : ServedGame
 		Assert.IsType<GenericPopup>(scene.stateMachine.currentState);
 	}
 
+	[Fact]
+	public void TheBuyButtonLeftOverByARoomOfTwoCategoriesIsGoneWhenTheOthersAreHidden()
+	{
+		EnterFirstRoomAfterTheTutorial();
+		// Three buttons are made and the third, with no category, destroyed; hiding all but the sofa's passes over it.
+		BuyButtons buttons = UnityEngine.Object.FindObjectOfType<BuyButtons>();
+		BuyItemButton sofa = buttons.FindItemButtonForList(Furniture("Sofa"));
+		buttons.HideButtons(sofa);
+		Assert.True(sofa.gameObject.activeSelf);
+		Assert.False(buttons.FindItemButtonForList(Furniture("Table")).gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ASlotWithOnlyAPrePlacedObjectAndNoOutlineStartsEmptyAndItsUndoSnapshotPutsTheObjectBack()
+	{
+		FurnitureList rug = new GameObject("Rug").AddComponent<FurnitureList>();
+		GameObject placed = new GameObject("placedRug");
+		rug.alreadySpawned.Add(placed);
+		rug.Init();
+		Assert.False(placed.activeSelf);
+
+		rug.SetItem(0, false);
+		Memento snapshot = rug.CreateMemento();
+		rug.Clear();
+		snapshot.Restore();
+		Assert.True(placed.activeSelf);
+		Assert.Equal(0, rug.activeIndex);
+	}
+
+	[Fact]
+	public void AMaterialCopiedTwiceOntoTwoTargetsGivesEachItsOwnBackWhenTurnedOff()
+	{
+		FurnitureList rug = Slot("Rug", "wool"), sofa = Slot("Sofa", "velvet"), chair = Slot("Chair", "oak");
+		ChangeTargetsMaterial change = rug.gameObject.AddComponent<ChangeTargetsMaterial>();
+		change.targets = new[] { sofa, chair };
+		change.Apply(true);
+		change.Apply(false);
+		Assert.Equal("wool", sofa.GetComponentInChildren<MeshRenderer>().material.name);
+
+		change.enabled = false;
+		Assert.Equal("velvet", sofa.GetComponentInChildren<MeshRenderer>().material.name);
+		Assert.Equal("oak", chair.GetComponentInChildren<MeshRenderer>().material.name);
+	}
+
+	[Fact]
+	public void TheKeepersHoldTheAxesAndTheWorldScaleTheyKeep()
+	{
+		// An offset on an axis not followed leaves the kept object's own coordinate alone.
+		PositionKeeper keeper = new GameObject("anchor").AddComponent<PositionKeeper>();
+		keeper.transform.position = new Vector3(5, 5, 5);
+		keeper.keptObject = new GameObject("label");
+		keeper.allowX = false;
+		keeper.positionOffset = new Vector3(1, 1, 0);
+
+		// A vase twice the size of its shelf stays that size in the world when the shelf grows.
+		GameObject shelf = new GameObject("shelf");
+		GameObject vase = new GameObject("vase");
+		vase.transform.SetParent(shelf.transform);
+		vase.transform.localScale = new Vector3(2, 2, 2);
+		vase.AddComponent<ScaleKeeper>();
+		Program.Run(0.5f);
+		shelf.transform.localScale = new Vector3(4, 4, 4);
+		Program.Run(0.5f);
+
+		Assert.True(keeper.keptObject.transform.position == new Vector3(0, 6, 5), keeper.keptObject.transform.position.ToString());
+		Assert.True(vase.transform.lossyScale == new Vector3(2, 2, 2), vase.transform.lossyScale.ToString());
+	}
+
+	[Fact]
+	public void ARoomCameraMadeAfterTheOldOneWasDestroyedIsTheOneFound()
+	{
+		UnityEngine.Object.Destroy(CameraCache.GetTaggedCamera("RoomCamera").gameObject);
+		Program.Run(0.1f);
+		Camera made = new GameObject("RoomCamera") { tag = "RoomCamera" }.AddComponent<Camera>();
+		Assert.Same(made, CameraCache.GetTaggedCamera("RoomCamera"));
+	}
+
 	/// <summary>The start, until the home screen shows and the model has arrived.</summary>
 	void Boot()
 	{
@@ -237,6 +314,16 @@ public class RoomsTests : ServedGame
 	Button PlayButton()
 	{
 		return scene.canvas.GetComponentsInChildren<Button>().First(b => b.gameObject.name == "enterLevel");
+	}
+
+	/// <summary>A furniture slot whose mesh has the named material.</summary>
+	static FurnitureList Slot(string name, string material)
+	{
+		FurnitureList slot = new GameObject(name).AddComponent<FurnitureList>();
+		GameObject mesh = new GameObject(name + "Mesh");
+		mesh.transform.SetParent(slot.transform);
+		mesh.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard")) { name = material };
+		return slot;
 	}
 
 	PlacablesList Furniture(string name)
