@@ -32,8 +32,8 @@ public class TwoPlanesCuttingController : MonoBehaviour
 
     private void UpdateShaderProperties()
     {
-        // Assigning the shared material every frame resets rend.material, and reading
-        // rend.materials creates instanced copies.
+        // Assigning the shared material every frame resets rend.material; the planes are set
+        // through rend.sharedMaterials, as reading rend.materials would copy the materials each frame.
         rend.material = this.material;
 
         // The planes' normals point along their local -Z axis in world space, and TransformVector
@@ -44,15 +44,15 @@ public class TwoPlanesCuttingController : MonoBehaviour
         position1 = plane1.transform.position;
         position2 = plane2.transform.position;
 
-        for (var m = 0; m < rend.materials.Length; ++m)
+        for (var m = 0; m < rend.sharedMaterials.Length; ++m)
         {
             // Only materials using the sliced shader receive the plane vectors.
-            if (rend.materials[m].shader.name == "Custom/HalfLambertVCLMSliced")
+            if (rend.sharedMaterials[m].shader.name == "Custom/HalfLambertVCLMSliced")
             {
-                rend.materials[m].SetVector("_Plane1Normal", normal1);
-                rend.materials[m].SetVector("_Plane1Position", position1);
-                rend.materials[m].SetVector("_Plane2Normal", normal2);
-                rend.materials[m].SetVector("_Plane2Position", position2);
+                rend.sharedMaterials[m].SetVector("_Plane1Normal", normal1);
+                rend.sharedMaterials[m].SetVector("_Plane1Position", position1);
+                rend.sharedMaterials[m].SetVector("_Plane2Normal", normal2);
+                rend.sharedMaterials[m].SetVector("_Plane2Position", position2);
 
             }
         }

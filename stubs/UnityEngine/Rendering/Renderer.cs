@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Renderer (engine not available): nothing is drawn; it keeps its materials and
 // sorting. As in Unity, reading `material`/`materials` first swaps the shared materials for copies owned by this
-// renderer (a blank material when it has none), and assigning `material` uses what is given.
+// renderer (a blank material when it has none), `sharedMaterials` reads them without copying, and assigning
+// `material` uses what is given.
 using System.Linq;
 
 namespace UnityEngine
@@ -32,5 +33,7 @@ namespace UnityEngine
 				return (Material[])shared.Clone();
 			}
 		}
+
+		public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } }
 	}
 }
