@@ -50,7 +50,7 @@ public class AssetBundleManager : MonoBehaviour
         {
             // The coroutine runs on CorutineProvider, not on this component.
             CorutineProvider.instance.StartCoroutine(DownloadBundleCoroutine(name, version, url, onResult));
-        });
+        }, () => onResult(null));
     }
     private IEnumerator DownloadBundleCoroutine(string name, uint version, string url, Action<AssetBundle> onResult)
     {
@@ -66,10 +66,10 @@ public class AssetBundleManager : MonoBehaviour
             yield break;
         }
         var bundle = DownloadHandlerAssetBundle.GetContent(www);
-        // When the bundle cannot be read, onResult is never called, so callers waiting on it get
-        // no answer.
+        // A bundle that cannot be read is answered with null, as a failed download is.
         if (bundle == null)
         {
+            onResult(null);
             yield break;
         }
         assetBundles[name] = bundle;

@@ -53,6 +53,27 @@ public class DownloadsTests : ServedGame
 		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Exception"));
 	}
 
+	[Fact]
+	public void ABundleMissingFromTheServerOrUnreadableIsPassedOverAndTheNextOneFetched()
+	{
+		// An empty file on the server stand-in: a download that is no bundle.
+		string unreadable = Path.Combine(AppContext.BaseDirectory, "GameServerData", "files", "match", "assetbundle", "unreadable");
+		File.WriteAllBytes(unreadable, new byte[0]);
+		try
+		{
+			server.SetSetting("download.rooms.configs", JArray.Parse(@"[
+				{ 'roomReq': 0, 'bundleName': 'missing', 'files': [], 'version': 1, 'priority': 0 },
+				{ 'roomReq': 0, 'bundleName': 'unreadable', 'files': [], 'version': 1, 'priority': 1 },
+				{ 'roomReq': 0, 'bundleName': 'room2', 'files': [], 'version': 1, 'priority': 2 } ]"));
+			Boot();
+			Assert.True(CommonScene.RunUntil(() => AssetBundleManager.instance.assetBundles.ContainsKey("room2")), "the bundle after them was not fetched");
+		}
+		finally
+		{
+			File.Delete(unreadable);
+		}
+	}
+
 	/// <summary>The start, until the home screen shows and the model has arrived.</summary>
 	void Boot()
 	{
