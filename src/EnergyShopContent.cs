@@ -39,9 +39,8 @@ public class EnergyShopContent : ShopContent
             });
 
         System.TimeSpan t = System.TimeSpan.FromSeconds(Manager.Get<ModelManager>().energy.infiniteEnergyTime);
-        // Only the hours part is shown, e.g. 7200 seconds shows 2; whole days are dropped from the
-        // value.
-        string customTimeToString = string.Format(Manager.Get<TranslationsManager>().GetText("shop.energy.infinity", "{0}hrs"), t.Hours);
+        // The whole length in hours is shown, e.g. 7200 seconds shows 2 and 37.5 hours 37.5.
+        string customTimeToString = string.Format(Manager.Get<TranslationsManager>().GetText("shop.energy.infinity", "{0}hrs"), t.TotalHours);
         infinity.Initalize(customTimeToString, Manager.Get<ModelManager>().energy.infiniteEnergyCost.ToString(),
             delegate
             {

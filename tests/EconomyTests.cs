@@ -318,6 +318,11 @@ public class EconomyTests : ServedGame
 		scene.stateMachine.PushState<HPShop>();
 		Program.Run(0.1f);
 		Assert.Contains("infinityText \"37.5hrs\"", Screen);
+		// The bookmark shop's lives tab shows it the same.
+		scene.stateMachine.PopState();
+		BookmarkShop.TryToOpenShop();
+		Program.Run(0.1f);
+		Assert.Contains("title \"37.5hrs\"", Screen);
 	}
 
 	[Fact]
