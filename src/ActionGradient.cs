@@ -51,8 +51,8 @@ public class ActionGradient : ActionInfo
     /// </summary>
     public static void Show(Dialogue dialogue)
     {
-        // The fade starts from the top gradient's current alpha, so an interrupted fade continues
-        // from where it stopped.
+        // The fade starts from the top gradient's current alpha (the bottom's when there is no top),
+        // so an interrupted fade continues from where it stopped.
         FloatAnimator.CreateNewAnimation(
             value =>
             {
@@ -62,7 +62,7 @@ public class ActionGradient : ActionInfo
                 if (dialogue.gradientBottom != null)
                     dialogue.gradientBottom.color = dialogue.gradientBottom.color.WithAlpha(value);
             },
-            dialogue.gradientTop.color.a,
+            dialogue.gradientTop != null ? dialogue.gradientTop.color.a : dialogue.gradientBottom.color.a,
             .5f,
             .5f, () => { },
             true,
@@ -83,7 +83,7 @@ public class ActionGradient : ActionInfo
                     if (dialogue.gradientBottom != null)
                         dialogue.gradientBottom.color = dialogue.gradientBottom.color.WithAlpha(value);
                 },
-                dialogue.gradientTop.color.a,
+                dialogue.gradientTop != null ? dialogue.gradientTop.color.a : dialogue.gradientBottom.color.a,
                 0,
                 .5f, () => { },
                 true,

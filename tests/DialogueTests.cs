@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Common.Managers;
 using States;
+using UnityEngine.UI;
 using Yurowm.GameCore;
 using Xunit;
 
@@ -12,7 +13,7 @@ using Xunit;
 /// Scripted dialogues (Dialogue, ActionInfo) read from Resources/Dialogues/&lt;name&gt;: a level's
 /// tutorial runs with its session, step after step, each waiting for what it waits for; a dialogue
 /// runs its steps to the end and calls back; every shipped file is read whole and together they use
-/// every step class.
+/// every step class; the gradients fade in and out also when only the bottom one is there.
 /// </summary>
 public class DialogueTests : StartedGame
 {
@@ -76,5 +77,18 @@ public class DialogueTests : StartedGame
 			used.UnionWith(actions.Select(action => action.GetType()));
 		}
 		Assert.Empty(typeof(ActionInfo).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(ActionInfo)) && !type.IsAbstract).Except(used));
+	}
+
+	[Fact]
+	public void TheGradientsOfADialogueWithOnlyABottomOneFadeInAndOut()
+	{
+		var dialogue = new UnityEngine.GameObject("Dialogue").AddComponent<Dialogue>();
+		dialogue.gradientBottom = new UnityEngine.GameObject("gradientBottom").AddComponent<Image>();
+		ActionGradient.Show(dialogue);
+		Program.Run(1f);
+		Assert.Equal(.5f, dialogue.gradientBottom.color.a);
+		new ActionGradient { dialogue = dialogue }.OnDialogueComplete();
+		Program.Run(1f);
+		Assert.Equal(0f, dialogue.gradientBottom.color.a);
 	}
 }
