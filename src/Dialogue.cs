@@ -54,7 +54,6 @@ public class Dialogue : ILiveContent, IAnimated
 	{
 		currentDialogue = Content.Emit(Manager.Get<DialogueManager>().dialogue);
 		currentDialogue.InitDialogue(name, GameCamera.camera);
-		currentDialogue.actions = GetActionList(name);
 		currentDialogue.Show();
 	}
 
@@ -88,8 +87,7 @@ public class Dialogue : ILiveContent, IAnimated
 		// Set before the Show animation, so boosters are already blocked while it plays.
 		isDialogActive = true;
 		yield return animator.PlayAndWait("Show");
-		// The actions list was replaced in StartDialogue, so the dialogue reference is set again
-		// on this list.
+		// The dialogue reference is set again on each action before the steps start.
 		actions.ForEach(delegate(ActionInfo x)
 		{
 			x.dialogue = this;
