@@ -18,6 +18,7 @@ public class BigChoiceFurniture : BigChoiceAction
         var lambda = choices;
         dialog.GetCanv().specialCircleHolder[count].Init(lambda);
         this.onFinish = onFinish;
+        clicked = false;
     }
 
     protected override List<BigChoiceChoice> GetChoices()

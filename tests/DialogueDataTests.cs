@@ -17,7 +17,7 @@ public class DialogueDataTests
 	Transform choices;
 	bool finished;
 
-	DialogueKeeper StartDialogue()
+	DialogueKeeper StartDialogue(List<ActionNode> nodes = null)
 	{
 		CommonScene.Reset();
 		var file = new DialogueKeeper
@@ -25,7 +25,7 @@ public class DialogueDataTests
 			graph = new Graph
 			{
 				startNode = 0,
-				nodes = new List<ActionNode>
+				nodes = nodes ?? new List<ActionNode>
 				{
 					Node(0, new ChoiceAction { choices = "A,B,C" }, 1, 2),
 					Node(1, new DialogueEngine.Action(), 3),
@@ -94,5 +94,24 @@ public class DialogueDataTests
 		// Through node 1, done at once, not node 2's delay.
 		Assert.True(finished);
 		Assert.Equal(3, dialogue.currentNode.nodeIndex);
+	}
+
+	[Fact]
+	public void AChoiceTheGraphLeadsBackToTakesANewClick()
+	{
+		// Node 0 offers "Again,End": Again leads back to node 0 through node 1, End to the leaf 2.
+		DialogueKeeper dialogue = StartDialogue(new List<ActionNode>
+		{
+			Node(0, new ChoiceAction { choices = "Again,End" }, 1, 2),
+			Node(1, new DialogueEngine.Action(), 0),
+			Node(2, new DialogueEngine.Action()),
+		});
+		Click(0);
+		EngineHost.Run(0.1f);
+		Assert.Equal(0, dialogue.currentNode.nodeIndex);
+		Click(1);
+		EngineHost.Run(0.1f);
+		Assert.True(finished);
+		Assert.Equal(2, dialogue.currentNode.nodeIndex);
 	}
 }

@@ -15,12 +15,13 @@ namespace DialogueEngine
             // indices 0 and 1.
             dialog.GetCanv().simpleChoice.PrepareChoices(choices.SplitToList(','), OnChoiceClicked);
             this.onFinish = onFinish;
+            clicked = false;
         }
 
         public void OnChoiceClicked(int choice)
         {
             // The flag stops a second click, or a repeated callback, from advancing the dialogue
-            // twice.
+            // twice; each Preform clears it.
             if (clicked)
             {
                 return;
