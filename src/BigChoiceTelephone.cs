@@ -93,8 +93,9 @@ public class BigChoiceTelephone : MonoBehaviour
     {
         foreach (Transform child in numberParent)
         {
-            child.DestroyAllChildren();
+            Destroy(child.gameObject);
         }
+        createdNumbers.Clear();
     }
 
     void CreateChoices()

@@ -77,6 +77,8 @@ public class StoryManager : MonoBehaviour
             return;
         }
 
+        this.currentDialog = currentDialog;
+
         // The canvas must exist before Init and BackgroundAction, which both use it.
         CreateCanvas();
 
@@ -113,16 +115,18 @@ public class StoryManager : MonoBehaviour
     private void OnDialogFinish()
     {
         currentCanvas.OnEnd();
-        // OnEnd sets the hide triggers; the characters and canvas are destroyed half a second
-        // later.
+        // OnEnd sets the hide triggers; this run's characters and canvas are destroyed half a
+        // second later, even if a next dialogue has replaced the fields by then.
+        var characters = preparedCharacters;
+        var canvas = currentCanvas;
         Observable.Timer(TimeSpan.FromSeconds(0.5f)).Subscribe(l =>
         {
-            foreach (var c in preparedCharacters)
+            foreach (var c in characters)
             {
                 DestroyUtil.DestroyIfNotNull(c.Value.gameObject);
             }
 
-            DestroyUtil.DestroyIfNotNull(currentCanvas);
+            DestroyUtil.DestroyIfNotNull(canvas);
         });
     }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using Common.Behaviours;
 using DialogueEngine;
@@ -9,7 +10,8 @@ using Xunit;
 /// A story dialogue (StoryManager, DialogueEngine) from the start: the home screen's skipTutorial
 /// button starts "BigChoice", read from Resources/Dialogues/Files; speech waits for a click, the
 /// choice, the big choice and the telephone follow the chosen edge, and the last node ends it. Skip
-/// ends a story at once and runs its callback.
+/// ends a story at once and runs its callback; a story started from its loaded file as another ends
+/// runs on its own canvas, and its telephone shown again holds only the new contacts.
 /// </summary>
 public class StoryTests : StartedGame
 {
@@ -45,6 +47,7 @@ public class StoryTests : StartedGame
 		Program.Click(scene, "mainButton");
 		Program.Click(scene, "number(Clone)", 2);
 		Program.Click(scene, "call");
+		Assert.Contains("number(Clone) [button, not interactable]", Screen());
 		Program.Run(2f);
 		Assert.Contains("I'll bring the tools.", Screen());
 		Program.Click(scene, "mainButton");
@@ -66,5 +69,28 @@ public class StoryTests : StartedGame
 		Program.Click(scene, "skipButton");
 		Assert.True(finished);
 		Assert.False(StoryShown());
+	}
+
+	[Fact]
+	public void AStoryStartedFromItsFileAsAnotherEndsRunsOnItsOwnCanvas()
+	{
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
+		// Skipping the first story starts the second, from its loaded file, within its canvas's half second.
+		StoryManager.instance.StartDialog("BigChoice", Camera.main,
+			() => StoryManager.instance.StartDialog(DialogueKeeper.LoadDialogFiles("BigChoiceTelephone"), Camera.main));
+		Program.Run(1f);
+		Program.Click(scene, "skipButton");
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<DialogueCanvas>());
+		Assert.Contains("Who should help us move in?", Screen());
+		Assert.True(UnityEngine.Object.FindObjectOfType<DialogueCanvas>().GetChar(Side.Left) != null, "the speaker is gone");
+		Program.Click(scene, "mainButton");
+		Assert.Equal(2, Screen().Split("number(Clone)").Length - 1);
+
+		// Shown again with other contacts, the telephone holds only those.
+		BigChoiceTelephone telephone = UnityEngine.Object.FindObjectOfType<DialogueCanvas>().telephone;
+		telephone.Init(new List<BigChoiceChoice> { new BigChoiceChoice(0, "Bob", "", "0", "{}", "", () => { }) });
+		Program.Run(0.1f);
+		Assert.Equal(1, Screen().Split("number(Clone)").Length - 1);
+		Assert.Single(telephone.createdNumbers);
 	}
 }
