@@ -39,6 +39,8 @@ public class BlurBackground : DBackground
 
         // Shrinks to a quarter on each side before blurring, e.g. 1920x1080 becomes 480x270.
         TextureScale.Bilinear(Image, (rt.width / 4), (rt.height / 4));
+        // The snapshot is read, so the render texture is released.
+        Destroy(rt);
 
         TextureBlur blur = new TextureBlur();
         Image = blur.FastBlur(Image, 2, 2);
