@@ -3,6 +3,7 @@ using Common.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Networking;
 using UniRx;
@@ -121,7 +122,7 @@ public class OneSignalManager : Manager
             { "headings", new Dictionary<string, string>(){ { "en", title } } },
             { "contents", new Dictionary<string, string>(){ { "en", message } } },
             { "include_player_ids", new List<string>(){ userId } },
-            { "send_after", DateTime.Now.AddSeconds(timeSeconds).ToString() },
+            { "send_after", DateTime.UtcNow.AddSeconds(timeSeconds).ToString("yyyy-MM-dd HH:mm:ss 'GMT'", CultureInfo.InvariantCulture) },
             { "delayed_option", "last-active" },
             {
                 "data", new Dictionary<string, string>()

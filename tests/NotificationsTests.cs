@@ -27,16 +27,28 @@ public class NotificationsTests : StartedGame
 		Assert.True(CommonScene.RunUntil(() => Reminders().Count == 1), "no notification scheduled");
 		string first = (string)Reminders()[0]["id"];
 
-		// A second loss: the first reminder is cancelled (and counted so), the new one is for two lives.
-		LoseALevel();
+		// A second loss, on a device in Tokyo: the first reminder is cancelled (and counted so), the
+		// new one is for two lives, sent with its zone so that it comes at the same instant anywhere.
+		string zone = Environment.GetEnvironmentVariable("TZ");
+		Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+		TimeZoneInfo.ClearCachedData();
 		string player = PlayerId.GetId();
-		Assert.True(CommonScene.RunUntil(() => scene.server.GetStats(player).Any(s => (string)s["serversideId"] == "match3notificationCanceled" && (string)s["notification_id"] == first)), "the first reminder was not cancelled");
-		Assert.True(CommonScene.RunUntil(() => Reminders().Count == 1 && (string)Reminders()[0]["id"] != first), "no second reminder");
+		try
+		{
+			LoseALevel();
+			Assert.True(CommonScene.RunUntil(() => scene.server.GetStats(player).Any(s => (string)s["serversideId"] == "match3notificationCanceled" && (string)s["notification_id"] == first && (int)s["gold"] == Gold())), "the first reminder was not cancelled with the balances");
+			Assert.True(CommonScene.RunUntil(() => Reminders().Count == 1 && (string)Reminders()[0]["id"] != first), "no second reminder");
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("TZ", zone);
+			TimeZoneInfo.ClearCachedData();
+		}
 		var energy = Manager.Get<EnergyManager>();
 		Assert.Equal(energy.GetMaxEnergy() - 2, energy.currentEnergy.Value);
 		Assert.Equal(energy.currentEnergy.Value.ToString(), OneSignal.Tags["player.energy"]);
-		DateTime sendAfter = DateTime.Parse((string)Reminders()[0]["send_after"], CultureInfo.InvariantCulture);
-		DateTime expected = DateTime.Now.AddSeconds(energy.GetRecoveryTime() * 2);
+		DateTimeOffset sendAfter = DateTimeOffset.Parse((string)Reminders()[0]["send_after"], CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal);
+		DateTimeOffset expected = DateTimeOffset.UtcNow.AddSeconds(energy.GetRecoveryTime() * 2);
 		Assert.InRange(sendAfter, expected.AddMinutes(-1), expected.AddMinutes(1));
 
 		OneSignal.OpenNotification(new OSNotificationOpenedResult
@@ -47,7 +59,12 @@ public class NotificationsTests : StartedGame
 				additionalData = new Dictionary<string, object> { { "notification_group", "energy.notification" } }
 			} }
 		});
-		Assert.True(CommonScene.RunUntil(() => scene.server.GetStats(player).Any(s => (string)s["serversideId"] == "match3notificationClicked" && (string)s["notification_id"] == "opened-1")), "the opening was not counted");
+		Assert.True(CommonScene.RunUntil(() => scene.server.GetStats(player).Any(s => (string)s["serversideId"] == "match3notificationClicked" && (string)s["notification_id"] == "opened-1" && (int)s["gold"] == Gold())), "the opening was not counted with the balances");
+	}
+
+	int Gold()
+	{
+		return Manager.Get<CurrencyManager>().currency.Value;
 	}
 
 	/// <summary>The lives reminders the server holds (posted, not cancelled).</summary>
