@@ -44,12 +44,12 @@ public class TimeManager : Manager {
 			} else {
 				// Reads the HTTP Date header as universal time.
 				now = TimeZone.CurrentTimeZone.ToUniversalTime(DateTime.ParseExact(webRequest.GetResponseHeader("date"), "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal));
+				// lastRecived anchors the elapsed-time extrapolation to the time just received.
+				lastRecived = Time.unscaledTime;
 				onRequestEnd?.Invoke(now.Value);
 			}
-			// Reset after both success and network error, so polling keeps going; lastRecived
-			// anchors the elapsed-time extrapolation.
+			// Reset after both success and network error, so polling keeps going.
 			hasRequestEnded = true;
-			lastRecived = Time.unscaledTime;
 		}
 	}
 

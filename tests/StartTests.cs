@@ -11,7 +11,8 @@ using Xunit;
 
 /// <summary>
 /// The start as the program makes it (GameScene, with its own server stand-in): boot to the home
-/// screen, the version check that opens the update screen, and the end at Application.Quit.
+/// screen, the version check that opens the update screen, the end at Application.Quit, and the
+/// server's time.
 /// </summary>
 public class StartTests : StartedGame
 {
@@ -60,6 +61,19 @@ public class StartTests : StartedGame
 		Assert.True(CommonScene.RunUntil(() => Top() is LevelChooser), "no home screen after the restart");
 		Assert.Equal(TutorialEnum.DialogZoom, Manager.Get<TutorialManager>().GetStep());
 		Assert.Equal(600, Manager.Get<CurrencyManager>().currency.Value);
+	}
+
+	[Fact]
+	public void TheServersTimeRunsOnWhenAPollFails()
+	{
+		TimeManager time = Manager.Get<TimeManager>();
+		Assert.True(CommonScene.RunUntil(() => time.now.HasValue), "no time from the server");
+		DateTime before = time.GetCurrentTime();
+
+		// The server goes away: the next poll (every 80 s) fails, and the time goes on from the last answer.
+		scene.server.Stop();
+		Program.Run(90f);
+		Assert.InRange(time.GetCurrentTime(), before.AddSeconds(85), before.AddSeconds(95));
 	}
 
 	State Top()
