@@ -148,6 +148,22 @@ public class SocialTests : ServedGame
 	}
 
 	[Fact]
+	public void ClosedDuringTheAskLivesCooldownTheScreensCountdownStops()
+	{
+		OpenSocial();
+		CreateAccount("Alice");
+		CreateCommunity("Cozy Corner", "Ours");
+		Program.Click(scene, "askLivesButton");
+		TextMeshProUGUI countdown = Shown<CommunityViewContent>().askLivesText;
+
+		Program.Click(scene, "closeButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "the social screen did not close");
+		countdown.text = "gone";
+		Program.Run(1f);
+		Assert.Equal("gone", countdown.text);
+	}
+
+	[Fact]
 	public void ALeaderKicksAMemberAndLeaves()
 	{
 		OpenSocial();

@@ -386,10 +386,11 @@ namespace SocialEngine
                 {
                     var remaining = cooldownEnd - DateTime.Now;
                     askLivesText.text = string.Format(format, remaining.Hours, remaining.Minutes);
-                });
+                })
+                .AddTo(gameObject);
 
             // When the cooldown ends, the per-frame text update is disposed and the button is
-            // enabled again.
+            // enabled again; both end with the screen if it goes first.
             Observable
                 .Timer(cooldownEnd - DateTime.Now)
                 .Subscribe(l =>
