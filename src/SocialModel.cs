@@ -80,7 +80,7 @@ public class SocialModel : ModelModule
 
     public int editProfilePrice
     {
-        get { return settings.GetInt(keyEditProfilePrice, 10); }
+        get { return settings.GetInt(keyEditProfilePrice, 100); }
     }
 
     public int communityMaxMembers

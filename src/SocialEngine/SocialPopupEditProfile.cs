@@ -118,7 +118,7 @@ namespace SocialEngine
 			}
 			else if (firstTime)
 			{
-				EditProfile(nameInput.text.Trim(), selectedIndex, wasRandomUsed, false, 0);
+				EditProfile(nameInput.text.Trim(), selectedIndex, wasRandomUsed, true, 0);
 				this.firstTime = true;
 			}
 			else if (Manager.Get<CurrencyManager>().HaveEnoughHardCurrency(price))
