@@ -63,6 +63,7 @@ public class BigChoiceTelephone : MonoBehaviour
 
         animator.SetTrigger("show");
         
+        // The call of an earlier Init is replaced, so a call runs these choices alone.
         callButton.AddClickListener(() =>
         {
             // Locks the call button and every number so the choice can't change during the call.
@@ -84,7 +85,7 @@ public class BigChoiceTelephone : MonoBehaviour
                 // valid index.
                 choices[selected].onSelected();
             });
-        });
+        }, true);
         
         
     }

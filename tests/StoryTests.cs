@@ -88,9 +88,16 @@ public class StoryTests : StartedGame
 
 		// Shown again with other contacts, the telephone holds only those.
 		BigChoiceTelephone telephone = UnityEngine.Object.FindObjectOfType<DialogueCanvas>().telephone;
-		telephone.Init(new List<BigChoiceChoice> { new BigChoiceChoice(0, "Bob", "", "0", "{}", "", () => { }) });
+		int called = 0;
+		telephone.Init(new List<BigChoiceChoice> { new BigChoiceChoice(0, "Bob", "", "0", "{}", "", () => called++) });
 		Program.Run(0.1f);
 		Assert.Equal(1, Screen().Split("number(Clone)").Length - 1);
 		Assert.Single(telephone.createdNumbers);
+		// Its call runs the new contact's choice alone.
+		Program.Click(scene, "number(Clone)");
+		Program.Click(scene, "call");
+		Program.Run(2.5f);
+		Assert.Equal(1, called);
+		Assert.DoesNotContain("On my way!", Screen());
 	}
 }

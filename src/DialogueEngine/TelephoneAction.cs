@@ -22,6 +22,7 @@ namespace DialogueEngine{
 			List<BigChoiceChoice> choices = GetChoices();
 			dialog.GetCanv().telephone.Init(choices);
 			this.onFinish = onFinish;
+			clicked = false;
 		}
 
 	}
@@ -45,11 +46,12 @@ namespace DialogueEngine{
 			int holderIndex = System.Math.Max(choices.Count - 2, 0);
 			dialog.GetCanv().circleHolder[holderIndex].Init(choices);
 			this.onFinish = onFinish;
+			clicked = false;
 		}
 		   
 		/// <summary>
-		/// Only the first click counts. Finishing waits one frame rather than running inside the
-		/// click.
+		/// Only the first click of each Preform counts. Finishing waits one frame rather than
+		/// running inside the click.
 		/// </summary>
 		public void OnChoiceClicked(int choice){
 			if (clicked)
