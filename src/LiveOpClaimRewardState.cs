@@ -28,6 +28,8 @@ public class LiveOpClaimRewardState : HomeDesignState<LiveOpClaimRewardStateConn
     public override void StartState(StartParameter startParameter)
     {
         base.StartState(startParameter);
+        // Reset in case this instance is started again.
+        buttonClicked = false;
 
         connector.GetComponent<Animator>().SetTrigger("Show");
 
@@ -67,8 +69,9 @@ public class LiveOpClaimRewardState : HomeDesignState<LiveOpClaimRewardStateConn
 
         connector.claim.AddClickListener(() =>
         {
-            // Claim happens before hiding; the flag tells onAnimationFinish the pop-up closed
-            // through claiming.
+            // Claim happens before hiding, once; the flag tells onAnimationFinish the pop-up
+            // closed through claiming.
+            if (buttonClicked) return;
             buttonClicked = true;
             liveOpClaimRewardStartParameter.onClaim();
             Hide();

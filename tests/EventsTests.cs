@@ -161,10 +161,13 @@ public class EventsTests : ServedGame
 		Program.Click(scene, "enterLevel");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LiveOpClaimRewardState), "no reward to claim");
 		Assert.Equal("Winter Coins", UnityEngine.Object.FindObjectOfType<LiveOpClaimRewardStateConnector>().textName.text);
+		// A second tap before the popup has hidden claims nothing more.
+		UnityEngine.Object.FindObjectOfType<LiveOpClaimRewardStateConnector>().claim.OnPointerClick(null);
 		Program.Click(scene, "claim");
 		Assert.IsType<Gameplay>(scene.stateMachine.currentState);
 		Assert.Equal(25, currency.hardCurrency.Value);
 		Assert.True(liveOp.rewards[0].claimed);
+		Assert.False(liveOp.rewards[1].claimed);
 		Assert.Null(liveOps.GetLiveOpToClaim());
 
 		// The room's icon opens the live-op's screen: its name, description, progress and tiers.
