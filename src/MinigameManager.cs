@@ -122,9 +122,9 @@ public class MinigameManager : Manager
 	public void OnFail()
 	{
 		currentData.winStreak--;
-		currentData.realWinStreak--;
 		if (currentData.realWinStreak > 0)
 			currentData.realWinStreak = 0;
+		currentData.realWinStreak--;
 
 		Get<OneSignalManager>().AddTag("player.win.streak", currentData.realWinStreak.ToString());
 
@@ -138,9 +138,9 @@ public class MinigameManager : Manager
 	{
 		currentData.currentLevel++;
 		currentData.winStreak++;
-		currentData.realWinStreak++;
 		if (currentData.realWinStreak < 0)
 			currentData.realWinStreak = 0;
+		currentData.realWinStreak++;
 
 		Get<OneSignalManager>().AddTag("player.win.streak", currentData.realWinStreak.ToString());
 

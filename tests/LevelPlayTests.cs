@@ -279,8 +279,9 @@ public class LevelPlayTests : ServedGame
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is MinigameWin), "no win");
 		Program.Click(scene, "continueButton");
 		Assert.Equal(0.6, skill.GetSkillValue(), 3);
+		Assert.Equal(1, skill.GetWinStreak());
 
-		// The skilled band: one colour at a time; then a loss.
+		// The skilled band: one colour at a time; then a loss, which turns the streak to one loss.
 		PlayFromRoom(2);
 		Assert.Equal(15, SessionInfo.current.GetMovesCount());
 		Assert.Equal(1, ChipBag.get.colorBag.allowedSequence);
@@ -288,11 +289,17 @@ public class LevelPlayTests : ServedGame
 		Program.Click(scene, "mainButton");
 		Program.Click(scene, "cancelButton");
 		Assert.Equal(-0.6, skill.GetSkillValue(), 3);
+		Assert.Equal(-1, skill.GetWinStreak());
 
-		// The struggling band: a fifth more moves, runs of three.
+		// The struggling band: a fifth more moves, runs of three; a win turns the streak to one win.
+		DeveloperModeBehaviour.get.isDeveloper = true;
 		PlayFromRoom(2);
 		Assert.Equal(18, SessionInfo.current.GetMovesCount());
 		Assert.Equal(3, ChipBag.get.colorBag.allowedSequence);
+		Program.Click(scene, "winButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is MinigameWin), "no win");
+		Program.Click(scene, "continueButton");
+		Assert.Equal(1, skill.GetWinStreak());
 	}
 
 	[Fact]
