@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Common.Managers;
 using UnityEngine;
 
@@ -103,7 +104,7 @@ public class PlayerSkillManager : Manager
     /// </summary>
     private Difficulty GetDefaultDifficulty(string defaultDifficultyRaw)
     {
-        var commaSeparatedValues = defaultDifficultyRaw.Trim().Split(';');
+        var commaSeparatedValues = defaultDifficultyRaw?.Trim().Split(';');
         if (defaultDifficultyRaw.IsNullOrEmpty() || commaSeparatedValues.Length != 6)
         {
             return defaultDifficulty;
@@ -113,11 +114,11 @@ public class PlayerSkillManager : Manager
             return new Difficulty()
             {
                 name = commaSeparatedValues[0],
-                min = float.Parse(commaSeparatedValues[1]),
-                max = float.Parse(commaSeparatedValues[2]),
-                moves = float.Parse(commaSeparatedValues[3]),
+                min = float.Parse(commaSeparatedValues[1], CultureInfo.InvariantCulture),
+                max = float.Parse(commaSeparatedValues[2], CultureInfo.InvariantCulture),
+                moves = float.Parse(commaSeparatedValues[3], CultureInfo.InvariantCulture),
                 automatch = int.Parse(commaSeparatedValues[4]),
-                bombs = float.Parse(commaSeparatedValues[5]),
+                bombs = float.Parse(commaSeparatedValues[5], CultureInfo.InvariantCulture),
             };
         }
     }
@@ -137,11 +138,11 @@ public class PlayerSkillManager : Manager
                 difficulties[i] = new Difficulty()
                 {
                     name = commaSeparatedValues[0],
-                    min = float.Parse(commaSeparatedValues[1]),
-                    max = float.Parse(commaSeparatedValues[2]),
-                    moves = float.Parse(commaSeparatedValues[3]),
+                    min = float.Parse(commaSeparatedValues[1], CultureInfo.InvariantCulture),
+                    max = float.Parse(commaSeparatedValues[2], CultureInfo.InvariantCulture),
+                    moves = float.Parse(commaSeparatedValues[3], CultureInfo.InvariantCulture),
                     automatch = int.Parse(commaSeparatedValues[4]),
-                    bombs = float.Parse(commaSeparatedValues[5]),
+                    bombs = float.Parse(commaSeparatedValues[5], CultureInfo.InvariantCulture),
                 };
             }
         }

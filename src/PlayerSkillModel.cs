@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Common.Managers;
 using Common.Model;
 
@@ -110,6 +111,6 @@ public class PlayerSkillModel : ModelModule
 
     public float GetValue(PlayerType playerType, string name)
     {
-        return float.Parse(settings.GetString(keyValue + playerType.ToString().ToLower() + "." + name, "0.01"));
+        return float.Parse(settings.GetString(keyValue + playerType.ToString().ToLower() + "." + name, "0.01"), CultureInfo.InvariantCulture);
     }
 }
