@@ -26,6 +26,7 @@ public class OutOfMovesStateConnector : UIConnector
     {
         this.headerText.text = headerText;
         this.buttonText.text = buttonText;
+        mainButton.AddClickListener(action);
         // The cancel button is hidden when no cancel callback is given, so it never shows without
         // an action.
         if (cancelButton != null) {
