@@ -398,7 +398,7 @@ public class LevelThingsContainer : MonoBehaviour
     /// </summary>
     public bool IsLockInvisible(int index)
     {
-        if (!createdObjects[index].lockIcon.gameObject.IsActive())
+        if (createdObjects[index].lockIcon == null || !createdObjects[index].lockIcon.gameObject.IsActive())
         {
             Debug.LogWarning("NEW: lockIcon not set");
             return true;
@@ -539,9 +539,12 @@ public class LevelThingsContainer : MonoBehaviour
     private void MoveCameraTo(int index)
     {
         onChangeLevelStarted.OnNext(gameObject);
-        // This line has no null check, unlike StatLevel, so a current level with no Animator
-        // throws here.
-        createdObjects[currentIndex].GetComponentInChildren<Animator>().SetTrigger("EndIdle");
+        // A current level with no Animator only warns, as in StatLevel.
+        var levelAnimator = createdObjects[currentIndex].GetComponentInChildren<Animator>();
+        if (levelAnimator)
+            levelAnimator.SetTrigger("EndIdle");
+        else
+            Debug.LogWarning("NEW: Animator not present");
 
 
         var currentData = Manager.Get<LevelManager>().GetLevel(currentIndex);
@@ -590,7 +593,7 @@ public class LevelThingsContainer : MonoBehaviour
 
     private void OnTransitionFinish()
     {
-        var animator = GetComponentInChildren<Animator>();
+        var animator = createdObjects[currentIndex].GetComponentInChildren<Animator>();
         if (animator == null)
         {
             Debug.LogWarning("NEW: animator not present");
