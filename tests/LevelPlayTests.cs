@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -325,6 +326,52 @@ public class LevelPlayTests : ServedGame
 		float completion = SessionInfo.current.GetGoals().Single().GetCompletionPercent();
 		Assert.True(completion > 0);
 		Assert.Equal(completion * 0.75, bar.fillAmount, 3);
+	}
+
+	[Fact]
+	public void TheSkillSettingsReadAlikeWhereTheDeviceWritesDecimalsWithAComma()
+	{
+		StartLevel(1);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			PlayerSkillModel model = Manager.Get<ModelManager>().skill;
+			model.OnModelDownloaded();
+			Assert.Equal(0.6f, model.GetValue(PlayerType.Normal, "won.game"));
+			// Skill 0 is in the steady band, -0.5 to 0.5.
+			Difficulty steady = Manager.Get<PlayerSkillManager>().GetDifficultySetting();
+			Assert.Equal("steady", steady.name);
+			Assert.Equal(-0.5f, steady.min);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
+	public void TheOutOfMovesViewTakenFromAGenericPopupsParameterRunsItsActionOnTheMainButton()
+	{
+		var view = new GameObject("OutOfMoves").AddComponent<OutOfMovesStateConnector>();
+		Placeholder.Fill(view);
+		int pressed = 0;
+		view.Init(new GenericPopup.GenericPopupParam("OUT OF MOVES", "PLAY ON", null, () => pressed++));
+		view.mainButton.onClick.Invoke();
+		Assert.Equal(1, pressed);
+	}
+
+	[Fact]
+	public void AHomeScreenRoomWithoutALockIconIsEnteredWithoutAnError()
+	{
+		scene = new GameScene();
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser), "no home screen");
+		((LevelRepresentation)UnityEngine.Object.FindObjectOfType<LevelThingsContainer>().GetActiveLevel()).lockIcon = null;
+
+		Program.Click(scene, "enterLevel");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "the room did not open");
+		string exception = EngineHost.Logs.FirstOrDefault(line => line.Contains("Exception"));
+		Assert.True(exception == null, exception);
 	}
 
 	/// <summary>The start, the new player's way into the room (the tutorial up to its minigame button), then the level of that number.</summary>
