@@ -32,6 +32,8 @@ class TransmogrifyBooster : IMultipleUseBooster {
         {
             // Once the plain chips run out, slots holding blocks become the targets.
             if (targets.Count < 1) targets = Slot.GetInteractiveSlots().Where(x => x.GetCurrentContent() is IBlock).ToList();
+            // With neither left, the rest of the count has nothing to turn.
+            if (targets.Count < 1) break;
 
             var targetSlot = targets.GetAndRemoveRandomItem();
             CreateParticles(targetSlot);

@@ -68,6 +68,25 @@ public class BoosterEffectsTests : Match3Scene
 	}
 
 	[Fact]
+	public void ATransmogrifyOfMoreChipsThanTheBoardHoldsTurnsThemAllAndEnds()
+	{
+		IBooster transmogrify = Content.GetPrefab<IBooster>("TransmogrifyBooster");
+		transmogrify.GetType().GetField("bombWeight").SetValue(transmogrify, new List<float> { 1, 1 });
+		transmogrify.count = Slot.all.Count + 1;
+		boosters.boosterByName["TransmogrifyBooster"] = transmogrify;
+		boosters.AddBooster("TransmogrifyBooster", 1);
+
+		boosters.TryToRunBooster("TransmogrifyBooster");
+		EngineHost.Run(0.2f);
+		Program.Tap(0, 0);
+		EngineHost.Run(8f);
+
+		Assert.Null(BoosterAssistant.main.boosterMode);
+		Assert.Equal(0, boosters.GetBoosterCount("TransmogrifyBooster"));
+		Assert.DoesNotContain(EngineHost.Logs, line => line.Contains("Exception"));
+	}
+
+	[Fact]
 	public void TheObjectSwapSwapsTheTwoTappedChips()
 	{
 		IChip green = At(0, 0).chip, blue = At(5, 5).chip;
