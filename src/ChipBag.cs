@@ -74,8 +74,8 @@ public class ChipBag : Singleton<ChipBag>
 
         colorBag.Initialize(array, weights, bagSize, colorSequenceSize);
 
-        typeArray = new List<object>() { "SC", "B" };
-        weightsArray = new List<float>() { simpleChipProb, broomProb };
+        typeArray = new List<object>() { "SC", "B", "GB", "SB" };
+        weightsArray = new List<float>() { simpleChipProb, broomProb, grayBombProb, bombProb };
 
         typeBag = new RandomBag();
         typeBag.Initialize(typeArray, weightsArray, bagSize, 100);
