@@ -48,11 +48,11 @@ public class EventMap : ScriptableObject
     public bool FinishLevel()
     {
         var eventEnded = false;
-        if (currentLevel + 1 > levels.Length - 1)
+        if (currentLevel + 1 > levelsInfo.Length - 1)
         {
             eventEnded = true;
         }
-        currentLevel = Mathf.Clamp(currentLevel + 1, 0, levels.Length - 1);
+        currentLevel = Mathf.Clamp(currentLevel + 1, 0, levelsInfo.Length - 1);
         PlayerPrefs.SetInt(string.Format(KEY_LEVEL, eventName, day), currentLevel);
 
         return eventEnded;
