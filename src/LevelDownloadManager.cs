@@ -105,7 +105,7 @@ public class LevelDownloadManager : Manager
         www.downloadHandler = new DownloadHandlerBuffer();
         yield return www.SendWebRequest();
 
-        if (www.isNetworkError)
+        if (www.isNetworkError || www.isHttpError)
         {
             Debug.LogError(www.error);
             yield break;

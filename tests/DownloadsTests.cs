@@ -60,4 +60,17 @@ public class DownloadsTests : ServedGame
 		scene = new GameScene();
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is LevelChooser && Manager.Get<ModelManager>().modelDownloaded), "no home screen");
 	}
+
+	[Fact]
+	public void ALevelPackAnsweredWithAnErrorStatusIsNotHandedOnToBeUnpacked()
+	{
+		Boot();
+		var downloads = Manager.Get<LevelDownloadManager>();
+		bool handedOn = false;
+		var getData = typeof(LevelDownloadManager).GetMethod("GetData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		downloads.StartCoroutine((System.Collections.IEnumerator)getData.Invoke(downloads, new object[] { scene.serverUrl + "/files/HomeDesign/Missing.tar.gz", (Action<byte[]>)(bytes => handedOn = true) }));
+		Program.Run(2f);
+		Assert.Contains(server.Requests, r => r.StartsWith("GET /files/HomeDesign/Missing.tar.gz"));
+		Assert.False(handedOn);
+	}
 }
