@@ -144,6 +144,27 @@ public class BoostersFromStartTests : StartedGame
 	}
 
 	[Fact]
+	public void ALevelWhoseDialogueSkipsThePassivePopupPlaysNoPassiveBoosterChosenForAnEarlierLevel()
+	{
+		ToTheRoom(3);
+		DeveloperModeBehaviour.get.isDeveloper = true;
+		Program.Click(scene, "minigameBtn");
+		Program.Click(scene, "prefab(Clone)", 1);
+		Play();
+		Assert.Equal(2, boosters.GetBoosterCount("StartBombsBooster"));
+		Program.Click(scene, "winButton");
+		Program.Click(scene, "continueButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "not back in the room");
+
+		// Level 10's dialogue waits for the first move: no popup.
+		Manager.Get<MinigameManager>().currentData.currentLevel = 10;
+		Program.Click(scene, "minigameBtn");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current.design.number == 10), "level 10 did not start");
+		Program.Run(3f);
+		Assert.Equal(2, boosters.GetBoosterCount("StartBombsBooster"));
+	}
+
+	[Fact]
 	public void TheAIToolPlaysTheLevelTheSetNumberOfTimesWithOneAIPlayerAndLogsItsStatistics()
 	{
 		ToTheRoom(1);
@@ -165,5 +186,37 @@ public class BoostersFromStartTests : StartedGame
 		Assert.Equal(1f, Time.timeScale);
 		var listeners = (List<System.Delegate>)typeof(UnityEventBase).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Project.onLevelStart);
 		Assert.Single(listeners);
+	}
+}
+
+/// <summary>The passive boosters from the canvas rooms' screen (GAME_ROOMS=loft, RoomGameplay).</summary>
+public class CanvasRoomBoostersFromStartTests : StartedGame
+{
+	public CanvasRoomBoostersFromStartTests() : base("loft") { }
+
+	[Fact]
+	public void ALevelWhoseDialogueSkipsThePassivePopupPlaysNoPassiveBoosterChosenForAnEarlierLevel()
+	{
+		BoosterManager boosters = Manager.Get<BoosterManager>();
+		DeveloperModeBehaviour.get.isDeveloper = true;
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomChooser), "no room chooser");
+		Program.Click(scene, "enterLevel");
+		Manager.Get<MinigameManager>().currentData.currentLevel = 3;
+		Program.Click(scene, "minigameBtn");
+		Program.Click(scene, "prefab(Clone)", 1);
+		Program.Click(scene, "mainButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current.rule.GetMode() == PlayingMode.Wait), "level 3 did not start");
+		Program.Run(3f);
+		Assert.Equal(2, boosters.GetBoosterCount("StartBombsBooster"));
+		Program.Click(scene, "winButton");
+		Program.Click(scene, "continueButton");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomGameplay), "not back in the room");
+
+		// Level 10's dialogue waits for the first move: no popup.
+		Manager.Get<MinigameManager>().currentData.currentLevel = 10;
+		Program.Click(scene, "minigameBtn");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current.design.number == 10), "level 10 did not start");
+		Program.Run(3f);
+		Assert.Equal(2, boosters.GetBoosterCount("StartBombsBooster"));
 	}
 }

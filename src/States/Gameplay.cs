@@ -185,6 +185,7 @@ namespace States
 					return info is ActionWaitNextMove;
 				}))
 				{
+					selectedPassiveBoosters = null;
 					StartMinigame(false);
 					return;
 				}
@@ -600,19 +601,20 @@ namespace States
 			foreach (var liveOpShower in data.liveOpsShowers)
 			{
 				// Only live ops that have an icon on this screen get a fly-to effect. The live op
-				// is looked up now but the effect runs later, so the icon captured here must still
-				// exist at unfreeze. CreateLiveOpsButtons runs before the queue is drained and
-				// destroys the old icons.
+				// is looked up now but the effect runs later; CreateLiveOpsButtons runs before the
+				// queue is drained and destroys the old icons, so the icon is looked up again then.
 				var iconGathering = liveOpIcons.FirstOrDefault(icon => icon.type == liveOpShower.Key);
 				if (iconGathering)
 				{
 					var liveOp = liveOpsManager.LiveOpWithRequirement(iconGathering.type);
 					onUnfreezeActions.Enqueue(() =>
 					{
-						connector.ActivateGenericFx(
-							liveOpsManager.GetSpriteResource(liveOp.representationPath),
-							connector.genericFxParent.transform.position,
-							iconGathering.transform.position, () => { TriggerLiveOpAnimation(liveOp.type, "collect"); });
+						iconGathering = liveOpIcons.FirstOrDefault(icon => icon.type == liveOp.type);
+						if (iconGathering)
+							connector.ActivateGenericFx(
+								liveOpsManager.GetSpriteResource(liveOp.representationPath),
+								connector.genericFxParent.transform.position,
+								iconGathering.transform.position, () => { TriggerLiveOpAnimation(liveOp.type, "collect"); });
 					});
 				}
 			}

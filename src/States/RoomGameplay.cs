@@ -173,6 +173,7 @@ namespace States
         // directly, without chosen passive boosters.
         if (actions.Exists(info => info is ActionWaitNextMove))
         {
+          selectedPassiveBoosters = null;
           StartMinigame(false);
           return;
         }
