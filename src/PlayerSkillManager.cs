@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using Common.Managers;
 using UnityEngine;
 
@@ -114,11 +113,11 @@ public class PlayerSkillManager : Manager
             return new Difficulty()
             {
                 name = commaSeparatedValues[0],
-                min = float.Parse(commaSeparatedValues[1], CultureInfo.InvariantCulture),
-                max = float.Parse(commaSeparatedValues[2], CultureInfo.InvariantCulture),
-                moves = float.Parse(commaSeparatedValues[3], CultureInfo.InvariantCulture),
+                min = float.Parse(commaSeparatedValues[1]),
+                max = float.Parse(commaSeparatedValues[2]),
+                moves = float.Parse(commaSeparatedValues[3]),
                 automatch = int.Parse(commaSeparatedValues[4]),
-                bombs = float.Parse(commaSeparatedValues[5], CultureInfo.InvariantCulture),
+                bombs = float.Parse(commaSeparatedValues[5]),
             };
         }
     }
@@ -138,11 +137,11 @@ public class PlayerSkillManager : Manager
                 difficulties[i] = new Difficulty()
                 {
                     name = commaSeparatedValues[0],
-                    min = float.Parse(commaSeparatedValues[1], CultureInfo.InvariantCulture),
-                    max = float.Parse(commaSeparatedValues[2], CultureInfo.InvariantCulture),
-                    moves = float.Parse(commaSeparatedValues[3], CultureInfo.InvariantCulture),
+                    min = float.Parse(commaSeparatedValues[1]),
+                    max = float.Parse(commaSeparatedValues[2]),
+                    moves = float.Parse(commaSeparatedValues[3]),
                     automatch = int.Parse(commaSeparatedValues[4]),
-                    bombs = float.Parse(commaSeparatedValues[5], CultureInfo.InvariantCulture),
+                    bombs = float.Parse(commaSeparatedValues[5]),
                 };
             }
         }

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using Common.Managers;
 using Common.Model;
 
@@ -111,6 +110,6 @@ public class PlayerSkillModel : ModelModule
 
     public float GetValue(PlayerType playerType, string name)
     {
-        return float.Parse(settings.GetString(keyValue + playerType.ToString().ToLower() + "." + name, "0.01"), CultureInfo.InvariantCulture);
+        return float.Parse(settings.GetString(keyValue + playerType.ToString().ToLower() + "." + name, "0.01"));
     }
 }

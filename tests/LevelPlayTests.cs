@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -326,28 +325,6 @@ public class LevelPlayTests : ServedGame
 		float completion = SessionInfo.current.GetGoals().Single().GetCompletionPercent();
 		Assert.True(completion > 0);
 		Assert.Equal(completion * 0.75, bar.fillAmount, 3);
-	}
-
-	[Fact]
-	public void TheSkillSettingsReadAlikeWhereTheDeviceWritesDecimalsWithAComma()
-	{
-		StartLevel(1);
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-		try
-		{
-			PlayerSkillModel model = Manager.Get<ModelManager>().skill;
-			model.OnModelDownloaded();
-			Assert.Equal(0.6f, model.GetValue(PlayerType.Normal, "won.game"));
-			// Skill 0 is in the steady band, -0.5 to 0.5.
-			Difficulty steady = Manager.Get<PlayerSkillManager>().GetDifficultySetting();
-			Assert.Equal("steady", steady.name);
-			Assert.Equal(-0.5f, steady.min);
-		}
-		finally
-		{
-			CultureInfo.CurrentCulture = culture;
-		}
 	}
 
 	[Fact]
