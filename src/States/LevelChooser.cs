@@ -96,8 +96,8 @@ namespace States
                       
             AudioAssistant.PlayTrack("LevelSelect");
             
-            // Button listeners are added on every StartState call, so re-entering the state
-            // without removing them adds a new listener each time.
+            // Button listeners are added on every StartState call, to the view made for this
+            // start (FinishState destroys the last one), so they do not pile up.
             CheckButtons();
             InitButtons();
         }
