@@ -44,15 +44,17 @@ public class TwoPlanesCuttingController : MonoBehaviour
         position1 = plane1.transform.position;
         position2 = plane2.transform.position;
 
-        for (var m = 0; m < rend.sharedMaterials.Length; ++m)
+        // One read a frame: each read of sharedMaterials copies the array.
+        var materials = rend.sharedMaterials;
+        for (var m = 0; m < materials.Length; ++m)
         {
             // Only materials using the sliced shader receive the plane vectors.
-            if (rend.sharedMaterials[m].shader.name == "Custom/HalfLambertVCLMSliced")
+            if (materials[m].shader.name == "Custom/HalfLambertVCLMSliced")
             {
-                rend.sharedMaterials[m].SetVector("_Plane1Normal", normal1);
-                rend.sharedMaterials[m].SetVector("_Plane1Position", position1);
-                rend.sharedMaterials[m].SetVector("_Plane2Normal", normal2);
-                rend.sharedMaterials[m].SetVector("_Plane2Position", position2);
+                materials[m].SetVector("_Plane1Normal", normal1);
+                materials[m].SetVector("_Plane1Position", position1);
+                materials[m].SetVector("_Plane2Normal", normal2);
+                materials[m].SetVector("_Plane2Position", position2);
 
             }
         }
