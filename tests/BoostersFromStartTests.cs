@@ -152,16 +152,24 @@ public class BoostersFromStartTests : StartedGame
 		Program.Click(scene, "prefab(Clone)", 1);
 		Play();
 		Assert.Equal(2, boosters.GetBoosterCount("StartBombsBooster"));
+		WinThenStartLevelTenWhoseDialogueSkipsThePopup<Gameplay>(scene);
+	}
+
+	/// <summary>
+	/// The level on show won, back in the room (its state given), then level 10, whose dialogue waits for
+	/// the first move: no popup, so the start bombs chosen before are not played and stay at two.
+	/// </summary>
+	internal static void WinThenStartLevelTenWhoseDialogueSkipsThePopup<TRoom>(GameScene scene) where TRoom : Common.Managers.States.State
+	{
 		Program.Click(scene, "winButton");
 		Program.Click(scene, "continueButton");
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Gameplay), "not back in the room");
+		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is TRoom), "not back in the room");
 
-		// Level 10's dialogue waits for the first move: no popup.
 		Manager.Get<MinigameManager>().currentData.currentLevel = 10;
 		Program.Click(scene, "minigameBtn");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current.design.number == 10), "level 10 did not start");
 		Program.Run(3f);
-		Assert.Equal(2, boosters.GetBoosterCount("StartBombsBooster"));
+		Assert.Equal(2, Manager.Get<BoosterManager>().GetBoosterCount("StartBombsBooster"));
 	}
 
 	[Fact]
@@ -197,7 +205,6 @@ public class CanvasRoomBoostersFromStartTests : StartedGame
 	[Fact]
 	public void ALevelWhoseDialogueSkipsThePassivePopupPlaysNoPassiveBoosterChosenForAnEarlierLevel()
 	{
-		BoosterManager boosters = Manager.Get<BoosterManager>();
 		DeveloperModeBehaviour.get.isDeveloper = true;
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomChooser), "no room chooser");
 		Program.Click(scene, "enterLevel");
@@ -207,16 +214,7 @@ public class CanvasRoomBoostersFromStartTests : StartedGame
 		Program.Click(scene, "mainButton");
 		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current.rule.GetMode() == PlayingMode.Wait), "level 3 did not start");
 		Program.Run(3f);
-		Assert.Equal(2, boosters.GetBoosterCount("StartBombsBooster"));
-		Program.Click(scene, "winButton");
-		Program.Click(scene, "continueButton");
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is RoomGameplay), "not back in the room");
-
-		// Level 10's dialogue waits for the first move: no popup.
-		Manager.Get<MinigameManager>().currentData.currentLevel = 10;
-		Program.Click(scene, "minigameBtn");
-		Assert.True(CommonScene.RunUntil(() => scene.stateMachine.currentState is Minigame && SessionInfo.current.design.number == 10), "level 10 did not start");
-		Program.Run(3f);
-		Assert.Equal(2, boosters.GetBoosterCount("StartBombsBooster"));
+		Assert.Equal(2, Manager.Get<BoosterManager>().GetBoosterCount("StartBombsBooster"));
+		BoostersFromStartTests.WinThenStartLevelTenWhoseDialogueSkipsThePopup<RoomGameplay>(scene);
 	}
 }
