@@ -43,7 +43,7 @@ public class HCShopItem : ShopItem
             packageGranted = false;
 
             // Per click. Cleared by either callback so that a late timer does not call onFinish a
-            // second time.
+            // second time, and by the timer so that a late callback does not.
             var shoudFireTimer = true;
 
             // If neither callback arrives within 15 seconds, the purchase UI is closed and the
@@ -52,6 +52,7 @@ public class HCShopItem : ShopItem
             {
                 if(!packageGranted && shoudFireTimer)
                 {
+                    shoudFireTimer = false;
                     onFinish();
                     Common.Managers.Manager.Get<ContentManager>().ShowNoInternetConnection(b=>{});
                 }
@@ -59,15 +60,17 @@ public class HCShopItem : ShopItem
 
             Common.Managers.Manager.Get<Common.Managers.IAP.RemoteValidationIAPManager>().Buy(remoteIAPManager.GetProductInfo(package.iapId), source, response=>
             {
-                onFinish();
+                if (shoudFireTimer)
+                    onFinish();
                 // Set before granting so a timer firing afterwards stays silent.
                 packageGranted = true;
                 shoudFireTimer = false;
                 GrantPackage(package);
             }, error=>
             {
+                if (shoudFireTimer)
+                    onFinish();
                 shoudFireTimer = false;
-                onFinish();
                 Debug.LogError(error);
             });
         });

@@ -75,20 +75,16 @@ public class LevelRepresentation : LevelRepBase
     {
         var counter = 0;
 
-        // At most outlinesNumber buyable categories get an outline; every earlier one is reset
-        // first.
+        // At most outlinesNumber buyable categories get an outline; every category is reset first.
         foreach (var furniture in furnitureList)
         {
             furniture.EnableOutline(false);
 
-            if (CanBuyCategory(furniture.name))
+            if (counter < outlinesNumber && CanBuyCategory(furniture.name))
             {
                 furniture.EnableOutline(true);
                 counter++;
             }
-
-            if (counter >= outlinesNumber)
-                return;
         }
     }
 

@@ -95,7 +95,8 @@ public class PackageShopItem : ShopItem
         onStart();
         packageGranted = false;
         // This flag belongs to one click. Either purchase callback clears it, so that click's
-        // timeout then does nothing.
+        // timeout then does nothing; the timeout clears it too, so a late callback does not end
+        // the wait a second time.
         bool shoudFireTimer = true;
         // If no answer comes within 15 seconds, the wait ends and the no-internet dialog is shown.
         // The timer is never cancelled; only the flags silence it.
@@ -103,6 +104,7 @@ public class PackageShopItem : ShopItem
         {
             if (!packageGranted &&shoudFireTimer)
             {
+                shoudFireTimer = false;
                 onFinish();
                 Manager.Get<ContentManager>().ShowNoInternetConnection(b => { });
             }
@@ -114,13 +116,15 @@ public class PackageShopItem : ShopItem
             {
                 onSuccess();
             }
-            onFinish();
+            if (shoudFireTimer)
+                onFinish();
             packageGranted = true;
             shoudFireTimer = false;
             GrantPackage(package);
         },error=> {
+            if (shoudFireTimer)
+                onFinish();
             shoudFireTimer = false;
-            onFinish();
             Debug.LogError(error);
         });
     }
