@@ -9,7 +9,7 @@ public class BigChoiceFurniture : BigChoiceAction
 {
     public SplitStr indexesAllowed;
 
-    public override void Preform(Action<int> onFinish)
+    public override void Perform(Action<int> onFinish)
     {
         var choices = GetChoices();
         // Picks the circle holder by number of choices. Two or fewer choices use holder 0, and

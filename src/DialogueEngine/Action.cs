@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace DialogueEngine { 
 	/// <summary>
-	/// Init must run before Preform, since subclasses reach the canvas through dialog.
+	/// Init must run before Perform, since subclasses reach the canvas through dialog.
 	/// </summary>
 	public class Action {
 		[System.NonSerialized]
@@ -20,7 +20,7 @@ namespace DialogueEngine {
 		/// <summary>
 		/// By default the step finishes at once with result 0.
 		/// </summary>
-		public virtual void Preform(System.Action<int> onFinish){
+		public virtual void Perform(System.Action<int> onFinish){
 			if (onFinish != null)
 				onFinish (0);
 		}

@@ -33,7 +33,7 @@ namespace DialogueEngine
         /// The action receives the callback and calls it with the index of the edge to follow.
         /// </summary>
         public void Perform(System.Action<int> onFinish) {
-            action.Preform(onFinish);
+            action.Perform(onFinish);
         }
     }
 }

@@ -4,10 +4,10 @@ namespace DialogueEngine{
 	public class SkipEnable: Action{
 		public Movement enable;
 
-		public override void Preform (System.Action<int> onFinish){
+		public override void Perform (System.Action<int> onFinish){
 			// Only Movement.Show shows the button; any other value hides it.
 			dialog.GetCanv().skipButton.gameObject.SetActive (enable == Movement.Show);
-			base.Preform (onFinish);
+			base.Perform (onFinish);
 		}
 	}
 
@@ -17,7 +17,7 @@ namespace DialogueEngine{
 		public string transition;
 		public float duration;
 
-		public override void Preform (System.Action<int> onFinish){			
+		public override void Perform (System.Action<int> onFinish){			
 			// The step finishes with result 0 once the transition completes.
 			dialog.GetCanv().UseTransition ( transition, action, ()=> { 
 				onFinish(0);
@@ -29,9 +29,9 @@ namespace DialogueEngine{
 	public class ChangeBackground : Action {
 		public string background;
 
-		public override void Preform (System.Action<int> onFinish){
+		public override void Perform (System.Action<int> onFinish){
 			dialog.GetCanv ().BackgroundAction (background, null);
-			base.Preform (onFinish);
+			base.Perform (onFinish);
 		}
 	}
 }

@@ -9,12 +9,12 @@ namespace DialogueEngine
         public string name;
         public Vector2 position;
 
-        public override void Preform(System.Action<int> onFinish)
+        public override void Perform(System.Action<int> onFinish)
         {
             // Attaches the named object to the character called who at the given position, then
             // hands control straight back.
             dialog.GetCanv().AttachObjectToChar(who, name, position, action);
-            base.Preform(onFinish);
+            base.Perform(onFinish);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace DialogueEngine
         System.Action<int> onFinish;
         bool clicked;
 
-        public override void Preform(System.Action<int> onFinish)
+        public override void Perform(System.Action<int> onFinish)
         {
             // Options come from a comma separated string, e.g. "Yes,No" gives two buttons with
             // indices 0 and 1.
@@ -21,7 +21,7 @@ namespace DialogueEngine
         public void OnChoiceClicked(int choice)
         {
             // The flag stops a second click, or a repeated callback, from advancing the dialogue
-            // twice; each Preform clears it.
+            // twice; each Perform clears it.
             if (clicked)
             {
                 return;

@@ -4,7 +4,7 @@ namespace DialogueEngine
     {
         public Movement move;
 
-        public override void Preform(System.Action<int> onFinish)
+        public override void Perform(System.Action<int> onFinish)
         {
             // Only Hide hides the bubble; every other movement shows it.
             if (move == Movement.Hide)
@@ -15,7 +15,7 @@ namespace DialogueEngine
             {
                 dialog.GetCanv().speechBubble.Show();
             }
-            base.Preform(onFinish);
+            base.Perform(onFinish);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace DialogueEngine
         /// <summary>
         /// Waits delay seconds before finishing, always taking branch 0.
         /// </summary>
-        public override void Preform(System.Action<int> onFinish)
+        public override void Perform(System.Action<int> onFinish)
         {
             Observable.Timer(System.TimeSpan.FromSeconds(delay)).Subscribe((l) => {
                 onFinish(0);

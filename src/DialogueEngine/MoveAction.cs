@@ -15,7 +15,7 @@ namespace DialogueEngine
             return who;
         }
 
-        public override void Preform(System.Action<int> onFinish)
+        public override void Perform(System.Action<int> onFinish)
         {
             // Only Show brings a character in; any other movement hides whoever stands on the
             // given side, whatever who says.
@@ -27,7 +27,7 @@ namespace DialogueEngine
             {
                 dialog.DeactivateCharacter(side);
             }
-            base.Preform(onFinish);
+            base.Perform(onFinish);
         }
     }
 }

@@ -12,10 +12,10 @@ namespace DialogueEngine
         /// Spawns the object on the dialogue canvas, then finishes at once with the base behaviour
         /// so the dialogue moves on.
         /// </summary>
-        public override void Preform(System.Action<int> onFinish)
+        public override void Perform(System.Action<int> onFinish)
         {
             dialog.GetCanv().SpawnObject(name, spawnPosition, action);
-            base.Preform(onFinish);
+            base.Perform(onFinish);
         }
     }
 }

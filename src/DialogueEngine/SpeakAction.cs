@@ -13,7 +13,7 @@ namespace DialogueEngine
         /// Unlike most actions this does not finish here; the stored callback runs only when the
         /// player clicks.
         /// </summary>
-        public override void Preform(System.Action<int> onFinish)
+        public override void Perform(System.Action<int> onFinish)
         {
             // The translation key is the dialogue name plus the node index, e.g. "intro.4"; say is
             // the fallback text.
@@ -33,13 +33,13 @@ namespace DialogueEngine
         }
 
         /// <summary>
-        /// A click advances the dialogue through the stored callback from Preform.
+        /// A click advances the dialogue through the stored callback from Perform.
         /// </summary>
         public override void OnClick()
         {
             base.OnClick();
 
-            base.Preform(onFinish);
+            base.Perform(onFinish);
         }
 
         /// <summary>

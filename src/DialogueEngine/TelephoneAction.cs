@@ -7,9 +7,9 @@ namespace DialogueEngine{
 
 	public class TelephoneHide: Action {
 
-		public override void Preform (System.Action<int> onFinish){			
+		public override void Perform (System.Action<int> onFinish){			
 			dialog.GetCanv().telephone.animator.SetTrigger("hide");
-			base.Preform (onFinish);
+			base.Perform (onFinish);
 		}
 
 	}
@@ -18,7 +18,7 @@ namespace DialogueEngine{
 
 	public class BigChoiceTelephone : BigChoiceAction  {
 
-		public override void Preform (System.Action<int> onFinish){
+		public override void Perform (System.Action<int> onFinish){
 			List<BigChoiceChoice> choices = GetChoices();
 			dialog.GetCanv().telephone.Init(choices);
 			this.onFinish = onFinish;
@@ -37,7 +37,7 @@ namespace DialogueEngine{
 		protected System.Action<int> onFinish;
 		protected bool clicked = false;
 
-		public override void Preform (System.Action<int> onFinish) {
+		public override void Perform (System.Action<int> onFinish) {
 
 			List<BigChoiceChoice> choices = GetChoices();
 
@@ -50,7 +50,7 @@ namespace DialogueEngine{
 		}
 		   
 		/// <summary>
-		/// Only the first click of each Preform counts. Finishing waits one frame rather than
+		/// Only the first click of each Perform counts. Finishing waits one frame rather than
 		/// running inside the click.
 		/// </summary>
 		public void OnChoiceClicked(int choice){
