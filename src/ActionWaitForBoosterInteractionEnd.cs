@@ -10,16 +10,16 @@ using Yurowm.GameCore;
 /// </summary>
 public class ActionWaitForBoosterInteractionEnd : ActionInfo
 {
-	public bool boosterInterac;
+	public bool boosterInteracted;
 
 	public override IEnumerator Logic()
 	{
 		MonoBehaviourAssistant<BoosterAssistant>.main.onBoosterStartPlaying.Subscribe(delegate(string b)
 		{
 			// The flag is never cleared, so running the same instance again ends at once.
-			boosterInterac = true;
+			boosterInteracted = true;
 		});
-		while (!boosterInterac)
+		while (!boosterInteracted)
 		{
 			yield return new WaitForSeconds(0.1f);
 		}

@@ -136,7 +136,7 @@ public class BigChoiceTelephone : MonoBehaviour
     void SelectElement(int id)
     {
         this.selected = id;
-        EnbaleCallButton();
+        EnableCallButton();
 
         for (int i = 0; i < createdNumbers.Count; i++)
         {
@@ -144,7 +144,7 @@ public class BigChoiceTelephone : MonoBehaviour
         }
     }
 
-    void EnbaleCallButton()
+    void EnableCallButton()
     {
         nothingSelectedObject.gameObject.SetActive(false);
         activeText.SetActive(true);

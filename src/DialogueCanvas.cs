@@ -64,8 +64,8 @@ public class DialogueCanvas : MonoBehaviour
     public void OnEnd()
     {
         background.Hide();
-        DeactiveCharacter(Side.Left);
-        DeactiveCharacter(Side.Right);
+        DeactivateCharacter(Side.Left);
+        DeactivateCharacter(Side.Right);
         speechBubble.Hide();
     }
 
@@ -89,7 +89,7 @@ public class DialogueCanvas : MonoBehaviour
         SetChar(character, side);
     }
 
-    public void DeactiveCharacter(Side side)
+    public void DeactivateCharacter(Side side)
     {
         // An empty side is skipped, so a second call plays no extra hide.
         if (GetChar(side) != null)

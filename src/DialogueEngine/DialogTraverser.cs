@@ -83,7 +83,7 @@ namespace DialogueEngine
 
         public void DeactivateCharacter(Side side)
         {
-            GetCanv().DeactiveCharacter(side);
+            GetCanv().DeactivateCharacter(side);
         }
 
         public bool IsCharacterVisible(string who)
