@@ -21,12 +21,12 @@ public class ActionAddBomb : ActionInfo
 		{
 			yield break;
 		}
-		foreach (Int2 item in slots)
+		foreach (Int2 slot in slots)
 		{
 			// Coordinates not on the board are skipped with no pause.
-			if (Slot.all.ContainsKey(item))
+			if (Slot.all.ContainsKey(slot))
 			{
-				MonoBehaviourAssistant<FieldAssistant>.main.Add(prefab, item, ItemColor.Unknown);
+				MonoBehaviourAssistant<FieldAssistant>.main.Add(prefab, slot, ItemColor.Unknown);
 				yield return new WaitForSeconds(0.2f);
 			}
 		}
@@ -34,17 +34,17 @@ public class ActionAddBomb : ActionInfo
 
 	public override void Deserialize(XElement xml)
 	{
-		XAttribute xAttribute = xml.Attribute("prefab");
-		if (xAttribute != null)
+		XAttribute attribute = xml.Attribute("prefab");
+		if (attribute != null)
 		{
-			prefab = Content.GetPrefab<IChip>(xAttribute.Value);
+			prefab = Content.GetPrefab<IChip>(attribute.Value);
 		}
-		xAttribute = xml.Attribute("slots");
-		if (xAttribute != null)
+		attribute = xml.Attribute("slots");
+		if (attribute != null)
 		{
 			// A ';'-separated list where each part is in the text form Int2.ToString writes in
 			// Serialize.
-			slots = (from x in xAttribute.Value.Split(';')
+			slots = (from x in attribute.Value.Split(';')
 				select Int2.Parse(x)).ToList();
 		}
 	}

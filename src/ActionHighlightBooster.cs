@@ -33,10 +33,10 @@ public class ActionHighlightBooster : ActionInfo
 	public override void Deserialize(XElement xml)
 	{
 		// Without the attribute, boosterName keeps its previous value.
-		XAttribute xAttribute = xml.Attribute("boosterName");
-		if (xAttribute != null)
+		XAttribute attribute = xml.Attribute("boosterName");
+		if (attribute != null)
 		{
-			boosterName = xAttribute.Value;
+			boosterName = attribute.Value;
 		}
 	}
 

@@ -29,12 +29,12 @@ public class ActionHighlightEventChest : ActionInfo
 
 	public override void Deserialize(XElement xml)
 	{
-		XAttribute xAttribute = xml.Attribute("eventType");
-		if (xAttribute != null)
+		XAttribute attribute = xml.Attribute("eventType");
+		if (attribute != null)
 		{
 			// eventType is the enum's integer, 0 = Show and 1 = Hide. Without the attribute, the
 			// default Show is kept.
-			actionType = (EventActionType)int.Parse(xAttribute.Value);
+			actionType = (EventActionType)int.Parse(attribute.Value);
 		}
 	}
 

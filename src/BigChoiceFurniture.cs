@@ -14,9 +14,8 @@ public class BigChoiceFurniture : BigChoiceAction
         var choices = GetChoices();
         // Picks the circle holder by number of choices. Two or fewer choices use holder 0, and
         // three use holder 1.
-        var count = Math.Max(choices.Count - 2, 0);
-        var lambda = choices;
-        dialog.GetCanv().specialCircleHolder[count].Init(lambda);
+        var holderIndex = Math.Max(choices.Count - 2, 0);
+        dialog.GetCanv().specialCircleHolder[holderIndex].Init(choices);
         this.onFinish = onFinish;
         clicked = false;
     }

@@ -30,22 +30,22 @@ public class BlurBackground : DBackground
         selectedCamera.targetTexture = rt;
         selectedCamera.Render();
 
-        Texture2D Image = new Texture2D(rt.width, rt.height, TextureFormat.RGB24, false);
-        Image.ReadPixels(new Rect(0, 0, rt.width, rt.height), 0, 0);
-        Image.Apply();
+        Texture2D snapshot = new Texture2D(rt.width, rt.height, TextureFormat.RGB24, false);
+        snapshot.ReadPixels(new Rect(0, 0, rt.width, rt.height), 0, 0);
+        snapshot.Apply();
         // Resetting these lets the camera render to the screen again.
         selectedCamera.targetTexture = null;
         RenderTexture.active = null;
 
         // Shrinks to a quarter on each side before blurring, e.g. 1920x1080 becomes 480x270.
-        TextureScale.Bilinear(Image, (rt.width / 4), (rt.height / 4));
+        TextureScale.Bilinear(snapshot, (rt.width / 4), (rt.height / 4));
         // The snapshot is read, so the render texture is released.
         Destroy(rt);
 
         TextureBlur blur = new TextureBlur();
-        Image = blur.FastBlur(Image, 2, 2);
+        snapshot = blur.FastBlur(snapshot, 2, 2);
 
-        this.image.texture = Image;
+        this.image.texture = snapshot;
         FloatAnimator.CreateNewAnimation((f) => image.color = new Color(1, 1, 1, f), 0, 1, 0.5f, null, false, EaseType.InOutQuad);
     }
 

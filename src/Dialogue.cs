@@ -187,9 +187,9 @@ public class Dialogue : ILiveContent, IAnimated
 	{
 		List<ActionInfo> actions = new List<ActionInfo>();
 		// Elements for which ActionInfo.Parse returns null are skipped. Malformed XML throws here.
-		foreach (XElement item in XDocument.Parse(text).Root.Elements())
+		foreach (XElement element in XDocument.Parse(text).Root.Elements())
 		{
-			ActionInfo parsedActionInfo = ActionInfo.Parse(item);
+			ActionInfo parsedActionInfo = ActionInfo.Parse(element);
 			if (parsedActionInfo != null)
 			{
 				actions.Add(parsedActionInfo);

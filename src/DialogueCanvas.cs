@@ -220,13 +220,13 @@ public class DialogueCanvas : MonoBehaviour
 
     public void SpawnObject(string obj, Vector2 position, Movement action)
     {
-        var obj2 = GetSpawnedObject(obj);
-        if (obj2 == null)
+        var spawned = GetSpawnedObject(obj);
+        if (spawned == null)
         {
             return;
         }
 
-        SetUpObject(obj2, transform, position, action);
+        SetUpObject(spawned, transform, position, action);
     }
     
     /// <summary>
@@ -235,15 +235,15 @@ public class DialogueCanvas : MonoBehaviour
     /// </summary>
     public void AttachObjectToChar(string who, string obj, Vector2 position, Movement action)
     {
-        var who2 = GetChar(who);
-        var obj2 = GetAttachedObject(who, obj);
+        var character = GetChar(who);
+        var attached = GetAttachedObject(who, obj);
 
-        if (who2 == null || obj2 == null)
+        if (character == null || attached == null)
         {
             return;
         }
 
-        SetUpObject(obj2, who2.transform, position, action);
+        SetUpObject(attached, character.transform, position, action);
     }
 
     /// <summary>
