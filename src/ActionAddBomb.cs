@@ -51,7 +51,7 @@ public class ActionAddBomb : ActionInfo
 
 	public override void Serialize(XElement xml)
 	{
-		if ((bool)prefab)
+		if (prefab)
 		{
 			xml.Add(new XAttribute("prefab", prefab.name));
 		}

@@ -8,8 +8,8 @@ public class ActionDestroyHelpers : ActionInfo
 	{
 		// Destroyed helpers compare equal to null and are dropped first. Only the remaining ones
 		// are destroyed.
-		base.dialogue.helpers.RemoveAll((DialogueHelper a) => a == null);
-		base.dialogue.helpers.ForEach(delegate(DialogueHelper a)
+		dialogue.helpers.RemoveAll((DialogueHelper a) => a == null);
+		dialogue.helpers.ForEach(delegate(DialogueHelper a)
 		{
 			DestroyUtil.DestroyIfNotNull(a);
 		});

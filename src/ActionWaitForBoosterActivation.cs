@@ -22,7 +22,7 @@ public class ActionWaitForBoosterActivation : ActionInfo
 			yield return null;
 			state = Manager.Get<StateMachineManager>().currentState as States.Minigame;
 		}
-		state.boosterClickEvent.Subscribe((Action<string>)delegate
+		state.boosterClickEvent.Subscribe(delegate
 		{
 			boosterClicked = true;
 		});

@@ -173,7 +173,6 @@ public class Dialogue : ILiveContent, IAnimated
 
 	public static List<ActionInfo> GetActionList(string name)
 	{
-		new List<ActionInfo>();
 		// A missing asset gives an empty list, so the dialogue only shows and hides.
 		TextAsset textAsset = Resources.Load("Dialogues/" + name) as TextAsset;
 		if (textAsset == null)
