@@ -102,9 +102,8 @@ public class TutorialManager : Common.Managers.Manager
     public void StepProgress()
     {
         var currentInt = (int)tutorial.currentStep;
-        // The step is capped at 4 so repeated calls past the end stay on that value; this assumes
-        // Finish is 4 in TutorialEnum, otherwise IsFinished would never turn true here.
-        tutorial.currentStep = (TutorialEnum)Mathf.Min(currentInt + 1, 4);
+        // The step is capped at Finish so repeated calls past the end stay on that value.
+        tutorial.currentStep = (TutorialEnum)Mathf.Min(currentInt + 1, (int)TutorialEnum.Finish);
         // PlayerDataManager may be absent, so the remote tutorial save is only attempted when it
         // is registered.
         if(tutorial.currentStep == TutorialEnum.Finish && Common.Managers.Manager.Contains<PlayerDataManager>())
