@@ -38,16 +38,16 @@ public class ClapperBar : MonoBehaviour
 				// Goal progress fills at most three quarters of the bar, and FillToMax adds the
 				// rest. With two goals, one complete and one at 0.5, the average is 0.75 and the
 				// fill is 0.5625.
-				var procentageFilled = GetGameProcetangeComplete() * 0.75f;
+				var percentageFilled = GetGamePercentageComplete() * 0.75f;
 				// With no goals the average is 0/0, which is NaN, so the bar stays empty.
-				if (Single.IsNaN(procentageFilled))
+				if (Single.IsNaN(percentageFilled))
 				{
-					procentageFilled = 0f;
+					percentageFilled = 0f;
 				}
 				// The bar only moves up. Lower progress never animates it back down.
-				if (procentageFilled > 0 && procentageFilled > previousFill)
+				if (percentageFilled > 0 && percentageFilled > previousFill)
 				{
-					Animate(EaseType.OutElastic, previousFill, procentageFilled, 1.5f, () =>
+					Animate(EaseType.OutElastic, previousFill, percentageFilled, 1.5f, () =>
 					{
 					});
 				}
@@ -128,7 +128,7 @@ public class ClapperBar : MonoBehaviour
 		particleTransform.localPosition = particleTransform.localPosition.SetPositionX(corners[0].x + toMove);
 	}
 
-	private float GetGameProcetangeComplete()
+	private float GetGamePercentageComplete()
 	{
 		float completionPercent = 0f;
 		var goals = SessionInfo.current.GetGoals();
