@@ -59,7 +59,7 @@ public abstract class Chest
         return "";
     }
 
-    public virtual string GetRequierment()
+    public virtual string GetRequirement()
     {
         return "Open it!";
     }
@@ -80,7 +80,7 @@ public abstract class Chest
         return currentData.currentStep;
     }
 
-    public float GetProgressProcentile()
+    public float GetProgressPercent()
     {
         // Fraction of the current target, e.g. 3 steps of 5 gives 0.6; it can pass 1 if progress
         // goes over.
@@ -192,7 +192,7 @@ public class LevelChest : Chest
     {
         return Manager.Get<TranslationsManager>().GetText("levelchest.header", "LEVEL CHEST");
     }
-    public override string GetRequierment()
+    public override string GetRequirement()
     {
         return string.Format(Manager.Get<TranslationsManager>().GetText("levelchest.req", "Reach <#FF70AD>level {0}</color> to open"), (GetStepsNeeded()));
     }
@@ -330,7 +330,7 @@ public class BoosterChest : Chest
     {
         return Manager.Get<TranslationsManager>().GetText("boosterchest.header", "BOOSTER CHEST");
     }
-    public override string GetRequierment()
+    public override string GetRequirement()
     {
         return string.Format(Manager.Get<TranslationsManager>().GetText("boosterchest.req", "Use <#FF70AD> {0}  <sprite={2} name={3}>  x{1} </color> to open"), Manager.Get<BoosterManager>().GetBoosterTitle(timerData.boosterToUse), GetStepsNeeded(), "\"boosterIcons\"", timerData.boosterToUse);
     }
@@ -402,7 +402,7 @@ public class EventChest : Chest
         return false;
     }
 
-    public override string GetRequierment()
+    public override string GetRequirement()
     {
         if (Manager.Get<EventManager>().IsCurrentDayFinished())
             return Manager.Get<TranslationsManager>().GetText("event.chest.awarded", "Chest already awarded");

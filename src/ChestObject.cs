@@ -107,7 +107,7 @@ public class ChestObject : UnityEngine.MonoBehaviour
         if (claimable)
         {
             progressBar.transform.parent.gameObject.SetActive(true);
-            progressBar.fillAmount = data.GetProgressProcentile();
+            progressBar.fillAmount = data.GetProgressPercent();
             currentProgress = data.GetCurrentProgress();
         }
         else
@@ -123,7 +123,7 @@ public class ChestObject : UnityEngine.MonoBehaviour
 
         // The claim button appears only when the chest is claimable and the bar is full, with a
         // fill of 1 or more.
-        claimButton.SetActive(claimable && data.GetProgressProcentile() >= 1f);
+        claimButton.SetActive(claimable && data.GetProgressPercent() >= 1f);
 
         if (data is BoosterChest && boosterIcon != null)
         {

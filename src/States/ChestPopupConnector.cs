@@ -97,15 +97,15 @@ namespace States
             buttonText.text = Manager.Get<TranslationsManager>().GetText("chest.continue", "CONTINUE");
             if (mainText)
             {
-                mainText.SetText(data.GetRequierment());
+                mainText.SetText(data.GetRequirement());
             }
             if (data.showContent)
             {
-                CreateContentItemsItems();
+                CreateContentItems();
             }
         }
 
-        public void CreateContentItemsItems()
+        public void CreateContentItems()
         {
             foreach (var element in data.GetContent().realContent)
             {
