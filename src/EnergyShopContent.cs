@@ -16,7 +16,7 @@ public class EnergyShopContent : ShopContent
         base.Init(connector);
         transform.parent.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, size);
 
-        refill.Initalize(Manager.Get<TranslationsManager>().GetText("shop.energy.refiil", "REFILL"), Manager.Get<ModelManager>().energy.energyCost.ToString(),
+        refill.Initialize(Manager.Get<TranslationsManager>().GetText("shop.energy.refiil", "REFILL"), Manager.Get<ModelManager>().energy.energyCost.ToString(),
             delegate
             {
                 // Currency is taken only if the player has enough; otherwise the no-diamonds popup
@@ -41,7 +41,7 @@ public class EnergyShopContent : ShopContent
         System.TimeSpan t = System.TimeSpan.FromSeconds(Manager.Get<ModelManager>().energy.infiniteEnergyTime);
         // The whole length in hours is shown, e.g. 7200 seconds shows 2 and 37.5 hours 37.5.
         string customTimeToString = string.Format(Manager.Get<TranslationsManager>().GetText("shop.energy.infinity", "{0}hrs"), t.TotalHours);
-        infinity.Initalize(customTimeToString, Manager.Get<ModelManager>().energy.infiniteEnergyCost.ToString(),
+        infinity.Initialize(customTimeToString, Manager.Get<ModelManager>().energy.infiniteEnergyCost.ToString(),
             delegate
             {
                 if (Manager.Get<CurrencyManager>().TryToBuyHardCurrency(Manager.Get<ModelManager>().energy.infiniteEnergyCost))

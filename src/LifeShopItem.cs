@@ -11,7 +11,7 @@ public class LifeShopItem : ShopItem
     /// <summary>
     /// Adds a click listener each call; title is optional in the prefab.
     /// </summary>
-    public void Initalize(string titleStr, string buttonTextStr, System.Action action)
+    public void Initialize(string titleStr, string buttonTextStr, System.Action action)
     {
         button.AddClickListener(action);
         buttonText.SetText(buttonTextStr);

@@ -20,9 +20,9 @@ public class PackageShopContent : ShopContent
     /// <summary>
     /// The wait overlay is enabled on click and disabled when the transaction ends.
     /// </summary>
-    protected void CreatePackages(List<IAPModel.Package> pacakges)
+    protected void CreatePackages(List<IAPModel.Package> packages)
     {
-        foreach (IAPModel.Package package in pacakges)
+        foreach (IAPModel.Package package in packages)
         {
             CreateBundleItem(package, 
                 delegate

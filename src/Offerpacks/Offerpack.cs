@@ -163,14 +163,14 @@ namespace Offerpacks
 			
 			return new IAPModel.Package(iapId[i], false, content[i])
 			{
-				fakeIapIdentifier = GetFakeIndetifier(i)
+				fakeIapIdentifier = GetFakeIdentifier(i)
 			};
 		}
 		
 		/// <summary>
 		/// Returns an empty string when there is no fake id for this index.
 		/// </summary>
-		private string GetFakeIndetifier(int i)
+		private string GetFakeIdentifier(int i)
         {
 			if (fakeiapIdentifier == null || fakeiapIdentifier.Length <= i)
 			{
