@@ -35,7 +35,7 @@ public class BoosterShop : MonoBehaviour
 
     protected virtual void CreatePackageItem(IBooster boosterToSell, IAPModel.BoosterPackage boosterPackage)
     {
-        GameObject gm = (GameObject)Instantiate(boosterItemPrefab, Vector3.zero, Quaternion.identity, boosterParent);
+        GameObject gm = Instantiate(boosterItemPrefab, Vector3.zero, Quaternion.identity, boosterParent);
         gm.transform.localPosition = Vector3.zero;
         // Each item's closure captures its own package count and cost.
         gm.GetComponent<BoosterShopItem>().InitBooster(boosterToSell, () => { BuyAction(boosterToSell, boosterPackage.count, boosterPackage.cost);},

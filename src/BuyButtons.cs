@@ -204,7 +204,7 @@ public class BuyButtons : MonoBehaviour
         if (ProportionalPosition.x > maxPosX)
             ProportionalPosition = ProportionalPosition.WithX(maxPosX);
 
-        Vector2 offset = new Vector2((float)canvasRect.sizeDelta.x / 2, (float) canvasRect.sizeDelta.y / 2);
+        Vector2 offset = new Vector2(canvasRect.sizeDelta.x / 2, canvasRect.sizeDelta.y / 2);
 
         return ProportionalPosition - offset;
     }

@@ -36,12 +36,12 @@ public class ChestObject : UnityEngine.MonoBehaviour
 
     private bool currentAnimatorState;
 
-    [UnityEngine.HeaderAttribute("Animations")]
+    [UnityEngine.Header("Animations")]
     public UnityEngine.AnimationClip show;
 
     public UnityEngine.AnimationClip hide;
 
-    public void Open(System.Boolean opened)
+    public void Open(bool opened)
     {
         chestImage.GetComponent<UnityEngine.UI.Image>().sprite = opened
             ? openSprite

@@ -15,44 +15,44 @@ public class ClapperShower : MonoBehaviour
 	{
 		get
 		{
-			if (this._textComponent == null)
+			if (_textComponent == null)
 			{
-				this._textComponent = base.GetComponent<TextMeshProUGUI>();
+				_textComponent = GetComponent<TextMeshProUGUI>();
 			}
-			return this._textComponent;
+			return _textComponent;
 		}
 	}
 
 	private void Start()
 	{
-		if (this.textComponent != null && this.subscribeToEvent)
+		if (textComponent != null && subscribeToEvent)
 		{
 			CurrencyManager manager = Common.Managers.Manager.Get<CurrencyManager>();
 			manager.clapperCurrency.Subscribe(delegate(int i)
 			{
-				this.textComponent.SetText(i.ToString());
-			}).AddTo(base.gameObject);
+				textComponent.SetText(i.ToString());
+			}).AddTo(gameObject);
 		}
 	}
 
 	public void SetFakeValue()
 	{
-		if (this.textComponent != null)
+		if (textComponent != null)
 		{
 			CurrencyManager manager = Common.Managers.Manager.Get<CurrencyManager>();
 			// This shows the total before the last gain. With 120 now and a last gain of 20, it
 			// shows 100, and SetCurrentValue then shows the real total.
 			int current = manager.clapperCurrency.Value;
 			int last = manager.clapperLastGain;
-			this.textComponent.SetText((current - last).ToString());
+			textComponent.SetText((current - last).ToString());
 		}
 	}
 
 	public void SetCurrentValue()
 	{
-		if (this.textComponent != null)
+		if (textComponent != null)
 		{
-			this.textComponent.SetText(Common.Managers.Manager.Get<CurrencyManager>().clapperCurrency.Value.ToString());
+			textComponent.SetText(Common.Managers.Manager.Get<CurrencyManager>().clapperCurrency.Value.ToString());
 		}
 	}
 
