@@ -36,12 +36,12 @@ public class ChestObject : UnityEngine.MonoBehaviour
 
     private bool currentAnimatorState;
 
-    [UnityEngine.HeaderAttribute("Animations")]
+    [UnityEngine.Header("Animations")]
     public UnityEngine.AnimationClip show;
 
     public UnityEngine.AnimationClip hide;
 
-    public void Open(System.Boolean opened)
+    public void Open(bool opened)
     {
         chestImage.GetComponent<UnityEngine.UI.Image>().sprite = opened
             ? openSprite
@@ -107,7 +107,7 @@ public class ChestObject : UnityEngine.MonoBehaviour
         if (claimable)
         {
             progressBar.transform.parent.gameObject.SetActive(true);
-            progressBar.fillAmount = data.GetProgressProcentile();
+            progressBar.fillAmount = data.GetProgressPercent();
             currentProgress = data.GetCurrentProgress();
         }
         else
@@ -123,7 +123,7 @@ public class ChestObject : UnityEngine.MonoBehaviour
 
         // The claim button appears only when the chest is claimable and the bar is full, with a
         // fill of 1 or more.
-        claimButton.SetActive(claimable && data.GetProgressProcentile() >= 1f);
+        claimButton.SetActive(claimable && data.GetProgressPercent() >= 1f);
 
         if (data is BoosterChest && boosterIcon != null)
         {
