@@ -70,9 +70,9 @@ public class CDNDownloader : MonoBehaviour
     /// </summary>
     public static void SaveFileData(string address, byte[] data)
     {
-        var dir = Path.Combine(Application.persistentDataPath, address);
-        Directory.CreateDirectory(Path.GetDirectoryName(dir));
-        File.WriteAllBytes(dir, data);
+        var filePath = Path.Combine(Application.persistentDataPath, address);
+        Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+        File.WriteAllBytes(filePath, data);
     }
 
     static void FileDownload(string cdnAdress, Action<WWW> onDownloaded)

@@ -19,10 +19,10 @@ public class CameraSlightMove : MonoBehaviour {
 
     Transform anchor;
 
-    public void Init(Transform anchor, Vector3 cameraPositionSave, Quaternion quaternion) {
+    public void Init(Transform anchor, Vector3 cameraPositionSave, Quaternion cameraRotationSave) {
         this.anchor = anchor;
         this.cameraPositionSave = cameraPositionSave;
-        cameraRotationSave = quaternion;
+        this.cameraRotationSave = cameraRotationSave;
     }
 
     public void OnStartClickBackground() {

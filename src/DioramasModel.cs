@@ -6,9 +6,9 @@ using Common.Model;
 /// "diorama.park.enabled".
 /// </summary>
 public class DioramasModel : ModelModule {
-	string keyLevelMoves {get {return "diorama.{0}.enabled";}}
+	string keyDioramaEnabled {get {return "diorama.{0}.enabled";}}
 	public bool IsDioramaEnabled(string name) {
-        return settings.GetBool(string.Format(keyLevelMoves,name.ToLower()), true);
+        return settings.GetBool(string.Format(keyDioramaEnabled,name.ToLower()), true);
     }
 
     public override void FillModelDescription(ModelDescription descriptions) {}

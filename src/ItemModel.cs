@@ -12,9 +12,9 @@ public class ItemModel : ModelModule {
         string tempKey = string.Format("{0}.{1}.price",levelName, itemName);
         
         // A missing or non-numeric price falls back to the default; a non-numeric default throws.
-        bool exist = int.TryParse(settings.GetString(tempKey, itemDefault), out int result);
+        bool parsed = int.TryParse(settings.GetString(tempKey, itemDefault), out int result);
 
-        if (exist) return result;
+        if (parsed) return result;
         return int.Parse(itemDefault);
     }
 
