@@ -301,9 +301,9 @@ public class FurnitureListCanvas : PlacablesList, MementoOriginator
 
    public void SetMemento(Memento memento)
    {
-      FurnitureMemento memento2 = memento as FurnitureMemento;
-      SetItem(memento2.activeIndex, false);
-      EnableOutline(memento2.outlineEnabled);
+      FurnitureMemento furnitureMemento = memento as FurnitureMemento;
+      SetItem(furnitureMemento.activeIndex, false);
+      EnableOutline(furnitureMemento.outlineEnabled);
    }
 
    /// <summary>

@@ -77,12 +77,12 @@ public class ItemChooserPanel : MonoBehaviour
 	{
 		var counter = 0;
 
-		foreach (Button loopVar in itemsToChoose)
+		foreach (Button itemButton in itemsToChoose)
 		{
 			// A per-iteration copy, so each lambda keeps its own index instead of the last counter
 			// value.
 			var itemIndex = counter;
-			loopVar.AddClickListener(() =>
+			itemButton.AddClickListener(() =>
 			{
 				onChoose(furniture, itemIndex);
 				currentItem = itemIndex;
@@ -91,7 +91,7 @@ public class ItemChooserPanel : MonoBehaviour
 
 			// Buttons beyond the list's item count are hidden but still get listeners.
 			var isEnabled = counter < furniture.GetFurnitureCount();
-			loopVar.gameObject.SetActive(isEnabled);
+			itemButton.gameObject.SetActive(isEnabled);
 
 			counter++;
 		}

@@ -9,10 +9,10 @@ public class ItemModel : ModelModule {
     public string itemDefault {get {return settings.GetString(keyItemDefault,     "199");}}
 
     public int GetCostOfItem(string levelName, string itemName) {
-        string tempKey = string.Format("{0}.{1}.price",levelName, itemName);
+        string priceKey = string.Format("{0}.{1}.price",levelName, itemName);
         
         // A missing or non-numeric price falls back to the default; a non-numeric default throws.
-        bool parsed = int.TryParse(settings.GetString(tempKey, itemDefault), out int result);
+        bool parsed = int.TryParse(settings.GetString(priceKey, itemDefault), out int result);
 
         if (parsed) return result;
         return int.Parse(itemDefault);

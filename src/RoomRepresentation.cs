@@ -19,11 +19,11 @@ public class RoomRepresentation : MonoBehaviour
     {
         List<FurnitureList> result = new List<FurnitureList>();
 
-        foreach(FurnitureList categoty in furnitureList)
+        foreach(FurnitureList category in furnitureList)
         {
-            if (CanBuyCategory(categoty.name))
+            if (CanBuyCategory(category.name))
             {
-                result.Add(categoty);
+                result.Add(category);
             }
 
             // Checked after adding, so the loop stops as soon as the cap is reached; buttonsNumber
