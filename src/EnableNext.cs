@@ -23,7 +23,7 @@ public class EnableNext : MonoBehaviour
     {
         listToEnable.ForEach(a => a.SetActive(false));
 
-        next.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        next.onClick.AddListener(() =>
         {
             // At the last image, next restarts the fade-in on that same image.
             count = Mathf.Min(count + 1, listToEnable.Count - 1);
@@ -34,9 +34,9 @@ public class EnableNext : MonoBehaviour
                 var a = listToEnable[now].GetComponent<Image>().color;
                 listToEnable[now].GetComponent<Image>().color = new Color(a.r, a.g, a.b, value);
             }, 0, 1, 0.5f, () => { }, true, EaseType.InOutQuad);
-        }));
+        });
 
-        previous.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        previous.onClick.AddListener(() =>
         {
             // Captured before the decrement so the image now on screen fades. It only goes
             // transparent and stays active.
@@ -50,6 +50,6 @@ public class EnableNext : MonoBehaviour
                     listToEnable[now].GetComponent<Image>().color = new Color(a.r, a.g, a.b, value);
                 }, 1, 0, 0.5f, () => { }, true, EaseType.InOutQuad);
             }
-        }));
+        });
     }
 }

@@ -58,18 +58,18 @@ public class EnableNextArray : MonoBehaviour
         });
 
         });
-        next.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        next.onClick.AddListener(() =>
         {
             count = Mathf.Min(count + 1, listToEnable.Count - 1);
 
-        }));
+        });
 
-        previous.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        previous.onClick.AddListener(() =>
         {
             count = Mathf.Max(count - 1, 0);
-        }));
+        });
 
-        first.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        first.onClick.AddListener(() =>
         {
             // Each inner list needs at least three entries, null or not, or this indexing throws.
             if (listToEnable[count][0] != null)
@@ -90,9 +90,9 @@ public class EnableNextArray : MonoBehaviour
 
 
 
-        }));
+        });
 
-        secound.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        secound.onClick.AddListener(() =>
         {
             if (listToEnable[count][1] != null)
             {
@@ -109,9 +109,9 @@ public class EnableNextArray : MonoBehaviour
                 listToEnable[count][2].SetActive(false);
             }
 
-        }));
+        });
 
-        third.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        third.onClick.AddListener(() =>
         {
             {
                 if (listToEnable[count][2] != null)
@@ -130,7 +130,7 @@ public class EnableNextArray : MonoBehaviour
                 }
 
             }
-        }));
+        });
     }
 
     /// <summary>

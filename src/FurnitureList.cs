@@ -134,7 +134,7 @@ public class FurnitureList : PlacablesList, MementoOriginator
 
     private GameObject GetParent()
     {
-        return GameObject.Instantiate(Resources.Load("Animations/AnimatedParent") as GameObject) as GameObject;
+        return GameObject.Instantiate(Resources.Load("Animations/AnimatedParent") as GameObject);
     }
 
     private void CreateOrActivateItem(int index, bool animate, bool deactivate = false)

@@ -332,7 +332,7 @@ namespace States
     {
       LevelDesign design = Manager.Get<MinigameManager>().GetDesign();
 
-      if ((ai))
+      if (ai)
       {
         Manager.Get<StateMachineManager>()
           .PushState<Minigame>(new MinigameStartParam(

@@ -122,11 +122,10 @@ namespace States
         {
 	        coinStreamFx.Init(() =>
 	        {
-		        // Both values are cast to int, so any fractional part of the currency is dropped.
 		        CoinCounterAnimation.Animate(
 			        coinTextHolder,
-			        (int) (Common.Managers.Manager.Get<CurrencyManager>().currency.Value - (Common.Managers.Manager.Get<CurrencyManager>().currencyLastGain)),
-			        (int) (Common.Managers.Manager.Get<CurrencyManager>().currency.Value));
+			        Common.Managers.Manager.Get<CurrencyManager>().currency.Value - Common.Managers.Manager.Get<CurrencyManager>().currencyLastGain,
+			        Common.Managers.Manager.Get<CurrencyManager>().currency.Value);
 		        
 		        AudioAssistant.Shot("CoinFX");
 	        });
@@ -142,8 +141,8 @@ namespace States
 	        {
 		        CoinCounterAnimation.Animate(
 			        diamondTextHolder,
-			        (int) (Common.Managers.Manager.Get<CurrencyManager>().hardCurrency.Value - (Common.Managers.Manager.Get<CurrencyManager>().hardCurrencyLastGain)),
-			        (int) (Common.Managers.Manager.Get<CurrencyManager>().hardCurrency.Value));
+			        Common.Managers.Manager.Get<CurrencyManager>().hardCurrency.Value - Common.Managers.Manager.Get<CurrencyManager>().hardCurrencyLastGain,
+			        Common.Managers.Manager.Get<CurrencyManager>().hardCurrency.Value);
 		        
 		        AudioAssistant.Shot("CoinFX");
 	        }, 0.3f);
