@@ -31,7 +31,7 @@ public class ItemChooserPanel : MonoBehaviour
 	    cancelButton.AddClickListener(() => onCancel(), true);
 	    okButton.AddClickListener(() => onOk(currentItem), true);
 
-		this.CreateItems(onChoose, furniture);
+		CreateItems(onChoose, furniture);
 		SetName(itemCost, GetNameOfFurniture(furniture, levelName), isChange);
 
 		if (removeItems != null)

@@ -138,7 +138,7 @@ public class MouseOrbitImproved : MonoBehaviour
 	}
 
 	
-	protected MouseOrbitImproved.CurrentInputInfo ConstructInputInfo()
+	protected CurrentInputInfo ConstructInputInfo()
 	{
 		if (Application.isEditor)
 		{
@@ -154,7 +154,7 @@ public class MouseOrbitImproved : MonoBehaviour
 	/// </summary>
 	protected Vector2 GetTouchDiff()
 	{
-		MouseOrbitImproved.CurrentInputInfo info = ConstructInputInfo();
+		CurrentInputInfo info = ConstructInputInfo();
 		if (info.phase == TouchPhase.Began)
 		{
 			lastTouch = info.position;
@@ -171,11 +171,11 @@ public class MouseOrbitImproved : MonoBehaviour
 	}
 
 	
-	protected MouseOrbitImproved.CurrentInputInfo ConstructInputInfoReal()
+	protected CurrentInputInfo ConstructInputInfoReal()
 	{
 		// The default phase is Began (value 0), so with no matching touch GetTouchDiff only resets
 		// lastTouch.
-		MouseOrbitImproved.CurrentInputInfo info = default(MouseOrbitImproved.CurrentInputInfo);
+		CurrentInputInfo info = default(CurrentInputInfo);
 		Touch? touch = FindCurrentTouch();
 		if (touch.HasValue)
 		{
@@ -186,9 +186,9 @@ public class MouseOrbitImproved : MonoBehaviour
 	}
 
 	
-	protected MouseOrbitImproved.CurrentInputInfo ConstructInputInfoEditor()
+	protected CurrentInputInfo ConstructInputInfoEditor()
 	{
-		MouseOrbitImproved.CurrentInputInfo info = default(MouseOrbitImproved.CurrentInputInfo);
+		CurrentInputInfo info = default(CurrentInputInfo);
 		// The editor maps the left mouse button onto touch phases. With the button up, the phase
 		// stays Began, so lastTouch follows the cursor.
 		if (Input.GetMouseButtonDown(0))

@@ -12,14 +12,13 @@ public class RectPresenter : MonoBehaviour
 	{
 		// Range(3, 3) is always 3, so all twenty rects are 3x3 in a 64x64 area.
 		List<IndexedRect> indexedRects = RectRandomizer.RandomizeRectPositions(new Rect(0f, 0f, 64f, 64f), RectRandomizer.GenerateRandomRects(20, 3f, 3f));
-		this.DebugRandomPlacing(indexedRects);
+		DebugRandomPlacing(indexedRects);
 	}
 
 	private IEnumerator Wait(List<IndexedRect> indexedRects)
 	{
 		yield return new WaitForSeconds(2f);
-		this.DebugRandomPlacing(indexedRects);
-		yield break;
+		DebugRandomPlacing(indexedRects);
 	}
 
 	private void DebugRandomPlacing(List<IndexedRect> indexedRects)
