@@ -40,9 +40,9 @@ internal class CrossBooster : IMultipleUseBooster
 		int c = bezierS.Count;
 		// The last control point is moved onto cfw so the flight ends on it. The first point is
 		// shifted by (-3.5, 0.5) from the prefab's start.
-		bezierS[c - 1].position = base.cfw.transform.position;
+		bezierS[c - 1].position = cfw.transform.position;
 		bezierS[0].position = bezierS[0].position.Add(-3.5f, 0.5f, 0f);
-		targetInstance.transform.position = base.cfw.transform.position;
+		targetInstance.transform.position = cfw.transform.position;
 		FloatAnimator.CreateNewAnimation(delegate(float v)
 		{
 			rocketInstance.transform.position = bezierS.GetPoint(v);
@@ -52,7 +52,7 @@ internal class CrossBooster : IMultipleUseBooster
 		{
 			// The rocket lingers for 1.6 s after arrival, while the spline copy and the target
 			// marker are removed at once.
-			Observable.Timer(TimeSpan.FromSeconds(1.6000000238418579)).Subscribe(delegate
+			Observable.Timer(TimeSpan.FromSeconds(1.6f)).Subscribe(delegate
 			{
 				DestroyUtil.DestroyIfNotNull(rocketInstance);
 			});
@@ -68,7 +68,7 @@ internal class CrossBooster : IMultipleUseBooster
 	public override IEnumerator Run()
 	{
 		exploded = false;
-		ItemColor color = base.cfw.color;
+		ItemColor color = cfw.color;
 		// Candidates are the active slots plus the interactive slots. The same slot can appear
 		// twice until Distinct runs.
 		List<Slot> possibleTargets = Slot.allActive.Values.ToList();
@@ -78,26 +78,25 @@ internal class CrossBooster : IMultipleUseBooster
 		}
 		// Keeps slots in cfw's column (same x) or row (same y), cfw's own position included. For
 		// example, with cfw at (3,5), (3,0) and (7,5) stay and (4,6) is dropped.
-		possibleTargets.RemoveAll((Slot x) => x.position.x != base.cfw.position.x && x.position.y != base.cfw.position.y);
+		possibleTargets.RemoveAll((Slot x) => x.position.x != cfw.position.x && x.position.y != cfw.position.y);
 		possibleTargets = possibleTargets.Distinct().ToList();
 		CreateRocketAndSpline();
 		// Strikes start only after the rocket has landed. This is checked once per frame.
 		while (!exploded)
 		{
-			yield return (object)0;
+			yield return 0;
 		}
-		foreach (Slot item2 in possibleTargets)
+		foreach (Slot targetSlot in possibleTargets)
 		{
 			StrikeEffect strikeEffect = Content.Emit(this.strikeEffect);
-			strikeEffect.transform.position = base.cfw.transform.position;
+			strikeEffect.transform.position = cfw.transform.position;
 			strikeEffect.Repaint(color);
-			strikeEffect.SetTarget(item2.transform);
+			strikeEffect.SetTarget(targetSlot.transform);
 			strikeEffect.Play();
-			StrikeEffect obj = strikeEffect;
 			// Each slot is hit when its strike effect reaches it, not when the effect is emitted.
-			obj.onReach = (Action)Delegate.Combine(obj.onReach, new Action(item2.HitAndScore));
+			strikeEffect.onReach += targetSlot.HitAndScore;
 		}
-		base.cfw.HitAndScore();
+		cfw.HitAndScore();
 		SessionInfo.current.rule.matchDate++;
 		MonoBehaviourAssistant<BoosterAssistant>.main.boosterMode = null;
 		SessionInfo.current.rule.SetMode(PlayingMode.Gravity, false);
