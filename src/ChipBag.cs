@@ -61,18 +61,18 @@ public class ChipBag : Singleton<ChipBag>
         // Every colour in the mask gets equal weight. For example, 4 colours give 0.25 each.
         float prob = 1f / SessionInfo.current.colorMask.Count;
 
-        List<object> array = new List<object>();
+        List<object> colors = new List<object>();
         List<float> weights = new List<float>();
 
         foreach (var item in SessionInfo.current.colorMask)
         {
-            array.Add(item.Value);
+            colors.Add(item.Value);
             weights.Add(prob);
         }
 
         colorBag = new RandomBag();
 
-        colorBag.Initialize(array, weights, bagSize, colorSequenceSize);
+        colorBag.Initialize(colors, weights, bagSize, colorSequenceSize);
 
         typeArray = new List<object>() { "SC", "B", "GB", "SB" };
         weightsArray = new List<float>() { simpleChipProb, broomProb, grayBombProb, bombProb };

@@ -67,21 +67,21 @@ public class Dust : IBlock, IHealth, INeedToBeSetup, ICustomColored
         // Flood fill over straight neighbours holding Dust with the same health. The whole group
         // shares one label at the average slot position, e.g. slots at x 0, 1 and 2 put it at x 1.
         Queue<Slot> queue = new Queue<Slot>();
-        Side[] source = Utils.straightSides;
+        Side[] sides = Utils.straightSides;
         // Group members are marked visited, so only the Dust that starts the fill creates the
         // label. The others keep textMesh null.
         visited = true;
         queue.Enqueue(slot);
-        Vector2 a = Vector2.zero;
-        int num = 0;
+        Vector2 positionSum = Vector2.zero;
+        int count = 0;
         while (queue.Count > 0)
         {
             Slot item = queue.Dequeue();
-            a += (Vector2)item.transform.position;
-            num++;
-            for (int i = 0; i < source.Length; i++)
+            positionSum += (Vector2)item.transform.position;
+            count++;
+            for (int i = 0; i < sides.Length; i++)
             {
-                Side side = source[i];
+                Side side = sides[i];
                 Slot nslot = null;
                 if (item.nearSlot.TryGetValue(side, out nslot) && !(nslot == null))
                 {
@@ -96,7 +96,7 @@ public class Dust : IBlock, IHealth, INeedToBeSetup, ICustomColored
                 }
             }
         }
-        GameObject textBox = DustManager.Instance.InstantiateText((a / (float)num), health);
+        GameObject textBox = DustManager.Instance.InstantiateText((positionSum / count), health);
         textAnimation = textBox.GetComponent<Animation>();
         textMesh = textBox.GetComponent<TextMesh>();
     }

@@ -47,7 +47,7 @@ public class LevelManager : Manager
         // resource's position.
         yield return new WaitForEndOfFrame();
         var counter = 0;
-        foreach (var loopVar in levelsToLoad.resources)
+        foreach (var resource in levelsToLoad.resources)
         {
             LoadLevelFromResources(counter);
             counter++;
@@ -111,11 +111,11 @@ public class LevelManager : Manager
     public int GetUnlockedLevels()
     {
         var counter = 0;
-        foreach (var loopVar in levels)
+        foreach (var pair in levels)
         {
             // Counts only levels loaded so far that have runtime data, so the result can be below
             // the real total while preloading runs.
-            if (playerLevels.ContainsKey(loopVar.Value.index) && playerLevels[loopVar.Value.index].unlocked)
+            if (playerLevels.ContainsKey(pair.Value.index) && playerLevels[pair.Value.index].unlocked)
                 counter++;
         }
 
@@ -136,9 +136,9 @@ public class LevelManager : Manager
 
     public void UnlockAll()
     {
-        foreach (var loopVar in levels)
+        foreach (var pair in levels)
         {
-            var level = loopVar.Value;
+            var level = pair.Value;
             if (playerLevels.ContainsKey(level.index))
             {
                 playerLevels[level.index].unlocked = true;
@@ -151,9 +151,9 @@ public class LevelManager : Manager
 
     public void Reset()
     {
-        foreach (var loopVar in levels)
+        foreach (var pair in levels)
         {
-            var level = loopVar.Value;
+            var level = pair.Value;
             if (playerLevels.ContainsKey(level.index))
                 playerLevels[level.index] = new LevelRuntimeData();
         }
@@ -174,10 +174,10 @@ public class LevelManager : Manager
 
         // Finds the highest finished index, with 0 as the default, and unlocks the next one only
         // if runtime data exists for it.
-        foreach (var loopVar in playerLevels)
+        foreach (var pair in playerLevels)
         {
-            if (loopVar.Value.isFinished && index < loopVar.Key)
-                index = loopVar.Key;
+            if (pair.Value.isFinished && index < pair.Key)
+                index = pair.Key;
         }
 
         if (playerLevels.ContainsKey(index + 1))

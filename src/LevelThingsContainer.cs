@@ -212,10 +212,10 @@ public class LevelThingsContainer : MonoBehaviour
         motor.PathOwner = path.transform;
         motor.Anchor = anchor.transform;
 
-        var motor2 = cameraController.GetMotor("Level") as FixedMotor;
-        if (motor2 == null)
+        var levelMotor = cameraController.GetMotor("Level") as FixedMotor;
+        if (levelMotor == null)
             return;
-        motor2.Anchor = finalCameraPos.transform;
+        levelMotor.Anchor = finalCameraPos.transform;
     }
 
     public void ActivateLevelEnter()

@@ -48,11 +48,11 @@ public class LiveOpClaimRewardState : HomeDesignState<LiveOpClaimRewardStateConn
 
         foreach (var rew in reward.rewards)
         {
-            var pref = Instantiate(liveOpRepresentationPrefab, connector.rewards.transform).GetComponent<LiveOpRewardRepresentation>();
-            pref.image.sprite = liveOpManager.GetSpriteResource(rew.iconPath);
+            var representation = Instantiate(liveOpRepresentationPrefab, connector.rewards.transform).GetComponent<LiveOpRewardRepresentation>();
+            representation.image.sprite = liveOpManager.GetSpriteResource(rew.iconPath);
             // Hide the count label when it says nothing: a single item, unless it is infinite
             // energy, which is always shown in hours.
-            pref.text.transform.parent.gameObject.SetActive(rew.rewardType == "INF_E" || rew.value > 1);
+            representation.text.transform.parent.gameObject.SetActive(rew.rewardType == "INF_E" || rew.value > 1);
 
             string toWrite = "";
             if (rew.rewardType == "INF_E")
@@ -60,7 +60,7 @@ public class LiveOpClaimRewardState : HomeDesignState<LiveOpClaimRewardStateConn
             else
                 toWrite = rew.value.ToString();
 
-            pref.text.text = toWrite;
+            representation.text.text = toWrite;
         }
 
         connector.textName.text = translationsManager.GetText(liveOpClaimRewardStartParameter.liveOp.nameKey, "Event");

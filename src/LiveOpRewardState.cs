@@ -75,37 +75,37 @@ public class LiveOpRewardState : HomeDesignState<LiveOpRewardConnector>
             // Fraction of the goal to x; e.g. required 50 of 200 on a 400-wide bar sits 100 from
             // the left edge.
             float childPosX = left.x + distance * ((float)reward.required / (float)liveOpStartParameter.liveOp.required);
-            var obj = Instantiate(iconPrefab.gameObject, connector.icons.transform);
+            var iconObject = Instantiate(iconPrefab.gameObject, connector.icons.transform);
 
-            GameObject cacheObj = null;
+            GameObject markerObject = null;
             connector.icons.GetComponent<RectTransform>().GetWorldCorners(v);
-            obj.transform.position = new Vector3(childPosX, obj.transform.position.y, obj.transform.position.z);
-            var cache = obj.GetComponent<RewardIcon>();
+            iconObject.transform.position = new Vector3(childPosX, iconObject.transform.position.y, iconObject.transform.position.z);
+            var rewardIcon = iconObject.GetComponent<RewardIcon>();
            
-            cache.icon.sprite = liveOpManager.GetSpriteResource(reward.iconPath);
-            cache.ReparentLabel(connector.labels.transform);
+            rewardIcon.icon.sprite = liveOpManager.GetSpriteResource(reward.iconPath);
+            rewardIcon.ReparentLabel(connector.labels.transform);
 
             // Only the first item of each tier labels the icon; an empty tier would fail here.
             var rew = reward.rewards.FirstOrDefault();
             if (rew.rewardType == "INF_E") // INFINITY ENERGY   
-                cache.text.text = rew.value.ToString() + "h";
+                rewardIcon.text.text = rew.value.ToString() + "h";
             else if (rew.rewardType == "HC") // HARD CURRENCY
-                cache.text.text = rew.value.ToString();
+                rewardIcon.text.text = rew.value.ToString();
             else if (rew.value > 1) // ITEMS
-                cache.text.text = rew.value.ToString();
+                rewardIcon.text.text = rew.value.ToString();
             else
-                Destroy(cache.label);
+                Destroy(rewardIcon.label);
 
-            cacheObj = Instantiate(checkpointPrefab, connector.checkpoints.transform);
+            markerObject = Instantiate(checkpointPrefab, connector.checkpoints.transform);
 
             connector.checkpoints.GetComponent<RectTransform>().GetWorldCorners(v);
-            cacheObj.transform.position = new Vector3(childPosX, cacheObj.transform.position.y, cacheObj.transform.position.z);
-            cacheObj.GetComponent<TMPro.TextMeshProUGUI>().text = reward.required.ToString();
+            markerObject.transform.position = new Vector3(childPosX, markerObject.transform.position.y, markerObject.transform.position.z);
+            markerObject.GetComponent<TMPro.TextMeshProUGUI>().text = reward.required.ToString();
 
-            cacheObj = Instantiate(barPrefab, connector.bars.transform);
+            markerObject = Instantiate(barPrefab, connector.bars.transform);
 
             connector.bars.GetComponent<RectTransform>().GetWorldCorners(v);
-            cacheObj.transform.position = new Vector3(childPosX, cacheObj.transform.position.y, cacheObj.transform.position.z);
+            markerObject.transform.position = new Vector3(childPosX, markerObject.transform.position.y, markerObject.transform.position.z);
         }
     }
 

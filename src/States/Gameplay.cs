@@ -145,9 +145,9 @@ namespace States
 			foreach (var liveOp in activeLiveOps)
 			{
 				var type = liveOp.type;
-				LiveOpIcon instantiate =
+				LiveOpIcon liveOpIcon =
 					Instantiate(liveOpPrefab.gameObject, connector.liveOps.transform).GetComponent<LiveOpIcon>();
-				instantiate.Init(liveOp.type, liveOpsManager.GetSpriteResource(liveOp.iconPath),
+				liveOpIcon.Init(liveOp.type, liveOpsManager.GetSpriteResource(liveOp.iconPath),
 					() =>
 					{
 						Manager.Get<StateMachineManager>().PushState<LiveOpRewardState>(new LiveOpStartParameter()
@@ -161,7 +161,7 @@ namespace States
 							}
 						});
 					}, liveOp.start.AddDays(liveOp.duration));
-				liveOpIcons.Add(instantiate);
+				liveOpIcons.Add(liveOpIcon);
 			}
 		}
 
@@ -1012,16 +1012,16 @@ namespace States
 
 		private void CreateBoughtParticles(FurnitureList boughtItem)
 		{
-			GameObject gameObject = Manager.Get<ParticleManager>().GetParticles(boughtItem.onBuyParticleName);
-			if (gameObject != null)
+			GameObject particles = Manager.Get<ParticleManager>().GetParticles(boughtItem.onBuyParticleName);
+			if (particles != null)
 			{
-				gameObject.transform.SetParent(boughtItem.transform);
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localScale = Vector3.one;
+				particles.transform.SetParent(boughtItem.transform);
+				particles.transform.localPosition = Vector3.zero;
+				particles.transform.localScale = Vector3.one;
 				Observable.Timer(TimeSpan.FromSeconds(3)).Subscribe(l =>
 				{
-					DestroyUtil.DestroyIfNotNull(gameObject);
-				}).AddTo(gameObject);
+					DestroyUtil.DestroyIfNotNull(particles);
+				}).AddTo(particles);
 			}
 		}
 
