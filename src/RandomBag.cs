@@ -15,18 +15,18 @@ public class RandomBag
 	{
 		get
 		{
-			return this._allowedSequence;
+			return _allowedSequence;
 		}
 		set
 		{
 			// A minimum of 1 keeps "no repeats allowed" the strictest setting.
-			this._allowedSequence = Mathf.Max(1, value);
+			_allowedSequence = Mathf.Max(1, value);
 		}
 	}
 
 	public void Initialize(List<object> items, List<float> itemsWeight, int bagDesiredSize, int allowedSequence)
 	{
-		indexToItem = new Dictionary<int, RandomBag.Item>();
+		indexToItem = new Dictionary<int, Item>();
 		indexToCount = new Dictionary<int, int>();
 		bagSize = bagDesiredSize;
 		this.allowedSequence = allowedSequence;
@@ -39,7 +39,7 @@ public class RandomBag
 		baseBag = new List<int>();
 		for (int i = 0; i < items.Count; i++)
 		{
-			indexToItem[i] = new RandomBag.Item(i, items[i]);
+			indexToItem[i] = new Item(i, items[i]);
 			// Rounding up gives every positive weight at least one slot, so the real size can
 			// exceed the desired size. For example, weights 1,1,1 with size 10 give 4 each, 12
 			// total.
@@ -117,14 +117,14 @@ public class RandomBag
 
 	public string PrintBag()
 	{
-		return StringExtensions.ToStringPretty<int>(baseBag);
+		return baseBag.ToStringPretty();
 	}
 
 	private static System.Random random = new System.Random();
 
 	private List<int> baseBag;
 
-	private Dictionary<int, RandomBag.Item> indexToItem;
+	private Dictionary<int, Item> indexToItem;
 
 	private Dictionary<int, int> indexToCount;
 

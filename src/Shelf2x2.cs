@@ -145,7 +145,7 @@ public class Shelf2x2 : IBigBlock, INeedToBeSetup, ILayered,
         // Straight neighbours of every covered slot, deduplicated because adjacent cells share
         // neighbours.
         hitterSlots = core
-            .SelectMany(s => s.nearSlot).Where(s => ((Side)s.Key).IsStraight())
+            .SelectMany(s => s.nearSlot).Where(s => s.Key.IsStraight())
             .Select(s => s.Value)
             .Distinct()
             .ToList();

@@ -168,7 +168,7 @@ namespace States
 		MinigameType GetMinigameType()
 		{
 			LevelDesign currentLevel = Manager.Get<MinigameManager>().GetDesign();
-			return Manager.Get<ModelManager>().levels.GetMinigameType(currentLevel.name.ToUpper());;
+			return Manager.Get<ModelManager>().levels.GetMinigameType(currentLevel.name.ToUpper());
 		}
 		
 		private void TryToShowBoosterWindow()

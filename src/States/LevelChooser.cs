@@ -551,7 +551,7 @@ namespace States
             comeBackAnimation = FloatAnimator.CreateNewAnimation(value =>
             {
                 levelThings.SetCameraAngle(Mathf.Lerp(from, to, value));
-            }, 0L, 1L, 0.5f, () => { levelThings.ChangeCameraAngleValid(); });
+            }, 0f, 1f, 0.5f, () => { levelThings.ChangeCameraAngleValid(); });
         }
 
         bool ReturnToPositionOrGo()
