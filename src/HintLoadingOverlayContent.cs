@@ -23,12 +23,12 @@ public class HintLoadingOverlayContent : OverlayContent
     /// <summary>
     /// The random index covers every enum value; Random.Range with int bounds excludes the maximum.
     /// </summary>
-    public static HintLoadingElements RandomHint(Action onFinis,Action onMiddle, float duration = 2f)
+    public static HintLoadingElements RandomHint(Action onFinish,Action onMiddle, float duration = 2f)
     {
         int maxNum = Enum.GetValues(typeof(HintEnum)).Length;
         HintEnum hintToShow = (HintEnum) UnityEngine.Random.Range(0, maxNum);
         return new HintLoadingElements()
-        { hintToShow = hintToShow, time = duration, onFinish= onFinis, onMiddle= onMiddle };
+        { hintToShow = hintToShow, time = duration, onFinish= onFinish, onMiddle= onMiddle };
     }
     public override void Init(OverlayElements overlayElements)
     {

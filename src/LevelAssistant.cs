@@ -31,14 +31,14 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
 
     void Awake() {
         if (Manager.Get<MinigameManager>().loadLevelsAtStart) {
-            LoadAllLeves();
+            LoadAllLevels();
             // Passes the same dictionary instance, so entries the running coroutine adds later
             // appear there too.
             Manager.Get<MinigameManager>().indexToDesign = indexToDesign;
         }
     }
 
-    public void LoadAllLeves() {
+    public void LoadAllLevels() {
         StartCoroutine(LoadLevels());
     }
 
@@ -125,7 +125,7 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
         Debug.Log(name);
         // The persistent copy is looked up by the name as given; the bundled lookup drops the
         // extension.
-        string resoursePath = "Levels/" + Path.GetFileNameWithoutExtension(name);
+        string resourcePath = "Levels/" + Path.GetFileNameWithoutExtension(name);
 
         string data;
         if (new FileInfo(persistentLevel).Exists)
@@ -133,7 +133,7 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
             data = File.ReadAllText(persistentLevel);
         } else
         {
-            data = Resources.Load<TextAsset>(resoursePath).text;
+            data = Resources.Load<TextAsset>(resourcePath).text;
         }
 
         if (data.IsNullOrEmpty())

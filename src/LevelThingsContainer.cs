@@ -102,10 +102,10 @@ public class LevelThingsContainer : MonoBehaviour
         levelChangeMiddle = new Subject<LevelData>();
         changeLevelStartedEvent.Subscribe(g => OnStartLevelChange()).AddTo(this);
         levelChangedEvent.Subscribe(l => OnLevelChangedEvent(l)).AddTo(this);
-        levelChangeMiddle.Subscribe(l => OnLevelChagedMiddle(l)).AddTo(this);
+        levelChangeMiddle.Subscribe(l => OnLevelChangedMiddle(l)).AddTo(this);
     }
 
-    private void OnLevelChagedMiddle(LevelData levelData)
+    private void OnLevelChangedMiddle(LevelData levelData)
     {
         
     }
@@ -490,7 +490,7 @@ public class LevelThingsContainer : MonoBehaviour
         return new Vector3(index * 8, 2.8f, 0);
     }
 
-    private void MoveToCurrrentIndex()
+    private void MoveToCurrentIndex()
     {
         MoveCameraTo(currentIndex);
     }
@@ -586,7 +586,7 @@ public class LevelThingsContainer : MonoBehaviour
     /// Reports true once any transition has been started, since nothing in this class clears the
     /// field.
     /// </summary>
-    public bool IsDurningAnimation()
+    public bool IsDuringAnimation()
     {
         return levelTransitionAnimation != null;
     }

@@ -161,13 +161,13 @@ public class LiveOpsManager : Manager
 
         foreach(var liveOp in liveOps)
         {
-            SchelduleNotification(liveOp);
+            ScheduleNotification(liveOp);
             DownloadResources(liveOp);
         }
         SaveData();
     }
 
-    private void SchelduleNotification(LiveOp liveOp)
+    private void ScheduleNotification(LiveOp liveOp)
     {
         // Delay is the time from now to the live-op's start.
         float scheduleTime = (float)(liveOp.start - DateTime.Now).TotalSeconds;

@@ -162,7 +162,7 @@ public class MinigameManager : Manager
 		return LoadByIndex(number);
 	}
 
-	bool IsToHigh(int levelNumber)
+	bool IsTooHigh(int levelNumber)
 	{
 		return levelNumber > MaxLevelNumber;
 	}
@@ -188,7 +188,7 @@ public class MinigameManager : Manager
 	{
 		CheckLevelMap();
 		int number = GetLevelNumberToShow();
-		if(IsToHigh(number))
+		if(IsTooHigh(number))
 		{
 			UnityEngine.Debug.Log("level is too high");
 			return null;

@@ -102,9 +102,9 @@ public class MinigameModel : ModelModule {
 	/// step throws.
 	/// </summary>
 	public int GetStepPriceMinigame(int step) {
-		 string[] parced = settings.GetString(keyBuyMovementPriceSteps,"900,1200,1800").Split(',');
-		 step = Mathf.Min(step, parced.Length - 1);
-		return int.Parse(parced[step]);
+		 string[] prices = settings.GetString(keyBuyMovementPriceSteps,"900,1200,1800").Split(',');
+		 step = Mathf.Min(step, prices.Length - 1);
+		return int.Parse(prices[step]);
 	}
 
     public override void OnModelDownloaded() {}

@@ -54,7 +54,7 @@ public class PassiveBoosterCounter : TargetCounter
             // same instance is reused.
             number.GetComponent<Image>().sprite = selected ? selectedSprite : deselectedSprite;
             counter.color = selected ? selectedColor : deselectedColor;
-            button.AddClickListener(OnCLickEnabled);
+            button.AddClickListener(OnClickEnabled);
         }
         else
         {
@@ -74,7 +74,7 @@ public class PassiveBoosterCounter : TargetCounter
     /// Toggling is allowed only while the player owns at least one of this booster; with zero it
     /// opens the booster shop instead.
     /// </summary>
-    private void OnCLickEnabled() 
+    private void OnClickEnabled() 
     {
         if (Manager.Get<BoosterManager>().GetBoosterCount(booster.name) > 0)
         {

@@ -288,11 +288,11 @@ namespace States
             }
             else
             {
-                Manager.Get<ContentManager>().ShowOutOfEnergy(OnAddEnergySucces);
+                Manager.Get<ContentManager>().ShowOutOfEnergy(OnAddEnergySuccess);
             }
         }
         
-        void OnAddEnergySucces()
+        void OnAddEnergySuccess()
         {
             // Energy is added after the out-of-energy flow reports success, then play continues.
             Manager.Get<EnergyManager>().AddEnergy();

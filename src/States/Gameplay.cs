@@ -664,11 +664,11 @@ namespace States
 			}
 			else
 			{
-				Manager.Get<ContentManager>().ShowOutOfEnergy(OnAddEnergySucces);
+				Manager.Get<ContentManager>().ShowOutOfEnergy(OnAddEnergySuccess);
 			}
 		}
 
-		private void OnAddEnergySucces()
+		private void OnAddEnergySuccess()
 		{
 			Manager.Get<EnergyManager>().AddEnergy();
 			TryToShowBoosterWindow();

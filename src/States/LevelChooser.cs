@@ -165,13 +165,13 @@ namespace States
 
         void EnterEventLobby(string levelName) { 
             
-                               int heighest = Manager.Get<MinigameManager>().currentData.currentLevel;   
+                               int highest = Manager.Get<MinigameManager>().currentData.currentLevel;   
                                TranslationsManager tm = Manager.Get<TranslationsManager>();
                                
                                EventManager em = Get<EventManager>();
                                // Below the required level only a popup is shown and the lobby is
                                // not entered.
-                               if (heighest < em.requiredLevel)
+                               if (highest < em.requiredLevel)
                                {
                                    Manager.Get<StateMachineManager>().PushState<GenericPopup>(new GenericPopup.GenericPopupParam
                                    (
@@ -298,7 +298,7 @@ namespace States
             // AddTo ties each subscription to this component's lifetime.
             levelThings.changeLevelStartedEvent.Subscribe(g => OnStartLevelChange()).AddTo(this);
             levelThings.levelChangedEvent.Subscribe(l => OnLevelChangedEvent(l)).AddTo(this);
-            levelThings.levelChangeMiddle.Subscribe(l => OnLevelChagedMiddle(l)).AddTo(this);
+            levelThings.levelChangeMiddle.Subscribe(l => OnLevelChangedMiddle(l)).AddTo(this);
         }
 
         
@@ -341,7 +341,7 @@ namespace States
         /// Runs halfway through a level change, when text and play button switch to the new level
         /// while the panel shows again.
         /// </summary>
-        void OnLevelChagedMiddle(LevelData levelData)
+        void OnLevelChangedMiddle(LevelData levelData)
         {
             SetCurrentText();
             connector.descriptionPanelAnimator.SetTrigger("Show");
@@ -509,7 +509,7 @@ namespace States
         void OnSwipeUpdate()
         {
             // Dragging is ignored while a level change animation plays.
-            if (levelThings.IsDurningAnimation())
+            if (levelThings.IsDuringAnimation())
             {
                 return;
             }

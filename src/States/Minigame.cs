@@ -133,9 +133,9 @@ namespace States
             
             // Only the first active live op whose type is not blacklisted is shown. It is bumped
             // with a count of 0 so its icon appears before anything is collected.
-            var firstLivOp = liveOpsManager.GetActiveLiveOps().Where(l => !blacklistedLiveOps.Contains(l.type)).FirstOrDefault();
-            if(firstLivOp != null)
-                OnPossibleLiveOpsAdded(firstLivOp.type, 0);
+            var firstLiveOp = liveOpsManager.GetActiveLiveOps().Where(l => !blacklistedLiveOps.Contains(l.type)).FirstOrDefault();
+            if(firstLiveOp != null)
+                OnPossibleLiveOpsAdded(firstLiveOp.type, 0);
         }
 
         void PlayAnimation()
