@@ -142,9 +142,9 @@ public class EventStatSender : Singleton<EventStatSender>
 
     public static void Test()
     {
-        var stageName = "TestLiveOps";
+        var eventName = "TestLiveOps";
         var idStage = "1";
-        OnEventEnterStage(stageName, idStage, 5, new DateTime(2019, 2, 27), new DateTime(2019, 2, 28));
-        OnEventFinishStage(stageName, idStage, 5, new DateTime(2019, 2, 27), new DateTime(2019, 2, 28));
+        OnEventEnterStage(eventName, idStage, 5, new DateTime(2019, 2, 27), new DateTime(2019, 2, 28));
+        OnEventFinishStage(eventName, idStage, 5, new DateTime(2019, 2, 27), new DateTime(2019, 2, 28));
     }
 }

@@ -70,22 +70,22 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
         
         Dictionary<string, int> downloadedLevelsWithPriority = new Dictionary<string, int>();
         var persistentPath = Path.Combine(Application.persistentDataPath, "Levels");
-        string[] names;
+        string[] levelTexts;
         if (new DirectoryInfo(persistentPath).Exists)
         {
             // Files whose path contains "levelMap" are skipped; every other file must hold level
             // XML.
             var files = new DirectoryInfo(persistentPath).GetFiles().Where(info => !info.FullName.Contains("levelMap")).ToArray();
-            names = new string[files.Length];
+            levelTexts = new string[files.Length];
             for (int i = 0; i < files.Length; i++)
             {
-                names[i] = File.ReadAllText(files[i].FullName);
+                levelTexts[i] = File.ReadAllText(files[i].FullName);
             }
         } else
         {
             // Bundled levels are used only when the folder is absent; an existing but empty folder
             // yields no levels.
-            names = Resources.LoadAll("Levels").Cast<TextAsset>().Select(a => a.text).ToArray();
+            levelTexts = Resources.LoadAll("Levels").Cast<TextAsset>().Select(a => a.text).ToArray();
         }
         
       
@@ -93,8 +93,8 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
         List<LevelDesign> designs = new List<LevelDesign>();
         DelayedAccess access = new DelayedAccess( 0.05f );
         
-        foreach (string name in names) {
-            designs.Add(LevelDesign.Deserialize(XElement.Parse(name)));
+        foreach (string levelText in levelTexts) {
+            designs.Add(LevelDesign.Deserialize(XElement.Parse(levelText)));
             nameToDesign[designs.Last().name] = designs.Last();
             // Keys use the file's own number, before renumbering; a later file with the same name
             // or number overwrites the earlier entry.

@@ -126,7 +126,7 @@ public class LevelThingsContainer : MonoBehaviour
     }
 
     // This level start is the one that has been triggered from the button push, not from the ending of the flight sequence.
-    public void StatLevel()
+    public void StartLevel()
     {        
         PrepareForLevelStart();
         ActivateLevelEnter();
@@ -539,7 +539,7 @@ public class LevelThingsContainer : MonoBehaviour
     private void MoveCameraTo(int index)
     {
         onChangeLevelStarted.OnNext(gameObject);
-        // A current level with no Animator only warns, as in StatLevel.
+        // A current level with no Animator only warns, as in StartLevel.
         var levelAnimator = createdObjects[currentIndex].GetComponentInChildren<Animator>();
         if (levelAnimator)
             levelAnimator.SetTrigger("EndIdle");

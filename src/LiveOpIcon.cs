@@ -32,13 +32,13 @@ public class LiveOpIcon : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        var currentData = Manager.Get<TimeManager>().GetCurrentTime();
-        if(currentData > endTime)
+        var currentTime = Manager.Get<TimeManager>().GetCurrentTime();
+        if(currentTime > endTime)
         {
             Destroy(this.gameObject);
         }
 
-        var diff = endTime - currentData;
+        var diff = endTime - currentTime;
         if(diff.TotalDays >= 1)
         {
             // Days are rounded up, e.g. 1.5 days left shows "2 DAYS".

@@ -123,9 +123,9 @@ public class LiveOpsManager : Manager
             // Example: start on day 1 with duration 7 ends on day 8; events are removed unless now
             // lies strictly between start and end.
             var end = liveOp.start.AddDays(liveOp.duration);
-            var realStart = Get<TimeManager>().GetCurrentTime();
+            var now = Get<TimeManager>().GetCurrentTime();
 
-            if(!(liveOp.start < realStart && realStart < end))
+            if(!(liveOp.start < now && now < end))
                 forRemove.Add(liveOp);
         }
         forRemove.ForEach(l => liveOps.Remove(l));

@@ -322,7 +322,7 @@ namespace States
             DisableChangeLevelButtons();
 
             connector.animator.SetTrigger("Hide");
-            levelThings.StatLevel();
+            levelThings.StartLevel();
 
             
 
@@ -530,11 +530,11 @@ namespace States
             // A tap is a touch under 0.2 s whose end point lies in the middle band 0.3 to 0.7 on
             // both axes, so this assumes inScreenPos is normalised.
             bool click = Time.time - clickTime < 0.2f;
-            Vector2 supercalifratelistic = InputInfo.ConstructInputInfo().inScreenPos;
+            Vector2 endPoint = InputInfo.ConstructInputInfo().inScreenPos;
             bool shouldMove = ReturnToPositionOrGo();
             if (!shouldMove)
             {
-                if (click && supercalifratelistic.x > 0.3f && supercalifratelistic.x < 0.7f && supercalifratelistic.y > 0.3f && supercalifratelistic.y < 0.7f)
+                if (click && endPoint.x > 0.3f && endPoint.x < 0.7f && endPoint.y > 0.3f && endPoint.y < 0.7f)
                 {
                     StartLevel();
                 }
