@@ -26,7 +26,7 @@ public class LevelData : ScriptableObject
     /// Event levels count as unlocked only once the event's reward is consumed; ordinary levels
     /// also need available.
     /// </summary>
-    public bool InUnlocked()
+    public bool IsUnlocked()
     {
         if (eventName.IsNOTNullOrEmpty())
         {

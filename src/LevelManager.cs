@@ -237,6 +237,6 @@ public class LevelManager : Manager
 
     public bool IsLevelUnlocked(int index)
     {
-        return levels[index].InUnlocked();
+        return levels[index].IsUnlocked();
     }
 }

@@ -126,7 +126,7 @@ public class EventsTests : ServedGame
 		Boot(24, "[{\"eventName\":\"Christmas\",\"days\":7,\"unlocked\":true,\"rewardConsumed\":false,\"dateUnlocked\":\"2026/12/01T10:00:00\","
 			+ "\"daysUnlocked\":[0,1,2,3,4,5],\"daysFinished\":[0,1,2,3,4,5]}]");
 		LevelData room = Manager.Get<LevelManager>().GetLevel(3);
-		Assert.False(room.InUnlocked());
+		Assert.False(room.IsUnlocked());
 		EnterEventRoom();
 		EventData data = Manager.Get<EventManager>().currentEventData;
 		Assert.Equal(6, data.daysUnlocked.Max());
@@ -138,7 +138,7 @@ public class EventsTests : ServedGame
 		Program.Click(scene, "tapButton");
 
 		Assert.True(data.rewardConsumed);
-		Assert.True(room.InUnlocked());
+		Assert.True(room.IsUnlocked());
 		Assert.True(CommonScene.RunUntil(() => server.GetPlayerData(player).events.Contains("\"rewardConsumed\":true")), "not saved on the server");
 	}
 

@@ -366,7 +366,7 @@ namespace States
 
         bool IsCurrentLevelUnlocked()
         {
-            return levelThings.GetActiveLevel().levelData.InUnlocked();
+            return levelThings.GetActiveLevel().levelData.IsUnlocked();
         }
 
         Color GetPlayButtonText(bool enabled)
