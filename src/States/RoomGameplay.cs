@@ -406,7 +406,7 @@ namespace States
       }
       else
       {
-        Manager.Get<ContentManager>().ShowOutOfEnergy(OnAddEnergySucces);
+        Manager.Get<ContentManager>().ShowOutOfEnergy(OnAddEnergySuccess);
       }
     }
 
@@ -424,7 +424,7 @@ namespace States
     {
     }
 
-    private void OnAddEnergySucces()
+    private void OnAddEnergySuccess()
     {
       Manager.Get<EnergyManager>().AddEnergy();
       TryToShowBoosterWindow();
