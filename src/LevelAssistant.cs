@@ -31,14 +31,14 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
 
     void Awake() {
         if (Manager.Get<MinigameManager>().loadLevelsAtStart) {
-            LoadAllLeves();
+            LoadAllLevels();
             // Passes the same dictionary instance, so entries the running coroutine adds later
             // appear there too.
             Manager.Get<MinigameManager>().indexToDesign = indexToDesign;
         }
     }
 
-    public void LoadAllLeves() {
+    public void LoadAllLevels() {
         StartCoroutine(LoadLevels());
     }
 
@@ -70,22 +70,22 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
         
         Dictionary<string, int> downloadedLevelsWithPriority = new Dictionary<string, int>();
         var persistentPath = Path.Combine(Application.persistentDataPath, "Levels");
-        string[] names;
+        string[] levelTexts;
         if (new DirectoryInfo(persistentPath).Exists)
         {
             // Files whose path contains "levelMap" are skipped; every other file must hold level
             // XML.
             var files = new DirectoryInfo(persistentPath).GetFiles().Where(info => !info.FullName.Contains("levelMap")).ToArray();
-            names = new string[files.Length];
+            levelTexts = new string[files.Length];
             for (int i = 0; i < files.Length; i++)
             {
-                names[i] = File.ReadAllText(files[i].FullName);
+                levelTexts[i] = File.ReadAllText(files[i].FullName);
             }
         } else
         {
             // Bundled levels are used only when the folder is absent; an existing but empty folder
             // yields no levels.
-            names = Resources.LoadAll("Levels").Cast<TextAsset>().Select(a => a.text).ToArray();
+            levelTexts = Resources.LoadAll("Levels").Cast<TextAsset>().Select(a => a.text).ToArray();
         }
         
       
@@ -93,8 +93,8 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
         List<LevelDesign> designs = new List<LevelDesign>();
         DelayedAccess access = new DelayedAccess( 0.05f );
         
-        foreach (string name in names) {
-            designs.Add(LevelDesign.Deserialize(XElement.Parse(name)));
+        foreach (string levelText in levelTexts) {
+            designs.Add(LevelDesign.Deserialize(XElement.Parse(levelText)));
             nameToDesign[designs.Last().name] = designs.Last();
             // Keys use the file's own number, before renumbering; a later file with the same name
             // or number overwrites the earlier entry.
@@ -125,7 +125,7 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
         Debug.Log(name);
         // The persistent copy is looked up by the name as given; the bundled lookup drops the
         // extension.
-        string resoursePath = "Levels/" + Path.GetFileNameWithoutExtension(name);
+        string resourcePath = "Levels/" + Path.GetFileNameWithoutExtension(name);
 
         string data;
         if (new FileInfo(persistentLevel).Exists)
@@ -133,7 +133,7 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
             data = File.ReadAllText(persistentLevel);
         } else
         {
-            data = Resources.Load<TextAsset>(resoursePath).text;
+            data = Resources.Load<TextAsset>(resourcePath).text;
         }
 
         if (data.IsNullOrEmpty())

@@ -102,10 +102,10 @@ public class LevelThingsContainer : MonoBehaviour
         levelChangeMiddle = new Subject<LevelData>();
         changeLevelStartedEvent.Subscribe(g => OnStartLevelChange()).AddTo(this);
         levelChangedEvent.Subscribe(l => OnLevelChangedEvent(l)).AddTo(this);
-        levelChangeMiddle.Subscribe(l => OnLevelChagedMiddle(l)).AddTo(this);
+        levelChangeMiddle.Subscribe(l => OnLevelChangedMiddle(l)).AddTo(this);
     }
 
-    private void OnLevelChagedMiddle(LevelData levelData)
+    private void OnLevelChangedMiddle(LevelData levelData)
     {
         
     }
@@ -126,7 +126,7 @@ public class LevelThingsContainer : MonoBehaviour
     }
 
     // This level start is the one that has been triggered from the button push, not from the ending of the flight sequence.
-    public void StatLevel()
+    public void StartLevel()
     {        
         PrepareForLevelStart();
         ActivateLevelEnter();
@@ -212,10 +212,10 @@ public class LevelThingsContainer : MonoBehaviour
         motor.PathOwner = path.transform;
         motor.Anchor = anchor.transform;
 
-        var motor2 = cameraController.GetMotor("Level") as FixedMotor;
-        if (motor2 == null)
+        var levelMotor = cameraController.GetMotor("Level") as FixedMotor;
+        if (levelMotor == null)
             return;
-        motor2.Anchor = finalCameraPos.transform;
+        levelMotor.Anchor = finalCameraPos.transform;
     }
 
     public void ActivateLevelEnter()
@@ -490,7 +490,7 @@ public class LevelThingsContainer : MonoBehaviour
         return new Vector3(index * 8, 2.8f, 0);
     }
 
-    private void MoveToCurrrentIndex()
+    private void MoveToCurrentIndex()
     {
         MoveCameraTo(currentIndex);
     }
@@ -539,7 +539,7 @@ public class LevelThingsContainer : MonoBehaviour
     private void MoveCameraTo(int index)
     {
         onChangeLevelStarted.OnNext(gameObject);
-        // A current level with no Animator only warns, as in StatLevel.
+        // A current level with no Animator only warns, as in StartLevel.
         var levelAnimator = createdObjects[currentIndex].GetComponentInChildren<Animator>();
         if (levelAnimator)
             levelAnimator.SetTrigger("EndIdle");
@@ -586,7 +586,7 @@ public class LevelThingsContainer : MonoBehaviour
     /// Reports true once any transition has been started, since nothing in this class clears the
     /// field.
     /// </summary>
-    public bool IsDurningAnimation()
+    public bool IsDuringAnimation()
     {
         return levelTransitionAnimation != null;
     }

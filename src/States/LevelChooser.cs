@@ -165,13 +165,13 @@ namespace States
 
         void EnterEventLobby(string levelName) { 
             
-                               int heighest = Manager.Get<MinigameManager>().currentData.currentLevel;   
+                               int highest = Manager.Get<MinigameManager>().currentData.currentLevel;   
                                TranslationsManager tm = Manager.Get<TranslationsManager>();
                                
                                EventManager em = Get<EventManager>();
                                // Below the required level only a popup is shown and the lobby is
                                // not entered.
-                               if (heighest < em.requiredLevel)
+                               if (highest < em.requiredLevel)
                                {
                                    Manager.Get<StateMachineManager>().PushState<GenericPopup>(new GenericPopup.GenericPopupParam
                                    (
@@ -298,7 +298,7 @@ namespace States
             // AddTo ties each subscription to this component's lifetime.
             levelThings.changeLevelStartedEvent.Subscribe(g => OnStartLevelChange()).AddTo(this);
             levelThings.levelChangedEvent.Subscribe(l => OnLevelChangedEvent(l)).AddTo(this);
-            levelThings.levelChangeMiddle.Subscribe(l => OnLevelChagedMiddle(l)).AddTo(this);
+            levelThings.levelChangeMiddle.Subscribe(l => OnLevelChangedMiddle(l)).AddTo(this);
         }
 
         
@@ -322,7 +322,7 @@ namespace States
             DisableChangeLevelButtons();
 
             connector.animator.SetTrigger("Hide");
-            levelThings.StatLevel();
+            levelThings.StartLevel();
 
             
 
@@ -341,7 +341,7 @@ namespace States
         /// Runs halfway through a level change, when text and play button switch to the new level
         /// while the panel shows again.
         /// </summary>
-        void OnLevelChagedMiddle(LevelData levelData)
+        void OnLevelChangedMiddle(LevelData levelData)
         {
             SetCurrentText();
             connector.descriptionPanelAnimator.SetTrigger("Show");
@@ -366,7 +366,7 @@ namespace States
 
         bool IsCurrentLevelUnlocked()
         {
-            return levelThings.GetActiveLevel().levelData.InUnlocked();
+            return levelThings.GetActiveLevel().levelData.IsUnlocked();
         }
 
         Color GetPlayButtonText(bool enabled)
@@ -509,7 +509,7 @@ namespace States
         void OnSwipeUpdate()
         {
             // Dragging is ignored while a level change animation plays.
-            if (levelThings.IsDurningAnimation())
+            if (levelThings.IsDuringAnimation())
             {
                 return;
             }
@@ -530,11 +530,11 @@ namespace States
             // A tap is a touch under 0.2 s whose end point lies in the middle band 0.3 to 0.7 on
             // both axes, so this assumes inScreenPos is normalised.
             bool click = Time.time - clickTime < 0.2f;
-            Vector2 supercalifratelistic = InputInfo.ConstructInputInfo().inScreenPos;
+            Vector2 endPoint = InputInfo.ConstructInputInfo().inScreenPos;
             bool shouldMove = ReturnToPositionOrGo();
             if (!shouldMove)
             {
-                if (click && supercalifratelistic.x > 0.3f && supercalifratelistic.x < 0.7f && supercalifratelistic.y > 0.3f && supercalifratelistic.y < 0.7f)
+                if (click && endPoint.x > 0.3f && endPoint.x < 0.7f && endPoint.y > 0.3f && endPoint.y < 0.7f)
                 {
                     StartLevel();
                 }
@@ -551,7 +551,7 @@ namespace States
             comeBackAnimation = FloatAnimator.CreateNewAnimation(value =>
             {
                 levelThings.SetCameraAngle(Mathf.Lerp(from, to, value));
-            }, 0L, 1L, 0.5f, () => { levelThings.ChangeCameraAngleValid(); });
+            }, 0f, 1f, 0.5f, () => { levelThings.ChangeCameraAngleValid(); });
         }
 
         bool ReturnToPositionOrGo()
