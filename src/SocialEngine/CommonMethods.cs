@@ -4,13 +4,13 @@ namespace SocialEngine
 
     /// <summary>
     /// Callbacks the social screen hands to its contents and panel: block and unblock input while a
-    /// request runs. isInternetReachable returns true when there is NO connection (after telling
+    /// request runs. isInternetUnreachable returns true when there is no connection (after telling
     /// the player so), so callers stop when it is true.
     /// </summary>
     public class CommonMethods
     {
         public Action block;
         public Action unblock;
-        public Func<bool> isInternetReachable;
+        public Func<bool> isInternetUnreachable;
     }
 }

@@ -454,7 +454,7 @@ namespace SocialEngine
 
         void OnKickMember(CommunityPlayerData data)
         {
-            if (commonMethods.isInternetReachable())
+            if (commonMethods.isInternetUnreachable())
                 return;
 
             confirmKickInstance = Instantiate(confirmKickPrefab, transform);
@@ -495,7 +495,7 @@ namespace SocialEngine
 
         void OnCommunityLeave()
         {
-            if (commonMethods.isInternetReachable())
+            if (commonMethods.isInternetUnreachable())
                 return;
 
             confirmLeaveInstance = Instantiate(confirmLeavePrefab, transform);
@@ -669,7 +669,7 @@ namespace SocialEngine
 
         void OnSendMessageClicked()
         {
-            if (commonMethods.isInternetReachable())
+            if (commonMethods.isInternetUnreachable())
                 return;
 
             var text = messageText.text;
@@ -691,7 +691,7 @@ namespace SocialEngine
 
         void OnAskLivesClicked()
         {
-            if (parameter.commonMethods.isInternetReachable())
+            if (parameter.commonMethods.isInternetUnreachable())
                 return;
 
             var social = Manager.Get<ModelManager>().social;

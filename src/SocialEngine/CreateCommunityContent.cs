@@ -138,7 +138,7 @@ namespace SocialEngine
                 return;
             }
 
-            if (commonMethods.isInternetReachable()) return;
+            if (commonMethods.isInternetUnreachable()) return;
             
             // The name is trimmed here but the description is not. The server receives emblemIndex
             // as its avatarId.

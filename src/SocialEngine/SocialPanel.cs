@@ -127,9 +127,9 @@ namespace SocialEngine
         }
         private void OnCommunityButtonClicked()
         {
-            // A click is ignored when isInternetReachable returns true; the handler runs only when
+            // A click is ignored when isInternetUnreachable returns true; the handler runs only when
             // it returns false.
-            if (commonMethods.isInternetReachable())
+            if (commonMethods.isInternetUnreachable())
                 return;
 
             EnableCommunityButton(true);
@@ -141,7 +141,7 @@ namespace SocialEngine
 
         private void OnInboxButtonClicked()
         {
-            if (commonMethods.isInternetReachable())
+            if (commonMethods.isInternetUnreachable())
                 return;
 
             EnableCommunityButton(false);

@@ -97,9 +97,9 @@ namespace SocialEngine
 				return;
 			}
 
-			// IsInternetReachable returns true when there is no connection, after showing an
+			// IsInternetUnreachable returns true when there is no connection, after showing an
 			// overlay, so this branch closes the popup while offline.
-			if (IsInternetReachable())
+			if (IsInternetUnreachable())
 			{
 				Hide();
 				return;
@@ -134,7 +134,7 @@ namespace SocialEngine
 			Hide();
 		}
 		
-		private bool IsInternetReachable()
+		private bool IsInternetUnreachable()
 		{
 			if (Application.internetReachability == NetworkReachability.NotReachable)
 			{

@@ -54,7 +54,7 @@ namespace SocialEngine
 			{
 				block = () => connector.blockInput.SetActive(true),
 				unblock = () => connector.blockInput.SetActive(false),
-				isInternetReachable = IsInternetReachable
+				isInternetUnreachable = IsInternetUnreachable
 			};
 
 			connector.panel.Init(social, commonMethods, OnCommunityButtonClicked, OnInboxButtonClicked, ClosePopup);
@@ -92,7 +92,7 @@ namespace SocialEngine
 			}
 		}
 		
-		private bool IsInternetReachable()
+		private bool IsInternetUnreachable()
 		{
 			if (Application.internetReachability == NetworkReachability.NotReachable)
 			{
