@@ -441,7 +441,7 @@ namespace SocialEngine
             {
                 corners = corners,
                 onButton = () => { OnKickMember(data); },
-                buttonTextKey = string.Format(kickText, data.name),
+                buttonText = string.Format(kickText, data.name),
                 icon = social.accountSprites[data.avatar],
                 activity = activity,
                 settings = settings

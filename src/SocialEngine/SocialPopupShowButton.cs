@@ -9,7 +9,7 @@ namespace SocialEngine
 	public class ShowButtonParameter : SocialPopupParameter
 	{
 		public Action onButton;
-		public string buttonTextKey;
+		public string buttonText;
 		public Vector3[] corners;
 		public Sprite icon;
 		public Sprite activity;
@@ -58,7 +58,7 @@ namespace SocialEngine
 				Hide();
 			});
 			// The value is shown as it is and is not looked up in translations.
-			buttonText.text = parameter.buttonTextKey;
+			buttonText.text = parameter.buttonText;
 		}
 		
 		private Vector3[] GetObjectCorners(MonoBehaviour monoObject)
