@@ -22,8 +22,8 @@ public class LanguageRepresentation : MonoBehaviour
 
         // The translation key is built from the lowercase enum name, so every supported language
         // needs a matching settings.language key; otherwise an empty label is shown.
-        var text = systemLanguage.ToString().ToLower();
-        this.text.text = Manager.Get<TranslationsManager>().GetText("settings.language." + text, "");
+        var languageName = systemLanguage.ToString().ToLower();
+        this.text.text = Manager.Get<TranslationsManager>().GetText("settings.language." + languageName, "");
         this.flag.sprite = sprite;
 
         GetComponent<Button>().AddClickListener(onClick, true);

@@ -57,7 +57,7 @@ public class OneSignalManager : Manager
 
         // Polls every 5 seconds until a user id exists; the queue starts only then, because
         // scheduling needs the id.
-        getUserId = Observable.Interval(TimeSpan.FromSeconds(5)).Subscribe(light =>
+        getUserId = Observable.Interval(TimeSpan.FromSeconds(5)).Subscribe(_ =>
         {
             userId = OneSignal.GetPermissionSubscriptionState().subscriptionStatus.userId;
             if (userId.IsNOTNullOrEmpty())

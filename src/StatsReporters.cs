@@ -66,22 +66,22 @@ public class MatchStatSender : Singleton<MatchStatSender> {
     
     public void BoosterUse(string room_name, string level_id, int level_number,
         int moves_available, int moves_left, int ads_shown, string boosterName, string minigameId) {
-        var statSender = new BoosterUseEvent(
+        var stat = new BoosterUseEvent(
             GetBaseMatchStat(), room_name, level_id, level_number, moves_available, moves_left, ads_shown, boosterName, minigameId);
-        statsManager.EnqueueStat(statSender);
+        statsManager.EnqueueStat(stat);
     }
     
     public void BoosterBought(string room_name, string level_id, int level_number,
         int moves_available, int moves_left, int ads_shown, string booster_name, int booster_amount, int cost) {
-        var statSender = new BoosterBoughtEvent(
+        var stat = new BoosterBoughtEvent(
             GetBaseMatchStat(0, 0, cost), room_name, level_id, level_number, moves_available, moves_left, ads_shown, booster_name, booster_amount);
-        Debug.Log(JsonConvert.SerializeObject(statSender));
-        statsManager.EnqueueStat(statSender);
+        Debug.Log(JsonConvert.SerializeObject(stat));
+        statsManager.EnqueueStat(stat);
     }
     
     public void DevModeActivated() {
-        var statSender = new DevModeStat(GetBaseMatchStat());
-        statsManager.EnqueueStat(statSender);
+        var stat = new DevModeStat(GetBaseMatchStat());
+        statsManager.EnqueueStat(stat);
     }
 
     public void MinigameFinish(string room_name, string level_id, int level_number, string finish_state_name, 

@@ -166,11 +166,11 @@ namespace SocialEngine
             membersButton.AddClickListener(OnMembersButton);
 
             // Read once, then used both to start the timer and to decide the button state.
-            var hasCooldown = askLivesCooldownEnd;
+            var cooldownEnd = askLivesCooldownEnd;
 
-            if (DateTime.Now <= hasCooldown)
+            if (DateTime.Now <= cooldownEnd)
             {
-                EnableAskLivesTimer(hasCooldown);
+                EnableAskLivesTimer(cooldownEnd);
             }
 
             // Polls the chat every 30 seconds; AddTo ties the subscription to this component's
@@ -187,7 +187,7 @@ namespace SocialEngine
             membersLayoutPreferedHeight = membersLayout.preferredHeight;
             membersLayout.preferredHeight = 0f;
 
-            EnableAskLives(hasCooldown < DateTime.Now);
+            EnableAskLives(cooldownEnd < DateTime.Now);
         }
 
         void OnMembersButton()
@@ -275,12 +275,12 @@ namespace SocialEngine
         Sprite GetActivitySprite(DateTime now, DateTime activity)
         {
             var minutesDelta = (now - activity).TotalMinutes;
-            var social = Manager.Get<ModelManager>().social;
+            var socialModel = Manager.Get<ModelManager>().social;
 
-            if (minutesDelta < social.activeTime)
+            if (minutesDelta < socialModel.activeTime)
                 return activeSprite;
 
-            if (minutesDelta < social.inactiveTime)
+            if (minutesDelta < socialModel.inactiveTime)
                 return inactiveSprite;
 
             return offlineSprite;
@@ -694,10 +694,10 @@ namespace SocialEngine
             if (parameter.commonMethods.isInternetUnreachable())
                 return;
 
-            var social = Manager.Get<ModelManager>().social;
+            var socialModel = Manager.Get<ModelManager>().social;
             // Picks one of askLivesTextCount translated request lines; Random.Range with ints
             // excludes the maximum.
-            var index = UnityEngine.Random.Range(0, social.askLivesTextCount);
+            var index = UnityEngine.Random.Range(0, socialModel.askLivesTextCount);
 
             this.social.RequestEnergy(
                 translationsManager.GetText($"social.ask.lives.text.{index}", "I need your help! <3"),
@@ -708,7 +708,7 @@ namespace SocialEngine
 
             // The cooldown starts at once, before the server answers, and persists even if the
             // request fails.
-            var cooldownEnd = askLivesCooldownEnd = DateTime.Now.AddSeconds(social.askLivesCooldown);
+            var cooldownEnd = askLivesCooldownEnd = DateTime.Now.AddSeconds(socialModel.askLivesCooldown);
             EnableAskLivesTimer(cooldownEnd);
         }
 

@@ -23,8 +23,8 @@ namespace States
             languageRepresentations = new LanguageRepresentation[enabledLanguages.Length];
             for (int i = 0; i < enabledLanguages.Length; i++)
             {
-                var obj = UnityEngine.Object.Instantiate(languagePrefab, connector.grid);
-                languageRepresentations[i] = obj.GetComponent<LanguageRepresentation>();
+                var languageObject = UnityEngine.Object.Instantiate(languagePrefab, connector.grid);
+                languageRepresentations[i] = languageObject.GetComponent<LanguageRepresentation>();
                 // The index is copied into a local so each button highlights itself.
                 int index = i;
                 languageRepresentations[i].Init(enabledLanguages[i], flags[i], () => {

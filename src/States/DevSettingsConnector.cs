@@ -100,10 +100,10 @@ namespace States
                     messageParent.DestroyAllChildren();
                     Array.ForEach(messages, (m) =>
                     {
-                        var obj = Instantiate(messagePrefab, messageParent);
+                        var messageObject = Instantiate(messagePrefab, messageParent);
                         // This parents the object to its own transform.
-                        obj.transform.SetParent(obj.transform);
-                        obj.GetComponent<ChatMessage>().Init(m.p, m.m);
+                        messageObject.transform.SetParent(messageObject.transform);
+                        messageObject.GetComponent<ChatMessage>().Init(m.p, m.m);
                     });
                 });
             }).AddTo(gameObject);
