@@ -118,7 +118,7 @@ public class GenericPopup : HomeDesignState<GenericPopupConnector>
             this.onCancel = onCancel;
             this.popupType = popupType;
             this.ribbonColor = color;
-            this.overiddeColor = overiddeColor == null ? null : overiddeColor;
+            this.overiddeColor = overiddeColor;
             this.popupHeader = popupHeader;
 
         }

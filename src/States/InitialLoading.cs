@@ -161,7 +161,7 @@ namespace States
 
 		private void SpecifyConsentInManagers(bool consentAquired)
 		{
-			foreach (var manager in MonoBehaviourSingleton<ManagersContainer>.@get.GetManagers())
+			foreach (var manager in MonoBehaviourSingleton<ManagersContainer>.get.GetManagers())
 			{
 				manager.OnConsentSpecified(consentAquired);
 			}
