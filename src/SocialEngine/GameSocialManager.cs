@@ -103,7 +103,7 @@ namespace SocialEngine
             onWait();
             // The reply is a flat string map: "n" is the name, "a" is the avatar index and "c" is
             // the community. int.Parse throws if "a" is missing or not a number.
-            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/{"GetPlayerData"}",
+            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/GetPlayerData",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerId", playerId},
@@ -119,7 +119,7 @@ namespace SocialEngine
         public void SetPlayer(string playerName, int avatar, Action onWait, Action onFinish, Action<string> onError)
         {
             onWait();
-            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/{"SetPlayer"}",
+            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/SetPlayer",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerId", playerId},
@@ -137,7 +137,7 @@ namespace SocialEngine
         public void JoinCommunity(Community community, Action onWait, Action<Community> onFinish, Action<UnityWebRequest> onError)
         {
             onWait();
-            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/{"JoinCommunity"}",
+            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/JoinCommunity",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerId", playerId},
@@ -158,7 +158,7 @@ namespace SocialEngine
         public void CreateCommunity(string communityName, string description, int avatar, Action onWait, Action<Community> onFinish, Action<UnityWebRequest> onError)
         {
             onWait();
-            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/{"CreateCommunity"}",
+            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/CreateCommunity",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerId", playerId},
@@ -186,7 +186,7 @@ namespace SocialEngine
             if(string.IsNullOrEmpty(communityName) || string.IsNullOrEmpty(playerName)) {
                 return;
             }
-            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/{"GetCommunityChat"}",
+            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/GetCommunityChat",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},              
                     { "communityName", communityName},
@@ -233,7 +233,7 @@ namespace SocialEngine
             if(string.IsNullOrEmpty(communityName)) {
                 return;
             }
-            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/{"PostToCommunityChat"}",
+            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/PostToCommunityChat",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerId", playerId},
@@ -254,7 +254,7 @@ namespace SocialEngine
         public void GetCommunities(string searchPattern, int page, Action onWait, Action<Community[], int> onFinish, Action<string> onError)
         {
             onWait();
-            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/{"GetSearchCommunity"}",
+            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/GetSearchCommunity",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "searchPattern", searchPattern},
@@ -279,7 +279,7 @@ namespace SocialEngine
         public void GetCommunity(string communityName, Action onWait, Action<CommunityData> onFinish, Action<string> onError)
         {
             onWait();
-            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/{"GetCommunityInfo"}",
+            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/GetCommunityInfo",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "communityName", communityName},
@@ -342,7 +342,7 @@ namespace SocialEngine
         public void RequestEnergy(string message, string communityName, Action onWait, Action<int> onFinish, Action<string> onError)
         {
             onWait();
-            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/{"RequestEnergy"}",
+            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/RequestEnergy",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerId", playerId },
@@ -362,7 +362,7 @@ namespace SocialEngine
         public void RespondEnergy(int msgId, string playerName, string communityName, Action onWait, Action onFinish, Action<string> onError)
         {
             onWait();
-            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/{"RespondToEnergy"}",
+            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/RespondToEnergy",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerName", playerName},
@@ -383,7 +383,7 @@ namespace SocialEngine
         public void GetInbox(Action onWait, Action<List<Message>> onFinish, Action<string> onError)
         {
             onWait();
-            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/{"GetPlayerInbox"}",
+            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/GetPlayerInbox",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerId", playerId },
@@ -399,7 +399,7 @@ namespace SocialEngine
         public void RemoveFromCommunity(string communityName, Action onWait, Action onFinish, Action<string> onError)
         {
             onWait();
-            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/{"RemoveFromCommunity"}",
+            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/RemoveFromCommunity",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerId", playerId },
@@ -419,7 +419,7 @@ namespace SocialEngine
         public void KickFromCommunity(string id, string communityName, Action onWait, Action<string> onFinish, Action<string> onError)
         {
             onWait();
-            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/{"KickFromCommunity"}",
+            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/KickFromCommunity",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerId", playerId },
@@ -436,7 +436,7 @@ namespace SocialEngine
         public void GetCommunitiesToJoin(string lang, Action onWait, Action<Community[]> onFinish, Action<string> onError)
         {
             onWait();
-            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/{"GetCommunitiesToJoin"}",
+            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/GetCommunitiesToJoin",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "lang", lang},
@@ -458,7 +458,7 @@ namespace SocialEngine
         public void SetDescription(string communityName, string description, Action block, Action<string> onFinish, Action<string> onErrorChangeDescription)
         {
             block();
-            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/{"SetDescription"}", 
+            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/SetDescription", 
             new Dictionary<string, object> 
             {
                 { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
@@ -476,7 +476,7 @@ namespace SocialEngine
         public void GetCommunitiesCount(Action onWait, Action<int> onFinish, Action<string> onError)
         {
             onWait();
-            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/{"GetCommunitesCount"}",
+            SimpleRequestMaker.MakeRequest(url, $"{controllerUrl}/GetCommunitesCount",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                 },
@@ -493,7 +493,7 @@ namespace SocialEngine
         /// </summary>
         public void RemoveFromInbox(int id)
         {
-            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/{"RemoveInboxMessage"}",
+            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/RemoveInboxMessage",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerId", playerId },
@@ -507,7 +507,7 @@ namespace SocialEngine
         
         public void WriteToInbox(string message)
         {
-            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/{"WriteToInbox"}",
+            SimpleRequestMaker.MakePost(url, $"{controllerUrl}/WriteToInbox",
                 new Dictionary<string, object> {
                     { "gamename", Manager.Get<ConnectionInfoManager>().gameName},
                     { "playerId", playerId },
