@@ -11,7 +11,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>
-/// The core jobs of issue 5 through the full start (GameScene) against a server stand-in set up
+/// The core jobs through the full start (GameScene) against a server stand-in set up
 /// first: remote settings feed the modules, the cloud save restores, saves and yields to the
 /// server's copy, and analytics reach the stats route.
 /// </summary>
