@@ -166,11 +166,11 @@ namespace SocialEngine
             membersButton.AddClickListener(OnMembersButton);
 
             // Read once, then used both to start the timer and to decide the button state.
-            var hasCooldown = askLivesCooldownEnd;
+            var cooldownEnd = askLivesCooldownEnd;
 
-            if (DateTime.Now <= hasCooldown)
+            if (DateTime.Now <= cooldownEnd)
             {
-                EnableAskLivesTimer(hasCooldown);
+                EnableAskLivesTimer(cooldownEnd);
             }
 
             // Polls the chat every 30 seconds; AddTo ties the subscription to this component's
@@ -187,7 +187,7 @@ namespace SocialEngine
             membersLayoutPreferedHeight = membersLayout.preferredHeight;
             membersLayout.preferredHeight = 0f;
 
-            EnableAskLives(hasCooldown < DateTime.Now);
+            EnableAskLives(cooldownEnd < DateTime.Now);
         }
 
         void OnMembersButton()
@@ -275,12 +275,12 @@ namespace SocialEngine
         Sprite GetActivitySprite(DateTime now, DateTime activity)
         {
             var minutesDelta = (now - activity).TotalMinutes;
-            var social = Manager.Get<ModelManager>().social;
+            var socialModel = Manager.Get<ModelManager>().social;
 
-            if (minutesDelta < social.activeTime)
+            if (minutesDelta < socialModel.activeTime)
                 return activeSprite;
 
-            if (minutesDelta < social.inactiveTime)
+            if (minutesDelta < socialModel.inactiveTime)
                 return inactiveSprite;
 
             return offlineSprite;
@@ -441,7 +441,7 @@ namespace SocialEngine
             {
                 corners = corners,
                 onButton = () => { OnKickMember(data); },
-                buttonTextKey = string.Format(kickText, data.name),
+                buttonText = string.Format(kickText, data.name),
                 icon = social.accountSprites[data.avatar],
                 activity = activity,
                 settings = settings
@@ -454,7 +454,7 @@ namespace SocialEngine
 
         void OnKickMember(CommunityPlayerData data)
         {
-            if (commonMethods.isInternetReachable())
+            if (commonMethods.isInternetUnreachable())
                 return;
 
             confirmKickInstance = Instantiate(confirmKickPrefab, transform);
@@ -495,7 +495,7 @@ namespace SocialEngine
 
         void OnCommunityLeave()
         {
-            if (commonMethods.isInternetReachable())
+            if (commonMethods.isInternetUnreachable())
                 return;
 
             confirmLeaveInstance = Instantiate(confirmLeavePrefab, transform);
@@ -669,7 +669,7 @@ namespace SocialEngine
 
         void OnSendMessageClicked()
         {
-            if (commonMethods.isInternetReachable())
+            if (commonMethods.isInternetUnreachable())
                 return;
 
             var text = messageText.text;
@@ -691,13 +691,13 @@ namespace SocialEngine
 
         void OnAskLivesClicked()
         {
-            if (parameter.commonMethods.isInternetReachable())
+            if (parameter.commonMethods.isInternetUnreachable())
                 return;
 
-            var social = Manager.Get<ModelManager>().social;
+            var socialModel = Manager.Get<ModelManager>().social;
             // Picks one of askLivesTextCount translated request lines; Random.Range with ints
             // excludes the maximum.
-            var index = UnityEngine.Random.Range(0, social.askLivesTextCount);
+            var index = UnityEngine.Random.Range(0, socialModel.askLivesTextCount);
 
             this.social.RequestEnergy(
                 translationsManager.GetText($"social.ask.lives.text.{index}", "I need your help! <3"),
@@ -708,7 +708,7 @@ namespace SocialEngine
 
             // The cooldown starts at once, before the server answers, and persists even if the
             // request fails.
-            var cooldownEnd = askLivesCooldownEnd = DateTime.Now.AddSeconds(social.askLivesCooldown);
+            var cooldownEnd = askLivesCooldownEnd = DateTime.Now.AddSeconds(socialModel.askLivesCooldown);
             EnableAskLivesTimer(cooldownEnd);
         }
 
